@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Only provides the singleton lookup; all behaviour comes from NeedSystem.
+/// </summary>
+public class LoveSystem : NeedSystem
+{
+    private static LoveSystem _instance;
+    public static LoveSystem instance
+    {
+        get
+        {
+            if (_instance == null) { _instance = FindObjectOfType<LoveSystem>(); }
+
+            return _instance;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty shop component with no fields or methods.
+/// </summary>
+public class ShopController : MonoBehaviour {
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses UIShop's behaviour unchanged as a separate type.
+/// </summary>
+public class UICoinShop : UIShop {
+}

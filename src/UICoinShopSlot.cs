@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses UISlot's behaviour unchanged as a separate type.
+/// </summary>
+public class UICoinShopSlot : UISlot {
+}
