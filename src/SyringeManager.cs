@@ -254,7 +254,7 @@ public class SyringeManager : MonoBehaviour
 		if (overflowSyringe == null) return;
 		// Confirming opens the syringe inventory so the player can sell; declining drops this
 		// overflow syringe and asks about the next one, until the queue is empty.
-		UIMessageBox.DoMessageBox("New Syringe", string.Format("Make room for {0}?", overflowSyringe.name), UISyringe.Toggle, NextOverflowSyringe);
+		UIMessageBox.DoMessageBox("New Syringe", string.Format("Make room for {0}?", overflowSyringe.name), () => UISyringe.Toggle(), NextOverflowSyringe);
 	}
 
 	public static void NextOverflowSyringe()

@@ -44,6 +44,8 @@ public class UIActiveButtons : MonoBehaviour {
         ToggleMoveButton(show);
     }
 
+    private void ToggleMoveButton() { ToggleMoveButton(true); }
+
     private void ToggleMoveButton(bool show = true) {
         if (show) {
             // Move is offered only with at least one leg or wing animation.

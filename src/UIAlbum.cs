@@ -186,6 +186,8 @@ public class UIAlbum : UIBase {
         }
     }
 
+    private void DestroySlot(AlbumItemSlot albumSlot) { DestroySlot(albumSlot, true); }
+
     private void DestroySlot(AlbumItemSlot albumSlot, bool clearData = true) {
         if (albumSlot == null) { return; }
         _albumSlots.Remove(albumSlot);

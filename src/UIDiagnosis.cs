@@ -281,6 +281,8 @@ public class UIDiagnosis: UIBase {
 	}
 
 
+	void UpdateRewardVideo() { UpdateRewardVideo(true); }
+
 	/// <summary>
 	/// The parameter is unused; it lets the method match the event signature it is subscribed to.
 	/// </summary>

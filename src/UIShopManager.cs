@@ -170,6 +170,8 @@ public class UIShopManager : UIBase
     /// Opens the shop whatever toggleShop is, then centres on the first shop of the requested type;
     /// no match leaves the centring as it was.
     /// </summary>
+    public void CenterOnShopType(ShopType targetShop) { CenterOnShopType(targetShop, true); }
+
     public void CenterOnShopType(ShopType targetShop = ShopType.Coin, bool toggleShop = true)
     {
         instance.Toggle(true);

@@ -86,7 +86,7 @@ public class UpgradeItemData
 	{
 		Cost c = GetBoostCost();
 		string currencyType = "$";
-		if (c.currencyType == ResourceType.Gold) 
+		if (c.currencyType == CurrencyType.Gem) 
 		{
 			currencyType = "G";
 		}
