@@ -68,6 +68,15 @@ public class UISprite : UIBasicSprite
 public class UITexture : UIBasicSprite
 {
 	public Texture mainTexture { get; set; }
+
+	// Also takes the texture's size, as NGUI does for a simple texture.
+	public override void MakePixelPerfect()
+	{
+		base.MakePixelPerfect();
+		if (mainTexture == null) return;
+		width = mainTexture.width;
+		height = mainTexture.height;
+	}
 }
 
 public class UILabel : UIWidget

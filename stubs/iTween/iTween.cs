@@ -1,7 +1,6 @@
 // Stand-in for iTween, plain: MoveTo and ValueTo run over the simulated clock as a component on the target, then send oncomplete by name.
 using System;
 using System.Collections;
-using System.Reflection;
 using UnityEngine;
 
 public class iTween : MonoBehaviour
@@ -108,19 +107,9 @@ public class iTween : MonoBehaviour
 		}
 	}
 
-	// SendMessage to go, only if some component there has the method (iTween does not require a receiver).
+	// By name on go; no receiver (UIEvent's "dummy") is no error.
 	static void Send(GameObject go, string method, object value)
 	{
-		if (go == null || string.IsNullOrEmpty(method)) return;
-		const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-		foreach (MonoBehaviour mb in go.transform.GetComponents<MonoBehaviour>())
-		{
-			for (Type ty = mb.GetType(); ty != null; ty = ty.BaseType)
-			{
-				if (ty.GetMember(method, MemberTypes.Method, flags | BindingFlags.DeclaredOnly).Length == 0) continue;
-				go.SendMessage(method, value);
-				return;
-			}
-		}
+		if (go != null && !string.IsNullOrEmpty(method)) go.SendMessage(method, value);
 	}
 }
