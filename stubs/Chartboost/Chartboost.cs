@@ -44,19 +44,21 @@ public static class Chartboost {
 	public static void showInterstitial(string location) {
 		if (!hasCachedInterstitial(location)) return;
 		Player.Log("[Chartboost] interstitial " + location + " played");
-		if (didFinishInterstitialEvent != null) didFinishInterstitialEvent(location, "close");
+		Player.nextFrame.Add(() => { if (didFinishInterstitialEvent != null) didFinishInterstitialEvent(location, "close"); });
 	}
 
 	public static void showMoreApps(string location) { if (hasCachedMoreApps(location)) Player.Log("[Chartboost] more apps " + location + " shown"); }
 
-	// Plays to its end: completion (the reward amount set on the dashboard; none is, so 0), then the close.
+	// Plays to its end, the events coming on the next frame: completion (the reward amount set on the dashboard; none is, so 0), then the close.
 	public static void showRewardedVideo(string location) {
 		if (!hasCachedRewardedVideo(location)) {
 			if (didFailToLoadRewardedVideoEvent != null) didFailToLoadRewardedVideoEvent(location, "no ad cached");
 			return;
 		}
 		Player.Log("[Chartboost] rewarded video " + location + " played");
-		if (didCompleteRewardedVideoEvent != null) didCompleteRewardedVideoEvent(0);
-		if (didFinishRewardedVideoEvent != null) didFinishRewardedVideoEvent(location, "close");
+		Player.nextFrame.Add(() => {
+			if (didCompleteRewardedVideoEvent != null) didCompleteRewardedVideoEvent(0);
+			if (didFinishRewardedVideoEvent != null) didFinishRewardedVideoEvent(location, "close");
+		});
 	}
 }

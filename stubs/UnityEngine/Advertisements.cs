@@ -1,4 +1,4 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements), plain: ready once initialized; a shown video plays to its end at once.
+// Stand-in for Unity Ads (UnityEngine.Advertisements), plain: ready once initialized; a shown video plays to its end at once, its result coming on the next frame.
 using System;
 
 namespace UnityEngine.Advertisements {
@@ -20,7 +20,7 @@ namespace UnityEngine.Advertisements {
 		public static void Show(string placementId, ShowOptions options) {
 			ShowResult result = _initialized ? ShowResult.Finished : ShowResult.Failed;
 			Player.Log("[UnityAds] " + placementId + ": " + result);
-			if (options != null && options.resultCallback != null) options.resultCallback(result);
+			if (options != null && options.resultCallback != null) Player.nextFrame.Add(() => options.resultCallback(result));
 		}
 	}
 }

@@ -1,0 +1,79 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Prime31;
+using UnityEngine;
+
+// Starts the game for a test as the start (example/) does: a data folder of its own, the server stand-in
+// on a loopback port, scene 0 from the example's SceneBuilder, then the start's own input actions.
+public static class GameHarness
+{
+	public const int Port = 18765;
+	static bool serverStarted;
+
+	public static string NewDataFolder()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	// A fresh launch in the same process over the given (or a new) data folder.
+	public static string Boot(string dataFolder = null)
+	{
+		dataFolder = dataFolder ?? NewDataFolder();
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataFolder);
+		Player.Reset();
+		Player.LogSink = null;
+		IAP.ResetForTests();
+		PlayGameServices.ResetForTests();
+		Chartboost.ResetForTests();
+		UnityEngine.Advertisements.Advertisement.ResetForTests();
+		ServerManager.DOMAIN = "http://127.0.0.1:" + Port + "/";
+		if (!serverStarted) { StubServer.Start(Port, Path.Combine(AppContext.BaseDirectory, "server-settings.json")); serverStarted = true; }
+		Program.Boot();
+		return dataFolder;
+	}
+
+	public static void Act(params string[] lines)
+	{
+		foreach (string line in lines) Program.Act(line);
+	}
+
+	public static string Log { get { return string.Join("\n", Player.LogLines); } }
+
+	public static string[] Exceptions { get { return Player.LogLines.Where(l => l.StartsWith("[Exception]")).ToArray(); } }
+
+	// The last text a label whose path ends with `pathEnd` showed, from the start's label output.
+	public static string Label(string pathEnd)
+	{
+		string prefix = "[Label] ";
+		string line = Player.LogLines.LastOrDefault(l => l.StartsWith(prefix) && l.Substring(0, l.IndexOf(": ") < 0 ? l.Length : l.IndexOf(": ")).EndsWith(pathEnd));
+		return line == null ? null : line.Substring(line.IndexOf(": ") + 2);
+	}
+
+	// The start as its own process (a real restart: the game's statics are new), fed `input` lines; returns its output.
+	public static string RunProgram(string dataFolder, string input)
+	{
+		var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Example.dll") + "\"")
+		{
+			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+		};
+		psi.Environment["GAME_DATA_DIR"] = dataFolder;
+		psi.Environment["GAME_SERVER_PORT"] = (Port + 1).ToString();
+		using (Process p = Process.Start(psi))
+		{
+			p.StandardInput.Write(input);
+			p.StandardInput.Close();
+			string err = null;
+			var errThread = new Thread(() => err = p.StandardError.ReadToEnd());
+			errThread.Start();
+			string output = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			errThread.Join();
+			return output + err;
+		}
+	}
+}
