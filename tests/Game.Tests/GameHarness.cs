@@ -10,8 +10,17 @@ using UnityEngine;
 // on a loopback port, scene 0 from the example's SceneBuilder, then the start's own input actions.
 public static class GameHarness
 {
-	public const int Port = 18765;
-	static bool serverStarted;
+	static int port;
+
+	// A free loopback port, so that test runs side by side don't meet.
+	static int FreePort()
+	{
+		var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		l.Start();
+		int p = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return p;
+	}
 
 	public static string NewDataFolder()
 	{
@@ -31,8 +40,8 @@ public static class GameHarness
 		PlayGameServices.ResetForTests();
 		Chartboost.ResetForTests();
 		UnityEngine.Advertisements.Advertisement.ResetForTests();
-		ServerManager.DOMAIN = "http://127.0.0.1:" + Port + "/";
-		if (!serverStarted) { StubServer.Start(Port, Path.Combine(AppContext.BaseDirectory, "server-settings.json")); serverStarted = true; }
+		if (port == 0) { port = FreePort(); StubServer.Start(port, Path.Combine(AppContext.BaseDirectory, "server-settings.json")); }
+		ServerManager.DOMAIN = "http://127.0.0.1:" + port + "/";
 		Program.Boot();
 		return dataFolder;
 	}
@@ -62,7 +71,7 @@ public static class GameHarness
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
 		};
 		psi.Environment["GAME_DATA_DIR"] = dataFolder;
-		psi.Environment["GAME_SERVER_PORT"] = (Port + 1).ToString();
+		psi.Environment["GAME_SERVER_PORT"] = FreePort().ToString();
 		using (Process p = Process.Start(psi))
 		{
 			p.StandardInput.Write(input);
