@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The pet's needs answered by touch, as the start drives them: the tutorial asks them in the order
+// boredom, hygiene, sleep, hunger, sickness; a test that starts at a later need marks the earlier ones done.
+public class PetCareTests
+{
+	[Fact]
+	public void PattingTheBoredPetMakesItEcstaticThenItGetsDirty()
+	{
+		int errors = Start(TutorialType.Boredom);
+		Assert.True(WaitFor("Bored", 30));
+		string score = GameHarness.Label("_scoreLabel");
+		for (int i = 0; i < 3 && Status() != "Ecstatic"; i++) Act("press Pet", "release", "wait 0.5");
+		Assert.Equal("Ecstatic", Status());
+		Assert.NotEqual(score, GameHarness.Label("_scoreLabel"));
+		Assert.True(WaitFor("Dirty", 60));
+		Assert.Equal(errors, GameHarness.Exceptions.Length);
+	}
+
+	[Fact]
+	public void TheShowerWashesTheDirtyPetThenItGetsTired()
+	{
+		int errors = Start(TutorialType.Hygene);
+		Assert.True(WaitFor("Dirty", 30));
+		string score = GameHarness.Label("_scoreLabel");
+		Act("wait 0.5", "press Shower", "release");
+		Assert.True(WaitFor("Clean", 5));
+		Act("press Shower", "release", "wait 0.5");
+		Assert.NotEqual(score, GameHarness.Label("_scoreLabel"));
+		Assert.True(WaitFor("Tired", 30));
+		Assert.Equal(errors, GameHarness.Exceptions.Length);
+	}
+
+	[Fact]
+	public void TheLightSwitchPutsTheTiredPetToSleepThenItGetsHungry()
+	{
+		int errors = Start(TutorialType.Sleep);
+		Assert.True(WaitFor("Tired", 30));
+		Act("wait 0.5", "press LightSource", "release");
+		Assert.Equal("Asleep", Status());
+		Assert.True(WaitFor("Awakening", 6));
+		string score = GameHarness.Label("_scoreLabel");
+		Act("press LightSource", "release");
+		Assert.NotEqual(score, GameHarness.Label("_scoreLabel"));
+		Assert.True(WaitFor("HUNGRY", 30));
+		Assert.Equal(errors, GameHarness.Exceptions.Length);
+	}
+
+	[Fact]
+	public void FoodFromTheTubeFillsTheHungryPet()
+	{
+		int errors = Start(TutorialType.Hunger);
+		Assert.True(WaitFor("HUNGRY", 30));
+		string poop = GameHarness.Label("_poopBoostLabel");
+		TubeOverTheMouth();
+		Feed((last, type) => Status() == "HUNGRY" && type != last);
+		Assert.Equal("Full", Status());
+		Assert.NotEqual(poop, GameHarness.Label("_poopBoostLabel"));
+		Assert.True(WaitFor("Sick", 30));
+		Assert.Equal(errors, GameHarness.Exceptions.Length);
+	}
+
+	[Fact]
+	public void WrongTouchesAndTimeRunningOutKillThePetWithTheirCause()
+	{
+		Start(TutorialType.Boredom);
+		Assert.True(WaitFor("Bored", 30));
+		for (int i = 0; i < 4; i++) Act("press Pet", "release");
+		Assert.Equal("Head Trauma", Cause());
+
+		Start(TutorialType.Boredom);
+		Assert.True(WaitFor("Bored", 30));
+		Act("wait 9");
+		Assert.Equal("Boredom", Cause());
+
+		Start(TutorialType.Sleep);
+		Assert.True(WaitFor("Tired", 30));
+		Act("wait 0.5", "press LightSource", "release", "press LightSource", "release");
+		Assert.Equal("Sleep Deprivation", Cause());
+	}
+
+	[Fact]
+	public void FoodOnTheHeadOrTooMuchOrOfOneKindKillsThePet()
+	{
+		Start(TutorialType.Hunger);
+		Assert.True(WaitFor("HUNGRY", 30));
+		Act("wait 0.5", "press FoodTube", "release", "wait 3");
+		Assert.Equal("Concussion", Cause());
+
+		Start(TutorialType.Hunger);
+		HungerSystem.instance.maxRequiredSatisfactionPoints = 1;
+		Assert.True(WaitFor("HUNGRY", 30));
+		TubeOverTheMouth();
+		Act("wait 4");
+		Assert.Equal("Bloated", Cause());
+
+		Start(TutorialType.Hunger);
+		HungerSystem.instance.minRequiredSatisfactionPoints = 3;
+		Assert.True(WaitFor("HUNGRY", 30));
+		TubeOverTheMouth();
+		Feed((last, type) => last == null || type == last);
+		Assert.Equal("Imbalance Diet", Cause());
+	}
+
+	// ---------------------------------------------------------------- helpers
+
+	// Boots a new pet (score 0: the game's save outlives an in-process boot) with the tutorial at `need` (the ones
+	// before it done, as for a player who got there), and
+	// returns the count of exceptions logged so far.
+	static int Start(TutorialType need)
+	{
+		GameHarness.Boot();
+		List<int> done = new List<int>();
+		for (TutorialType t = TutorialType.Boredom; t < need; t++) done.Add((int)t);
+		GameSaveManager.SetIntList(TutorialManager.GAMESAVE_UNLOCKED_TUTORIALS, done);
+		ScoreManager.ResetScore();
+		return GameHarness.Exceptions.Length;
+	}
+
+	static string Cause() { return GameHarness.Label("_diagnosisTitle"); }
+
+	static void Act(params string[] lines) { GameHarness.Act(lines); }
+
+	static string Status() { return GameHarness.Label("_statsLabel"); }
+
+	static bool WaitFor(string status, float seconds)
+	{
+		for (float t = 0; t < seconds && Status() != status; t += 0.25f) Act("wait 0.25");
+		return Status() == status;
+	}
+
+	static string At(Vector3 world)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(world);
+		return p.x.ToString(CultureInfo.InvariantCulture) + " " + p.y.ToString(CultureInfo.InvariantCulture);
+	}
+
+	// Drags the food tube down and aside until it hangs over the mouth, and lets go.
+	static void TubeOverTheMouth()
+	{
+		Act("wait 0.5");
+		Vector3 tube = GameObject.Find("FoodTube").transform.position;
+		tube.x = GameObject.Find("Mouth").transform.position.x;
+		Act("press FoodTube", "move " + At(tube - Vector3.up), "release");
+	}
+
+	// The food on the screen (the game's own list of it).
+	static List<Food> Foods()
+	{
+		List<Food> all = (List<Food>)typeof(Food).GetField("_allFoods", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		return all.FindAll(f => f != null);
+	}
+
+	// Watches the tube's food until the pet is full and no food is left, or dead: one food at a time falls on when
+	// `letFall(last fallen type, its type)` says so; the player throws the others off the screen.
+	static void Feed(Func<FoodType?, FoodType, bool> letFall)
+	{
+		FoodType? last = null;
+		Food falling = null;
+		HashSet<Food> seen = new HashSet<Food>();
+		List<Food> foods = Foods();
+		for (float t = 0; t < 30 && !MyPet.ai.CheckState(CurrentState.Dead) && !(Status() == "Full" && foods.Count == 0); t += 0.1f)
+		{
+			foods = Foods();
+			foreach (Food f in foods)
+			{
+				if (!seen.Add(f)) continue;
+				if (falling == null && letFall(last, f.foodType)) { falling = f; last = f.foodType; continue; }
+				Act("press " + At(f.transform.position), "move -100 640", "release");
+			}
+			Act("wait 0.1");
+		}
+	}
+}
