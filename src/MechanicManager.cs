@@ -229,9 +229,8 @@ public static class MechanicManager
 		}
 		NeedSystem system;
 		// After three ordinary needs, the syringe need is forced only if the pet can still mutate
-		// and at least one syringe is owned; otherwise the counter keeps climbing past 3 and this
-		// branch is not taken again.
-		if (_nextNeedSyringeCount == 3f && MutationManager.mutatable && !MutationManager.hasReachedMaxMutationSeed && SyringeManager.ownedSyringeCount > 0)
+		// and at least one syringe is owned; otherwise it comes at the first pick after that.
+		if (_nextNeedSyringeCount >= 3f && MutationManager.mutatable && !MutationManager.hasReachedMaxMutationSeed && SyringeManager.ownedSyringeCount > 0)
 		{
 			system = unlockedSystems[highBound];
 			_nextNeedSyringeCount = 0;

@@ -7,8 +7,15 @@ using Xunit;
 
 // The pet's needs answered by touch, as the start drives them: the tutorial asks them in the order
 // boredom, hygiene, sleep, hunger, sickness; a test that starts at a later need marks the earlier ones done.
-public class PetCareTests
+public class PetCareTests : IDisposable
 {
+	// In-process boots keep the game's statics; this one, filled by each Awake of the services' object, would make
+	// the next boot's Awake throw, so each test leaves it as a new process has it.
+	public void Dispose()
+	{
+		((System.Collections.IDictionary)typeof(GameCenterPlayGamesManager).GetField("_isMyScoreLoadedDict", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+	}
+
 	[Fact]
 	public void PattingTheBoredPetMakesItEcstaticThenItGetsDirty()
 	{
@@ -105,6 +112,21 @@ public class PetCareTests
 		TubeOverTheMouth();
 		Feed((last, type) => last == null || type == last);
 		Assert.Equal("Imbalance Diet", Cause());
+	}
+
+	// Once the tutorial is over, every fourth need is the syringe need when the pet can take one; a turn missed
+	// for want of a syringe puts it off to the next pick, not for the rest of the session.
+	[Fact]
+	public void TheSyringeNeedComesBackAfterATurnWithoutASyringe()
+	{
+		Start(TutorialType.End + 1);
+		Act("wait 0.1");
+		List<Syringe> owned = (List<Syringe>)typeof(SyringeManager).GetField("_ownedSyringes", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		List<Syringe> kept = new List<Syringe>(owned);
+		owned.Clear();
+		for (int i = 0; i < 4; i++) Assert.NotSame(SyringeSystem.instance, MechanicManager.GetRandomSystemFromUnlocked());
+		owned.AddRange(kept);
+		Assert.Same(SyringeSystem.instance, MechanicManager.GetRandomSystemFromUnlocked());
 	}
 
 	// ---------------------------------------------------------------- helpers
