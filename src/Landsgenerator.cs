@@ -39,13 +39,14 @@ public class Landsgenerator : MonoBehaviour {
     private float _maxTutorialDist;
 
     /// <summary>
-    /// A zero position means a fresh run: only the index is reset, and the position is settled
-    /// later in SetupFirstObstacle.
+    /// A zero position means a fresh run: the index and the position are reset, and the position
+    /// is settled later in SetupFirstObstacle.
     /// </summary>
     public static void InitLandData (int nextObstacle, float obstaclePos) {
 
 		if (obstaclePos == 0) {
 			_nextObstacleIndex = 0;
+			_nextObstaclePos = 0;
 		}else {
 			
             _nextObstacleIndex = nextObstacle;
@@ -68,14 +69,14 @@ public class Landsgenerator : MonoBehaviour {
         if (_nextObstaclePos < _maxTutorialDist)
         {
 
-            // Sets the index just past every obstacle whose first-appear distance has been
-            // reached. With distances 100, 200, 300 and a position of 100, the index becomes 1.
+            // Sets the index to the last obstacle whose first-appear distance has been reached.
+            // With distances 100, 200, 300 and a position of 100, the index becomes 0.
             for (int i = 0; i < _obstacleLands.Length; i ++)
             {
 
                 if (_nextObstaclePos >= _obstacleLands[i].firstAppearDist)
                 {
-                    _nextObstacleIndex = i + 1;
+                    _nextObstacleIndex = i;
                 }
 
             }

@@ -93,7 +93,7 @@ public class MutationManager : MonoBehaviour
         for (int i = 0; i < _mutations.Count; i++)
         {
             Mutation temp = _mutations[i];
-            if (temp.mutationType == mutationType && MutationDatabase.GetItemById(temp.id).mutationRarity == rarity)
+            if (temp.mutationType == mutationType && MutationDatabase.GetMutationByName(temp.mutationName).mutationRarity == rarity)
             {
                 count++;
             }

@@ -291,8 +291,9 @@ public class UISyringe : UIStorage
 
 	public static void Toggle(SyringeMode m = SyringeMode.Menu)
 	{
-		// The menu cannot open during a critical process. Other modes still can.
-		if (m == SyringeMode.Menu && GameManager.isCriticalProcess)
+		// The menu cannot open during a critical process, except from the game menu (MainMenu).
+		// Other modes still can.
+		if (m == SyringeMode.Menu && GameManager.isCriticalProcess && !StateManager.Compare(State.MainMenu))
 		{
 			return;
 		}

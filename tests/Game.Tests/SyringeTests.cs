@@ -1,0 +1,191 @@
+using System;
+using System.Reflection;
+using System.Reflection.Emit;
+using UnityEngine;
+using Xunit;
+
+// Syringes and mutations, driven as the player does: the inventory's buttons, the syringe dragged onto the pet,
+// time for the growth, the X key for a killer hit.
+public class SyringeTests
+{
+	// A launch in this process as a new process has it: the game's statics (open panels, pause counters, event
+	// subscribers) back to their first values, then Boot.
+	internal static string Launch(string data = null)
+	{
+		foreach (Type t in typeof(GameManager).Assembly.GetTypes())
+		{
+			if (t.ContainsGenericParameters) continue;
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			if (t.TypeInitializer == null) continue;
+			DynamicMethod cctor = new DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
+			ILGenerator il = cctor.GetILGenerator();
+			il.Emit(OpCodes.Call, t.TypeInitializer);
+			il.Emit(OpCodes.Ret);
+			cctor.Invoke(null, null);
+		}
+		return GameHarness.Boot(data);
+	}
+
+	// A fresh pet with the tutorial skipped (the top bar's skip button).
+	static void Start()
+	{
+		Launch();
+		GameHarness.Act("wait 1", "click UITop OnSkipTutorialClick", "wait 3");
+	}
+
+	// Uses the slot's syringe and drags the machine from the top of the screen down onto the pet.
+	static void Inject(string slot = "SyringeSlot_C_00", bool drag = true)
+	{
+		GameHarness.Act("click " + slot + " Pressed", "click " + slot + " UseSyringePressed", "wait 3");
+		if (drag) GameHarness.Act("press SyringeMechanic", "move 360 900", "move 360 600", "move 360 400", "move 360 330", "wait 2", "release");
+	}
+
+	// The pet's next need is the syringe need (as after three ordinary needs); waits until the inventory opens for it.
+	static void GetSick()
+	{
+		typeof(MechanicManager).GetField("_nextNeedSyringeCount", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 3);
+		Player.FrameStep = 0.1f;
+		for (int i = 0; i < 20 && GameHarness.Label("_statsLabel") != "Sick"; i++) GameHarness.Act("wait 5");
+		Player.FrameStep = 0.02f;
+		Assert.Equal("Sick", GameHarness.Label("_statsLabel"));
+		GameHarness.Act("wait 3");
+	}
+
+	static void AddSyringe(int mutationId)
+	{
+		SyringeManager.AddSyringe(new Syringe(MutationDatabase.GetItemById(mutationId), 1f, 5));
+	}
+
+	[Fact]
+	public void TheSickPetIsCuredByTheSyringeDraggedOntoIt()
+	{
+		Start();
+		GetSick();
+		Inject();
+		Assert.Contains("_statsLabel: CURED!", GameHarness.Log);
+		Assert.Contains("TextUp(Clone)/Label: Leg Mutation!", GameHarness.Log);
+		Assert.Equal("x19", GameHarness.Label("SyringeSlot_C_00/_chargeCounterGO/_chargeCountLabel"));
+		Assert.Equal("Reminder", GameHarness.Label("_simpleTitleLabel"));
+		Assert.Equal(1, PlayerPrefs.GetInt("MutationSeedCount"));
+		Assert.Empty(GameHarness.Exceptions);
+	}
+
+	[Fact]
+	public void ASyringeChosenAndNotInjectedInTimeKills()
+	{
+		Start();
+		GetSick();
+		Inject(drag: false);
+		GameHarness.Act("wait 16");
+		Assert.Equal("Sickness", GameHarness.Label("_diagnosisTitle"));
+		Assert.Equal(0, PlayerPrefs.GetInt("MutationSeedCount"));
+	}
+
+	[Fact]
+	public void FromTheGameMenuTheSeedGrowsIntoALegThatWalks()
+	{
+		Start();
+		GameHarness.Act("click UIBottom OnGameMenuButtonClick", "click UIMenu OnSyringesButtonClick", "wait 1");
+		Inject();
+		GameHarness.Act("click UIMessageBox OnCancelClick", "wait 1");
+		Assert.Contains("Leg Mutation!", GameHarness.Log);
+		Assert.NotNull(GameHarness.Label("_timerLabel"));
+		GameHarness.Act("wait 2");
+		Assert.Equal(0, PlayerPrefs.GetInt("MutationCount"));
+		Player.AdvanceClock(60);
+		GameHarness.Act("wait 2", "click UIActiveButtons OnMoveClick", "wait 2");
+		Assert.Equal(1, PlayerPrefs.GetInt("MutationCount"));
+		Assert.Equal(0, PlayerPrefs.GetInt("MutationSeedCount"));
+		Assert.NotEqual("0m", GameHarness.Label("_distanceLabel"));
+		Assert.Empty(GameHarness.Exceptions);
+	}
+
+	[Fact]
+	public void AMutationIsFinishedEarlyForCoins()
+	{
+		Start();
+		GameHarness.Act("click UIBottom OnSyringeButtonClick", "wait 1");
+		Inject();
+		GameHarness.Act("click UIMessageBox OnCancelClick", "click MutationTimedSlot(Clone) OnPressed");
+		Assert.Equal("Finish Mutation for 1[Poop]?", GameHarness.Label("_simpleMessageLabel"));
+		GameHarness.Act("click UIMessageBox OnOkClick");
+		Assert.Equal("Not enough Coin", GameHarness.Label("_simpleTitleLabel"));
+		GameHarness.Act("click UIMessageBox OnCancelClick");
+		MoneyManager.AddCoins(10, false);
+		GameHarness.Act("click MutationTimedSlot(Clone) OnPressed", "click UIMessageBox OnOkClick", "wait 1");
+		Assert.Equal("9", GameHarness.Label("_coinValueLabel"));
+		Assert.Equal(1, PlayerPrefs.GetInt("MutationCount"));
+		Assert.Equal(0, PlayerPrefs.GetInt("MutationSeedCount"));
+	}
+
+	[Fact]
+	public void AKillerHitTakesTheSeedInsteadOfTheLifeThenKills()
+	{
+		Start();
+		GameHarness.Act("click UIBottom OnSyringeButtonClick", "wait 1");
+		Inject();
+		GameHarness.Act("click UIMessageBox OnCancelClick", "key X", "wait 2");
+		Assert.Equal(0, PlayerPrefs.GetInt("MutationSeedCount"));
+		Assert.Null(GameHarness.Label("_diagnosisTitle"));
+		GameHarness.Act("key X", "wait 1");
+		Assert.Equal("Concussion", GameHarness.Label("_diagnosisTitle"));
+	}
+
+	[Fact]
+	public void ASyringeIsSoldAndALockedSlotUnlockedFor200()
+	{
+		Start();
+		GameHarness.Act("click UIBottom OnSyringeButtonClick", "wait 1", "click SyringeSlot_C_00 Pressed", "click SyringeSlot_C_00 SellAllSyringePressed");
+		Assert.Equal("Sell for 20[Poop]?", GameHarness.Label("_simpleMessageLabel"));
+		GameHarness.Act("click UIMessageBox OnOkClick");
+		Assert.Equal("20", GameHarness.Label("_coinValueLabel"));
+		Assert.Equal("EMPTY", GameHarness.Label("SyringeSlot_Y_00/_nameLabel"));
+
+		GameHarness.Act("click SyringeSlot_Z_08 Pressed", "click UIMessageBox OnOkClick");
+		Assert.Equal("Not enough Coin", GameHarness.Label("_simpleTitleLabel"));
+		GameHarness.Act("click UIMessageBox OnCancelClick");
+		MoneyManager.AddCoins(180, false);
+		GameHarness.Act("click SyringeSlot_Z_08 Pressed", "click UIMessageBox OnOkClick");
+		Assert.Equal("EMPTY", GameHarness.Label("SyringeSlot_Y_08/_nameLabel"));
+		Assert.Equal("0", GameHarness.Label("_coinValueLabel"));
+
+		GameHarness.Act("click SyringeSlot_Y_01 Pressed");
+		Assert.Equal("Buy Syringe", GameHarness.Label("_simpleTitleLabel"));
+		GameHarness.Act("click UIMessageBox OnOkClick");
+		Assert.True(GameObject.Find("_shopPanelGO").activeInHierarchy);
+	}
+
+	[Fact]
+	public void ASyringeThatDoesNotFitAsksForRoom()
+	{
+		Start();
+		foreach (int id in new int[] { 0, 2, 3, 4, 5, 6, 7 }) AddSyringe(id);
+		AddSyringe(8);
+		Assert.Equal("Make room for Devil Head?", GameHarness.Label("_simpleMessageLabel"));
+		GameHarness.Act("click UIMessageBox OnOkClick", "click UISyringe OnBackButtonClick");
+		Assert.Equal("Throw Devil Head Syringe?", GameHarness.Label("_simpleMessageLabel"));
+		GameHarness.Act("click UIMessageBox OnCancelClick", "click SyringeSlot_C_00 Pressed", "click SyringeSlot_C_00 SellAllSyringePressed", "click UIMessageBox OnOkClick");
+		Assert.Contains("_nameLabel: Devil Head", GameHarness.Log);
+		GameHarness.Act("click UISyringe OnBackButtonClick", "wait 1");
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void GrownPartsAndSeedsComeBackAtTheNextStart()
+	{
+		string data = Launch();
+		GameHarness.Act("wait 1", "click UITop OnSkipTutorialClick", "wait 3", "click UIBottom OnSyringeButtonClick", "wait 1");
+		Inject();
+		GameHarness.Act("click UIMessageBox OnCancelClick");
+		Player.AdvanceClock(60);
+		GameHarness.Act("wait 2", "click UIBottom OnSyringeButtonClick", "wait 1");
+		Inject();
+		GameHarness.Act("click UIMessageBox OnCancelClick", "quit");
+		string next = GameHarness.RunProgram(data, "wait 3\nclick UIMessageBox OnCancelClick\nclick UIActiveButtons OnMoveClick\nwait 3\nquit\n");
+		Assert.Contains("MutationTimedSlot(Clone)/_timerLabel: ", next);
+		string moved = next.Substring(next.IndexOf("OnMoveClick"));
+		string distance = moved.Substring(moved.LastIndexOf("_distanceLabel: ") + 16).Split('\n')[0].Trim();
+		Assert.NotEqual("0m", distance);
+	}
+}
