@@ -41,6 +41,8 @@ public class AccessoriesHandler : MonoBehaviour
 
     public static void Load()
     {
+        if (PlayerPrefs.HasKey(MOUTH_ACCESSORY)) EquipAccessory(instance.GenerateAccessory(PlayerPrefs.GetString(MOUTH_ACCESSORY)));
+        if (PlayerPrefs.HasKey(EYE_ACCESSORY)) EquipAccessory(instance.GenerateAccessory(PlayerPrefs.GetString(EYE_ACCESSORY)));
     }
 
     /// <summary>

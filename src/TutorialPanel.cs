@@ -165,6 +165,7 @@ public class TutorialPanel : MonoBehaviour {
     public void SetTextLabel( string text ) {
 
         if ( textLabel != null ) {
+            textLabel.text = text;
         } else {
 
             Debug.LogError( "TutorialPanel::SetTransform() >> textLabel is null." );

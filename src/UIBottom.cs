@@ -47,6 +47,9 @@ public class UIBottom : MonoBehaviour {
     }
 
     private void ToggleEnableSyringeButton(bool enable = true) {
+        _syringeButtonGO.GetComponent<UIButton>().enabled = enable;
+        _eyeOpenGO.SetActive(enable);
+        _eyeSquintGO.SetActive(!enable);
     }
 
     private void OnDisable() {

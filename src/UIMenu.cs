@@ -82,7 +82,7 @@ public class UIMenu : UIBase
 
     private void HideUI()
     {
-        ToggleUI(false);
+        Toggle(false);
     }
 
     protected override void ToggleUI(bool shown = true)

@@ -207,10 +207,12 @@ public class UIOptions : UIBase
 
     public void OnIOSLinkClick()
     {
+        Application.OpenURL(IOS_DOWNLOAD_LINK);
     }
 
     public void OnAndroidLinkClick()
     {
+        Application.OpenURL(ANDROID_DOWNLOAD_LINK);
     }
 
     public void OnRateUsClick()

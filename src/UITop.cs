@@ -122,6 +122,7 @@ public class UITop : UIBase
 
 	void CheckEnableButtons(TutorialType tType)
 	{
+		ToggleInfoButton(TutorialManager.areAllTutorialsCompleted);
 	}
 
 	void ToggleDistanceIndicator(bool show = true)

@@ -1,0 +1,146 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Prime31;
+using Xunit;
+
+// Issue 14: local save, cloud save, leaderboard and achievements, ads, analytics.
+public class SaveAdsTests
+{
+	// A launch whose save statics are as a new process has them (the harness's Boot keeps statics).
+	static string FreshBoot(string data = null)
+	{
+		ServerGameSave.instance = null;
+		LocalGameSave.instance = null;
+		Static(typeof(GameCenterPlayGamesManager), "_isAutheticated", false);
+		Static(typeof(GameSaveManager), "lastSaveOnlineTime", -10f);
+		return GameHarness.Boot(data);
+	}
+
+	[Fact]
+	public void SavesRoundTripFromAnEmptyFileAndAMissingOne()
+	{
+		string data = GameHarness.NewDataFolder();
+		File.WriteAllBytes(Path.Combine(data, "Physics.dat"), new byte[0]);
+		string first = GameHarness.RunProgram(data, "wait 2\nclick UITop OnSkipTutorialClick\nwait 2\nquit\n");
+		Assert.Contains("GameSaveManager:Load - ServerGameSave=", first);
+		Assert.Contains("GameSaveManager:Load(False) - Create new", first);
+		Assert.Contains("Fresh Install!", first);
+		Assert.Contains("[Umeng] event tutorial_7", first);
+		Assert.True(new FileInfo(Path.Combine(data, "Physics.dat")).Length > 0);
+		Assert.True(new FileInfo(Path.Combine(data, "Graphics.dat")).Length > 0);
+
+		string second = GameHarness.RunProgram(data, "wait 2\nclick UIBottom OnGameMenuButtonClick\nquit\n");
+		Assert.DoesNotContain("Create new", second);
+		Assert.DoesNotContain("Fresh Install!", second);
+		Assert.Contains("finishedTutorials=[1,2,3,4,5,6,7]", second.Replace(" ", ""));
+		Assert.Contains("[Umeng] page begin MainMenu", second);
+	}
+
+	[Fact]
+	public void CloudSaveUploadsAutoSyncAtMostEvery30sAndMergesTheSnapshotAtSignIn()
+	{
+		FreshBoot();
+		GameHarness.Act("wait 1");
+		Assert.Contains("[PlayGames] signed in", GameHarness.Log);
+		// The fresh install's NoSync write is kept, not uploaded.
+		Assert.DoesNotContain("save snapshot", GameHarness.Log);
+		Assert.False(Click("UITop OnInfoClick"));
+
+		// A snapshot from another device: every lesson done, a longer lifetime distance.
+		ServerGameSave remote = new ServerGameSave();
+		remote.freshInstall = false;
+		remote.finishedTutorials = new List<int> { 1, 2, 3, 4, 5, 6, 7 };
+		remote.lifeTimeDistance = 4321;
+		PlayGameServices.saveSnapshot("GameSave", true, remote.ToBytes(), "", GPGSnapshotConflictPolicy.MOST_RECENTLY_MODIFIED);
+		PlayGameServices.attemptSilentAuthentication();
+		Assert.Contains("GameSave:Merge", GameHarness.Log);
+		Assert.Equal(4321L, ServerGameSave.instance.lifeTimeDistance);
+		GameHarness.Act("wait 1");
+		// The tutorial triggers were checked again: the info button is offered now.
+		UnityEngine.Player.LogLines.Clear();
+		Assert.True(Click("UITop OnInfoClick"));
+		GameHarness.Act("click InfoPopUp OnToggleClick");
+
+		// AutoSync: the first change waits out the 30 s since the last upload, further ones within it fold in.
+		int before = Count("save snapshot GameSave");
+		GameSaveManager.SetLong("lifeTimeDistance", 5000);
+		GameSaveManager.SetLong("lifeTimeDistance", 6000);
+		Assert.Equal(before, Count("save snapshot GameSave"));
+		GameHarness.Act("wait 31");
+		Assert.Equal(before + 1, Count("save snapshot GameSave"));
+		// The lifetime distance is reported to its achievement every 10 s.
+		Assert.Contains("[PlayGames] achievement unlocked achievement_distance_1000", GameHarness.Log);
+		// MannualSync goes at once.
+		GameSaveManager.SetInt("numUnlockedSlots", 9, true, SyncBehaviour.MannualSync);
+		Assert.Equal(before + 2, Count("save snapshot GameSave"));
+		Assert.Empty(GameHarness.Exceptions);
+	}
+
+	[Fact]
+	public void BestDistanceRankAndAchievementsReachPlayGames()
+	{
+		FreshBoot();
+		// The player's score kept on the leaderboard from an earlier install.
+		PlayGameServices.submitScore("leaderboard_distance", 25000);
+		GameHarness.Act("wait 2");
+		Assert.Equal("250m", GameHarness.Label("_furthestDistanceLabel"));
+		GameHarness.Act("click UITop OnRankClick");
+		Assert.Contains("[PlayGames] show leaderboard leaderboard_distance", GameHarness.Log);
+		OptionsManager.ToggleOptions(true);
+		GameHarness.Act("click UIOptions OnAchievementsClick");
+		Assert.Contains("[PlayGames] show achievements", GameHarness.Log);
+		Assert.Empty(GameHarness.Exceptions);
+	}
+
+	[Fact]
+	public void AVideoPaysItsRewardAndNoneReadyShowsNotAvailable()
+	{
+		FreshBoot();
+		GameHarness.Act("wait 2", "click UITop OnSkipTutorialClick", "wait 2", "click UIBottom OnGameMenuButtonClick");
+		Assert.DoesNotContain("OnGetAdsRatioFailed", GameHarness.Log);
+		Assert.Equal("Video Poop", GameHarness.Label("_videoPoopLabel"));
+		GameHarness.Act("click UIMenu OnPoopButtonClick", "wait 1");
+		Assert.Matches(@"\[Chartboost\] rewarded video None played|\[UnityAds\] rewardedVideo: Finished", GameHarness.Log);
+		Assert.Contains("[Umeng] page begin VideoAd", GameHarness.Log);
+		Assert.Equal("I'm Pooping!", GameHarness.Label("_statsLabel"));
+		// The burst pushes the pet on: its best distance goes to the leaderboard.
+		GameHarness.Act("wait 2");
+		Assert.Contains("[PlayGames] score", GameHarness.Log);
+
+		// The server stand-in failing: the default networks are cached all the same.
+		GameHarness.Boot();
+		ServerManager.DOMAIN += "missing/";
+		GameHarness.Act("wait 2");
+		Assert.Contains("OnGetAdsRatioFailed", GameHarness.Log);
+		Assert.True(AdsManager.isRewardedVideoAvailable);
+
+		// No video ready: the menu says so and the poop video button does nothing.
+		Chartboost.ResetForTests();
+		UnityEngine.Advertisements.Advertisement.ResetForTests();
+		GameHarness.Act("click UIBottom OnGameMenuButtonClick", "wait 11");
+		Assert.Equal("Not Available", GameHarness.Label("_videoPoopLabel"));
+		GameHarness.Act("click UIMenu OnPoopButtonClick");
+		Assert.DoesNotContain("page begin VideoAd", GameHarness.Log);
+		Assert.Empty(GameHarness.Exceptions);
+	}
+
+	static void Static(System.Type type, string field, object value)
+	{
+		type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
+	}
+
+	// Whether the click found a shown button.
+	static bool Click(string target)
+	{
+		GameHarness.Act("click " + target);
+		return !GameHarness.Log.Contains("no shown button for click " + target);
+	}
+
+	static int Count(string text)
+	{
+		int n = 0;
+		foreach (string l in UnityEngine.Player.LogLines) if (l.Contains(text)) n++;
+		return n;
+	}
+}
