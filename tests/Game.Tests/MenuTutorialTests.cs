@@ -1,0 +1,163 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Issue 12: the game menu, options, message boxes, the back key, the tutorial and the accessories.
+public class MenuTutorialTests
+{
+	// A launch whose save is read from its own folder, as a new process reads it (the harness's Boot keeps statics).
+	static string FreshBoot(string data = null)
+	{
+		ServerGameSave.instance = null;
+		LocalGameSave.instance = null;
+		BackKeyAsNew();
+		return GameHarness.Boot(data);
+	}
+
+	// The back key's statics as a new process has them: no screen shown, no quit press yet.
+	static void BackKeyAsNew()
+	{
+		const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+		((List<UIBase>)typeof(UIBase).GetField("shownUIs", flags).GetValue(null)).Clear();
+		typeof(UIBase).GetField("lastQuitGamePressedTime", flags).SetValue(null, -2f);
+	}
+
+	static bool Shown(string path)
+	{
+		return GameObject.Find(SceneBuilder.UIRootName).transform.Find(path).gameObject.activeSelf;
+	}
+
+	[Fact]
+	public void TheMenuSubPagesGrantTheCigarAndGlassesOnceAndThePetKeepsThem()
+	{
+		string data = GameHarness.NewDataFolder();
+		string first = GameHarness.RunProgram(data, "wait 2\nclick UITop OnSkipTutorialClick\nwait 2\nclick UIBottom OnGameMenuButtonClick\n"
+			+ "click UIMenu OnShowSubPanelsClick\nclick UISubMenu LikeUsClick\nclick UISubMenu RateUsClick\nclick UISubMenu LikeUsClick\nquit\n");
+		Assert.Contains("[Umeng] page begin MainMenu", first);
+		Assert.Contains("[OpenURL] https://www.facebook.com/examplegamepage/", first);
+		Assert.Contains("[OpenURL] https://itunes.apple.com/us/app/example-game/id000000000", first);
+		string prefs = File.ReadAllText(Path.Combine(data, "PlayerPrefs.json"));
+		Assert.Contains("\"MouthAccessory\": \"Cigar\"", prefs);
+		Assert.Contains("\"EyeAccessory\": \"Glasses\"", prefs);
+
+		// Started again, the pet wears both (a press finds them on it), each once.
+		string second = GameHarness.RunProgram(data, "wait 1\npress Cigar\nrelease\npress Glasses\nrelease\nquit\n");
+		Assert.DoesNotContain("nothing to press", second);
+		Assert.Contains("[Input] press Cigar", second);
+	}
+
+	[Fact]
+	public void OptionsTogglesShowAndAreKept()
+	{
+		string data = FreshBoot();
+		GameHarness.Act("wait 1", "click UITop OnSkipTutorialClick", "wait 1", "click UIBottom OnGameMenuButtonClick", "click UIMenu OnOptionsButtonClick");
+		Assert.True(Shown("UIOptions/_optionsPanel"));
+		Assert.True(Shown("UIOptions/_optionsPanel/_optionContentsGO/_audioOnGO"));
+		GameHarness.Act("click UIOptions AudioButtonPressed", "click UIOptions EvolutionNotificationLocalButtonPressed",
+			"click UIOptions MutationNotificationLocalButtonPressed", "click UIOptions MutationNotificationLocalButtonPressed");
+		Assert.True(Shown("UIOptions/_optionsPanel/_optionContentsGO/_audioOffGO"));
+		Assert.False(Shown("UIOptions/_optionsPanel/_optionContentsGO/_audioOnGO"));
+		Assert.True(Shown("UIOptions/_optionsPanel/_optionContentsGO/_evolutionOnGO"));
+		Assert.True(Shown("UIOptions/_optionsPanel/_optionContentsGO/_mutationOffGO"));
+		GameHarness.Act("click UIOptions OnRateUsClick", "click UIOptions OnLeaderboardsClick", "click UIOptions CloseButtonPressed");
+		Assert.Contains("[Review]", GameHarness.Log);
+		Assert.Contains("[PlayGames] show leaderboard", GameHarness.Log);
+		Assert.False(Shown("UIOptions/_optionsPanel"));
+		GameHarness.Act("quit");
+
+		FreshBoot(data);
+		GameHarness.Act("wait 1");
+		Assert.True(Shown("UIOptions/_optionsPanel/_optionContentsGO/_audioOffGO"));
+		Assert.True(Shown("UIOptions/_optionsPanel/_optionContentsGO/_evolutionOnGO"));
+		Assert.True(Shown("UIOptions/_optionsPanel/_optionContentsGO/_mutationOffGO"));
+		Assert.Empty(GameHarness.Exceptions);
+	}
+
+	[Fact]
+	public void TheBackKeyClosesTheTopScreenThenAsksOnceAndQuits()
+	{
+		FreshBoot();
+		GameHarness.Act("wait 1", "click UITop OnSkipTutorialClick", "wait 1", "click UIBottom OnGameMenuButtonClick", "click UIMenu OnOptionsButtonClick");
+		GameHarness.Act("key Escape");
+		Assert.False(Shown("UIOptions/_optionsPanel"));
+		Assert.True(Shown("UIMenu/_gameMenuPanelGO"));
+		GameHarness.Act("key Escape");
+		Assert.False(Shown("UIMenu/_gameMenuPanelGO"));
+		Assert.EndsWith("[Umeng] page begin Game", GameHarness.Log);
+		GameHarness.Act("wait 3", "key Escape");
+		Assert.Contains("[Toast] Press again to quit.", GameHarness.Log);
+		Assert.False(Player.IsQuitting);
+		GameHarness.Act("wait 3", "key Escape");
+		Assert.False(Player.IsQuitting);
+		GameHarness.Act("wait 1", "key Escape");
+		Assert.True(Player.IsQuitting);
+	}
+
+	[Fact]
+	public void MessageBoxButtonsCloseTheBoxThenRunTheirChoice()
+	{
+		FreshBoot();
+		GameHarness.Act("wait 1", "click UITop OnSkipTutorialClick", "wait 1");
+		Player.FrameStep = 0.2f;
+		try { for (int i = 0; i < 30 && !GameHarness.Log.Contains("page begin Dead"); i++) GameHarness.Act("wait 10"); }
+		finally { Player.FrameStep = 0.02f; }
+		GameHarness.Act("wait 2", "click UIDiagnosis ShowRevivePanel", "click UIDiagnosis ReviveWithPoop");
+		Assert.Equal("Confirmation", GameHarness.Label("_simpleTitleLabel"));
+		Assert.Equal("Revive your pet for 25[Poop]?", GameHarness.Label("_simpleMessageLabel"));
+		GameHarness.Act("click UIMessageBox OnCancelClick");
+		Assert.False(Shown("UIMessageBox/_simpleMessageBoxGO"));
+		Assert.Equal(1f, Time.timeScale);
+
+		// Not enough coins: OK leads to a second box, whose OK opens the coin shop.
+		GameHarness.Act("click UIDiagnosis ReviveWithPoop", "click UIMessageBox OnOkClick");
+		Assert.Equal("Not enough Coin", GameHarness.Label("_simpleTitleLabel"));
+		Assert.True(Shown("UIMessageBox/_simpleMessageBoxGO"));
+		GameHarness.Act("click UIMessageBox OnOkClick", "wait 1");
+		Assert.True(Shown("UIShopManager/_shopPanelGO"));
+		GameHarness.Act("click UIShopManager HideShopButtonPressed");
+
+		// With the coins, OK pays and revives.
+		MoneyManager.AddCoins(25);
+		GameHarness.Act("click UIDiagnosis ReviveWithPoop", "click UIMessageBox OnOkClick", "wait 1");
+		Assert.Contains("[Umeng] page begin Revive", GameHarness.Log);
+		Assert.Equal("0", GameHarness.Label("_coinValueLabel"));
+		Assert.Empty(GameHarness.Exceptions);
+	}
+
+	[Fact]
+	public void TheFirstNeedIsBoredomAndItsLessonIsSavedThenHygieneFollows()
+	{
+		string data = FreshBoot();
+		for (int i = 0; i < 90 && GameHarness.Label("_statsLabel") != "Bored"; i++) GameHarness.Act("wait 1");
+		Assert.Equal("Bored", GameHarness.Label("_statsLabel"));
+		Assert.Equal("-110", Mathf.RoundToInt(GameObject.Find(SceneBuilder.UIRootName).transform.Find("UIBottom/_menuButtonTF").localPosition.y).ToString());
+		for (int i = 0; i < 4 && !GameHarness.Log.Contains("event tutorial_1"); i++) GameHarness.Act("press Pet", "release", "wait 0.5");
+		Assert.Contains("[Umeng] event tutorial_1", GameHarness.Log);
+		Assert.Equal(new List<int> { 1 }, ServerGameSave.instance.finishedTutorials);
+		GameHarness.Act("wait 60");
+		Assert.Equal("Dirty", GameHarness.Label("_statsLabel"));
+		Assert.DoesNotContain("event tutorial_2", GameHarness.Log);
+		Assert.Empty(GameHarness.Exceptions);
+	}
+
+	[Fact]
+	public void TheLastLessonPaysTheBonusShowsTheInfoAndUnlocksTheMenu()
+	{
+		FreshBoot();
+		GameHarness.Act("wait 1");
+		foreach (int id in new int[] { 1, 2, 3, 4 }) GameSaveManager.AddIntList("finishedTutorials", id);
+		// The sickness lesson ends as SyringeSystem ends it when the player cures the pet.
+		TutorialManager.EndTutorialByType(TutorialType.Sickness);
+		GameHarness.Act("wait 2.5");
+		Assert.Equal("Tutorial Complete", GameHarness.Label("_statsLabel"));
+		GameHarness.Act("wait 2");
+		Assert.Equal("Free 20[Poop]", GameHarness.Label("_statsLabel"));
+		GameHarness.Act("wait 8");
+		Assert.Equal("20", GameHarness.Label("_coinValueLabel"));
+		Assert.Contains("[Umeng] bonus 20 coins", GameHarness.Log);
+		Assert.Contains("[Umeng] event tutorial_7", GameHarness.Log);
+		Assert.True(Shown("InfoPopUp/_infoGO"));
+		Assert.Empty(GameHarness.Exceptions);
+	}
+}
