@@ -157,6 +157,16 @@ public class AskForMoney : MonoBehaviour {
 
 	public void PaidAction()
 	{
+		Cost cost = new Cost(CurrencyType.Coin, _amount);
+		if(!MoneyManager.CheckCost(cost))
+		{
+			UIMessageBox.NotEnoughMoneyMessageBox(cost);
+			return;
+		}
+		MoneyManager.SpendCurrency(cost);
+		if(DoAction != null)
+			DoAction();
+		HideAllPanels();
 	}
 
 	public void HideAllPanels()

@@ -43,6 +43,7 @@ public class EnergyManager : MonoBehaviour {
     private void OnEnable()
     {
         NotificationLocalManager.scheduleNotificationsEvent += ScheduleNotification;
+        TimeManager.everySecondUpdate += CheckEnergy;
     }
 
     void Start()
@@ -292,6 +293,7 @@ public class EnergyManager : MonoBehaviour {
     void OnDisable()
     {
         NotificationLocalManager.scheduleNotificationsEvent -= ScheduleNotification;
+        TimeManager.everySecondUpdate -= CheckEnergy;
     }
 
     [ContextMenu("PrintEnergyExpiration")]

@@ -51,6 +51,9 @@ public class GameEventManager : MonoBehaviour {
         ApplyEvent(1);
     }
     void AcceptVideoEvent() {
+        // The video's end sets GameEvent again, which stopped time and showed the cards once more.
+        TimeManager.NormalTimeScale();
+        UIEvent.instance.Toggle(false);
         ApplyEvent(1);
     }
     void AcceptEvent() {
@@ -62,6 +65,7 @@ public class GameEventManager : MonoBehaviour {
             return;
         }
         StateManager.Set(State.Game, true);
+        TimeManager.NormalTimeScale();
 
         float mod = _selectedEvent.modifiers[lvl];
 

@@ -3,8 +3,8 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Static save data; Write stores only the pet number, the name and the reward-video count, so the
-/// upgrade levels are not kept by it.
+/// Static save data; Write stores the pet number, the name, the reward-video count and the upgrade
+/// levels.
 /// </summary>
 public class PetData
 {
@@ -26,6 +26,7 @@ public class PetData
 	private const string PREF_PET_LEVEL 			= "PetLevel";
 	private const string PREF_PET_EXP 				= "PetExp";
 	private const string PREF_REWARD_VIDEO_USAGE	= "RewardVideoUsage";
+	private const string PREF_UPGRADE_LEVEL			= "UpgradeLevel";
 
 	public static int rewardVideoUsageCount { get; private set; }
 	#endregion
@@ -90,6 +91,8 @@ public class PetData
 		UnityEngine.PlayerPrefs.SetInt (PREF_PET_NUMBER,petNumber);
 		UnityEngine.PlayerPrefs.SetString (PREF_PET_NAME,petName);
 		UnityEngine.PlayerPrefs.SetInt (PREF_REWARD_VIDEO_USAGE,rewardVideoUsageCount);
+		foreach (UpgradeType uType in Enum.GetValues (typeof(UpgradeType)))
+			UnityEngine.PlayerPrefs.SetInt (PREF_UPGRADE_LEVEL + uType, GetUpgradeLevel (uType));
 	}
 
 	public static void Load ()
@@ -98,6 +101,13 @@ public class PetData
 		petNumber = UnityEngine.PlayerPrefs.GetInt (PREF_PET_NUMBER,1);
 		petName = UnityEngine.PlayerPrefs.GetString(PREF_PET_NAME, "Brian");
 		rewardVideoUsageCount = UnityEngine.PlayerPrefs.GetInt (PREF_REWARD_VIDEO_USAGE,0);
+		walletLevel = UnityEngine.PlayerPrefs.GetInt (PREF_UPGRADE_LEVEL + UpgradeType.Wallet,0);
+		stomachLevel = UnityEngine.PlayerPrefs.GetInt (PREF_UPGRADE_LEVEL + UpgradeType.Stomach,0);
+		feelingsLevel = UnityEngine.PlayerPrefs.GetInt (PREF_UPGRADE_LEVEL + UpgradeType.Feelings,0);
+		sleepLevel = UnityEngine.PlayerPrefs.GetInt (PREF_UPGRADE_LEVEL + UpgradeType.Sleeping,0);
+		hygeneLevel = UnityEngine.PlayerPrefs.GetInt (PREF_UPGRADE_LEVEL + UpgradeType.Hygene,0);
+		expLevel = UnityEngine.PlayerPrefs.GetInt (PREF_UPGRADE_LEVEL + UpgradeType.ExpUp,0);
+		extraCoinLevel = UnityEngine.PlayerPrefs.GetInt (PREF_UPGRADE_LEVEL + UpgradeType.ExtraCoin,0);
 	}
 
 	/// <summary>

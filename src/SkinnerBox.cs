@@ -112,18 +112,17 @@ public class SkinnerBox : MonoBehaviour
 			collected = true;
 			UISkinner.lastBoxTime = Time.time;
 			UISkinner.opened = true;
-			// Syringe and limb prizes pass true to listeners, who get false once the prize is
-			// handed out.
+			// Syringe and limb prizes pass true to listeners, who get false when the box closes.
 			bool isSyringePrize = (SkinnerManager.skinnerPrize == SkinnerPrize.SyringeCommon || SkinnerManager.skinnerPrize == SkinnerPrize.Limb || SkinnerManager.skinnerPrize == SkinnerPrize.SyringeUncommon || SkinnerManager.skinnerPrize == SkinnerPrize.SyringeRare);
+			// The prize is granted before the pop-up shows, so the pop-up shows this prize.
+			SkinnerManager.OpenSkinnerBox();
 			if (SkinnerBox.OnToggleSkinnerBox != null)
 			{
 				SkinnerBox.OnToggleSkinnerBox(isSyringePrize);
 			}
 			anim.Play("SkinnerBoxOpen");
-			// The prize is only granted after the 2 s open animation, and only if the box is still
-			// active, since deactivating the object stops this coroutine.
+			// The box closes after the 2 s open animation.
 			yield return new WaitForSeconds(2f);
-			SkinnerManager.OpenSkinnerBox();
 			if (SkinnerBox.OnToggleSkinnerBox != null)
 			{
 				SkinnerBox.OnToggleSkinnerBox(false);

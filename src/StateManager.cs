@@ -62,6 +62,8 @@ public class StateManager : MonoBehaviour {
 					MoneyManager.Load();
 					BuyPetManager.Load();
 					HandBookManager.Load();
+					EnergyManager.Load();
+					StaminaManager.Load();
 
 					if(OnLoadingState != null)
 						OnLoadingState();
@@ -74,6 +76,7 @@ public class StateManager : MonoBehaviour {
 					ShopManager.Init();
 					MechanicManager.Init();
 					SkinnerManager.Init();
+					StaminaManager.Init();
 					HandBookManager.Init();
 					MutationManager.Load();
 					OptionsManager.Init();

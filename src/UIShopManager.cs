@@ -167,14 +167,15 @@ public class UIShopManager : UIBase
     }
 
     /// <summary>
-    /// Opens the shop whatever toggleShop is, then centres on the first shop of the requested type;
-    /// no match leaves the centring as it was.
+    /// Opens the shop whatever toggleShop is (once: a shop already open is not paused again), then
+    /// centres on the first shop of the requested type; no match leaves the centring as it was.
     /// </summary>
     public void CenterOnShopType(ShopType targetShop) { CenterOnShopType(targetShop, true); }
 
     public void CenterOnShopType(ShopType targetShop = ShopType.Coin, bool toggleShop = true)
     {
-        instance.Toggle(true);
+        if (!_shopPanelGO.activeSelf)
+            instance.Toggle(true);
 
         foreach (UIShop shop in _shops)
         {

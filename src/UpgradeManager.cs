@@ -55,6 +55,8 @@ public class UpgradeManager : MonoBehaviour
 
 	public void SetUpgradeItems()
 	{
+		foreach(UpgradeItemData upgrade in UpgradeDatabase.upgrades)
+			UIUpgrade.instance.AddUpgradeItem(upgrade);
 	}
 
 	public static void DoUpgrade(UpgradeItemSlot upgradeItemSlot)
