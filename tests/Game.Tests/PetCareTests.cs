@@ -9,10 +9,12 @@ using Xunit;
 // boredom, hygiene, sleep, hunger, sickness; a test that starts at a later need marks the earlier ones done.
 public class PetCareTests : IDisposable
 {
-	// In-process boots keep the game's statics; this one, filled by each Awake of the services' object, would make
-	// the next boot's Awake throw, so each test leaves it as a new process has it.
+	// In-process boots keep the game's statics: the services' dictionary, filled by each Awake of their object, would
+	// make the next boot's Awake throw, and a syringe panel left open would shut the next boot's touch input out; so
+	// each test leaves them as a new process has them.
 	public void Dispose()
 	{
+		if (UISyringe.isShown) UISyringe.Toggle(SyringeMode.Close);
 		((System.Collections.IDictionary)typeof(GameCenterPlayGamesManager).GetField("_isMyScoreLoadedDict", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 	}
 
@@ -22,7 +24,8 @@ public class PetCareTests : IDisposable
 		int errors = Start(TutorialType.Boredom);
 		Assert.True(WaitFor("Bored", 30));
 		string score = GameHarness.Label("_scoreLabel");
-		for (int i = 0; i < 3 && Status() != "Ecstatic"; i++) Act("press Pet", "release", "wait 0.5");
+		// A pat: a touch on the pet's head (the finger slides a little), then let go.
+		for (int i = 0; i < 3 && Status() != "Ecstatic"; i++) Act("press Pet", "move " + At(GameObject.Find("Pet").transform.position + Vector3.right), "release", "wait 0.5");
 		Assert.Equal("Ecstatic", Status());
 		Assert.NotEqual(score, GameHarness.Label("_scoreLabel"));
 		Assert.True(WaitFor("Dirty", 60));
@@ -127,6 +130,17 @@ public class PetCareTests : IDisposable
 		for (int i = 0; i < 4; i++) Assert.NotSame(SyringeSystem.instance, MechanicManager.GetRandomSystemFromUnlocked());
 		owned.AddRange(kept);
 		Assert.Same(SyringeSystem.instance, MechanicManager.GetRandomSystemFromUnlocked());
+	}
+
+	// The sick pet's syringe panel has no back button, and the back key doesn't close it either: closed, it would
+	// leave the pet sick with no timer and the syringe menu shut (a need is on), for good.
+	[Fact]
+	public void TheBackKeyLeavesTheSickPetsSyringePanelOpen()
+	{
+		Start(TutorialType.Sickness);
+		Assert.True(WaitFor("Sick", 30));
+		Act("wait 3", "key Escape", "wait 1");
+		Assert.True(UISyringe.isShown);
 	}
 
 	// ---------------------------------------------------------------- helpers
