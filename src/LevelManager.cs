@@ -93,7 +93,7 @@ public class LevelManager : MonoBehaviour
     /// </summary>
     public static void Load()
     {
-        petLevel = GameSaveManager.GetInt(GAMESAVE_PET_LEVEL, PlayerPrefs.GetInt(PREFS_LEVEL, 1));
+        petLevel = GameSaveManager.GetInt(GAMESAVE_PET_LEVEL, PlayerPrefs.GetInt(PREFS_LEVEL, 1), false);
 
         if (scheduledForEvolution)
         {
@@ -233,7 +233,7 @@ public class LevelManager : MonoBehaviour
 
     private static void Write()
     {
-        GameSaveManager.SetInt(GAMESAVE_PET_LEVEL, petLevel);
+        GameSaveManager.SetInt(GAMESAVE_PET_LEVEL, petLevel, false);
         PlayerPrefs.SetInt(PREFS_FIRST_SCREENSHOT, 1);
     }
 

@@ -100,7 +100,7 @@ public class MoneyManager
     {
         // Coins go through GameSaveManager while gems stay in PlayerPrefs; Write keeps the same
         // split.
-        coins = GameSaveManager.GetInt(GAMESAVE_COINS);
+        coins = GameSaveManager.GetInt(GAMESAVE_COINS, DEFAULT_COINS, false);
         gems = PlayerPrefs.GetInt(PREF_GEMS);
 
         GameplayUIManager.UpdateMoney();
@@ -187,13 +187,13 @@ public class MoneyManager
 
     private static void Write()
     {
-        GameSaveManager.SetInt(GAMESAVE_COINS, coins);
+        GameSaveManager.SetInt(GAMESAVE_COINS, coins, false);
         PlayerPrefs.SetInt(PREF_GEMS, gems);
     }
 
     public static void ResetCoins()
     {
         coins = 0;
-        GameSaveManager.SetInt(GAMESAVE_COINS, coins);
+        GameSaveManager.SetInt(GAMESAVE_COINS, coins, false);
     }
 }

@@ -72,7 +72,7 @@ public class ScoreManager {
 		//Add GC Event
 		GameCenterPlayGamesManager.onMyScoreLoadedEvent += UpdateLifeTimeDistanceFromServer;
 		//Set Score
-		AddScore(GameSaveManager.GetInt(GAMESAVE_SCORE, 0), false);
+		currentScore = GameSaveManager.GetInt(GAMESAVE_SCORE, 0, false);
 		//Set high score
 		highScore = PlayerPrefs.GetInt(PREF_HIGHSCORE, 0);
 		furthestDistanceTravelled = PlayerPrefs.GetFloat(PREF_FURTHEST_DISTANCE, 0f);

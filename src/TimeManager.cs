@@ -168,7 +168,7 @@ public class TimeManager : MonoBehaviour {
     string timeStr = string.Empty;
     string format = string.Empty;
 
-    if (timeSpan.Hours > 0)
+    if (timeSpan.TotalHours >= 1)
     {
         format = "{0:D2}h{1:D2}m";
         if (timeSpan.Hours < 10 && timeSpan.Minutes < 10)
@@ -185,7 +185,7 @@ public class TimeManager : MonoBehaviour {
         }
 
         timeStr = string.Format(format,
-            timeSpan.Hours,
+            (int)timeSpan.TotalHours,
             timeSpan.Minutes);
     }
     else if (timeSpan.Minutes > 0)
