@@ -36,6 +36,9 @@ public static class GameHarness
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataFolder);
 		Player.Reset();
 		Player.LogSink = null;
+		// A launch reads the saves from its data folder, not from the last test's memory.
+		LocalGameSave.instance = null;
+		ServerGameSave.instance = null;
 		IAP.ResetForTests();
 		PlayGameServices.ResetForTests();
 		Chartboost.ResetForTests();
