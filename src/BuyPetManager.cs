@@ -35,7 +35,7 @@ public class BuyPetManager : MonoBehaviour
 
     /// <summary>
     /// Credits refills earned while the game was closed. Example: 2000 seconds past the saved time
-    /// gives 1 + 2 = 3 lives, and the next refill is 200 seconds away.
+    /// gives 1 + 2 = 3 lives, and the next refill is 700 seconds away.
     /// </summary>
     public static void Load()
     {
@@ -60,9 +60,8 @@ public class BuyPetManager : MonoBehaviour
                 int total = count + allowableBuyPetCount;
                 if (total < MAX_FREE_TIMED_BUY_PET_COUNT)
                 {
-                    // The leftover part of the last interval is counted again as the full wait for
-                    // the next refill.
-                    int nextSeconds = (int)(diff - (intervals * NEXT_ALLOWABLE_BUY_PET_TIME));
+                    // The next refill comes when the part of the interval already spent is over.
+                    int nextSeconds = NEXT_ALLOWABLE_BUY_PET_TIME - (int)(diff - (intervals * NEXT_ALLOWABLE_BUY_PET_TIME));
                     SetNextAllowableBuyPetTime(nextSeconds);
                 }
                 else if (total >= MAX_FREE_TIMED_BUY_PET_COUNT)

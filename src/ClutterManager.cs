@@ -127,6 +127,7 @@ public class ClutterManager : MonoBehaviour
 	public static void Init ()
 	{
 		int manualPoopInt = _offlinePoopCount + PlayerPrefs.GetInt (PREFS_POOP_METER, 0);
+		_poopMeterAmount = 0;
 		UpdatePoopMeter (manualPoopInt);
 	}
 

@@ -79,7 +79,7 @@ public class GameCenterPlayGamesManager : MonoBehaviour {
 
         // Initialize _isMyScoreLoadedDict
         for (int i = 0, length = (int)LeaderboardName._LastDoNotUse; i < length; i++) {
-            _isMyScoreLoadedDict.Add((LeaderboardName)i, false);
+            _isMyScoreLoadedDict[(LeaderboardName)i] = false;
         }
     }
 
