@@ -70,18 +70,20 @@ public class DeathTests
 	public void AVideoReviveNeedsAVideoReviveLeft()
 	{
 		BootPastTutorialAndDie();
-		// The first pet has none (PetData.Load defaults RewardVideoUsage to 0).
+		// The first pet has none (PetData.Load defaults RewardVideoUsage to 0); a new pet gets 3.
 		GameHarness.Act("click UIDiagnosis ShowRevivePanel");
 		Assert.Equal("Not Available", GameHarness.Label("_videoReviveLabel"));
 		GameHarness.Act("click UIDiagnosis WatchVideoToRevive", "wait 1");
 		Assert.Equal(State.Dead, StateManager.currentState);
 
-		PetData.ResetReviveFromVideoReward();
-		GameHarness.Act("click UIDiagnosis HideRevivePanel", "click UIDiagnosis ShowRevivePanel");
+		// After the reload the video's handlers are not doubled: one revive, one use.
+		GameHarness.Act("click UIDiagnosis NewGame", "wait 3", "key X", "wait 4", "click UIDiagnosis ShowRevivePanel");
 		Assert.Equal("Free Revive", GameHarness.Label("_videoReviveLabel"));
+		int revives = Regex.Matches(GameHarness.Log, "page begin Revive").Count;
 		GameHarness.Act("click UIDiagnosis WatchVideoToRevive", "wait 1");
 		Assert.Equal("I'M ALIVE!", GameHarness.Label("_statsLabel"));
 		Assert.Equal(State.Game, StateManager.currentState);
+		Assert.Equal(revives + 1, Regex.Matches(GameHarness.Log, "page begin Revive").Count);
 		Assert.Equal(2, PlayerPrefs.GetInt("RewardVideoUsage"));
 		Assert.Empty(GameHarness.Exceptions);
 	}
@@ -104,6 +106,8 @@ public class DeathTests
 		Assert.Equal("Hi I'm Brian", GameHarness.Label("_statsLabel"));
 		Assert.Equal("0/50", GameHarness.Label("_scoreLabel"));
 		Assert.Equal(1, LevelManager.petLevel);
+		// The world starts over as a fresh one: an obstacle of the tutorial range is placed again.
+		Assert.True(Object.FindObjectOfType<ObstacleLand>().transform.position.x <= 100);
 		// The saved meter is carried over once, not added to the old scene's value.
 		Assert.Equal("4/30", GameHarness.Label("_poopBoostLabel"));
 		Assert.Empty(DeathPhotos(data));
