@@ -49,13 +49,14 @@ public class DeathTests
 		if (MoneyManager.coins > 0) MoneyManager.SpendCurrency(new Cost(CurrencyType.Coin, MoneyManager.coins));
 		Assert.NotEmpty(DeathPhotos(data));
 		GameHarness.Act("click UIDiagnosis ShowRevivePanel");
-		Assert.Equal("25", GameHarness.Label("_payReviveLabel"));
+		int cost = MoneyManager.reviveCost;
+		Assert.Equal(cost.ToString(), GameHarness.Label("_payReviveLabel"));
 
 		GameHarness.Act("click UIDiagnosis ReviveWithPoop", "click UIMessageBox OnOkClick", "wait 1");
 		Assert.Equal("Not enough Coin", GameHarness.Label("_simpleTitleLabel"));
 		Assert.Equal(State.Dead, StateManager.currentState);
 
-		MoneyManager.AddCoins(30);
+		MoneyManager.AddCoins(cost + 5);
 		GameHarness.Act("click UIMessageBox OnCancelClick", "click UIDiagnosis ReviveWithPoop", "click UIMessageBox OnOkClick", "wait 1");
 		Assert.Equal("I'M ALIVE!", GameHarness.Label("_statsLabel"));
 		Assert.Contains("_statsLabel: I'm Pooping!", GameHarness.Log);
