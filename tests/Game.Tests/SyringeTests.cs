@@ -6,11 +6,23 @@ using Xunit;
 
 // Syringes and mutations, driven as the player does: the inventory's buttons, the syringe dragged onto the pet,
 // time for the growth, the X key for a killer hit.
-public class SyringeTests
+public class SyringeTests : IDisposable
 {
-	// A launch in this process as a new process has it: the game's statics (open panels, pause counters, event
-	// subscribers) back to their first values, then Boot.
+	// A launch in this process as a new process has it: the game's statics back to their first values, then Boot.
 	internal static string Launch(string data = null)
+	{
+		ResetStatics();
+		return GameHarness.Boot(data);
+	}
+
+	// After each test too, so that the next (of any class) does not meet this one's open panels, pause counters,
+	// event subscribers and loaded tables.
+	public void Dispose()
+	{
+		ResetStatics();
+	}
+
+	internal static void ResetStatics()
 	{
 		foreach (Type t in typeof(GameManager).Assembly.GetTypes())
 		{
@@ -24,7 +36,6 @@ public class SyringeTests
 			il.Emit(OpCodes.Ret);
 			cctor.Invoke(null, null);
 		}
-		return GameHarness.Boot(data);
 	}
 
 	// A fresh pet with the tutorial skipped (the top bar's skip button).
@@ -107,16 +118,32 @@ public class SyringeTests
 		Start();
 		GameHarness.Act("click UIBottom OnSyringeButtonClick", "wait 1");
 		Inject();
-		GameHarness.Act("click UIMessageBox OnCancelClick", "click MutationTimedSlot(Clone) OnPressed");
+		// The box asked twice before an answer still pauses the game once.
+		GameHarness.Act("click UIMessageBox OnCancelClick", "click MutationTimedSlot(Clone) OnPressed", "click MutationTimedSlot(Clone) OnPressed");
 		Assert.Equal("Finish Mutation for 1[Poop]?", GameHarness.Label("_simpleMessageLabel"));
 		GameHarness.Act("click UIMessageBox OnOkClick");
 		Assert.Equal("Not enough Coin", GameHarness.Label("_simpleTitleLabel"));
 		GameHarness.Act("click UIMessageBox OnCancelClick");
+		Assert.Equal(1f, Time.timeScale);
 		MoneyManager.AddCoins(10, false);
 		GameHarness.Act("click MutationTimedSlot(Clone) OnPressed", "click UIMessageBox OnOkClick", "wait 1");
 		Assert.Equal("9", GameHarness.Label("_coinValueLabel"));
 		Assert.Equal(1, PlayerPrefs.GetInt("MutationCount"));
 		Assert.Equal(0, PlayerPrefs.GetInt("MutationSeedCount"));
+	}
+
+	[Fact]
+	public void AGrownHeadRaisesThePoopMeterByItsRarity()
+	{
+		Start();
+		AddSyringe(4);
+		GameHarness.Act("click UIBottom OnSyringeButtonClick", "wait 1");
+		Inject("SyringeSlot_B_01");
+		GameHarness.Act("click UIMessageBox OnCancelClick");
+		Assert.Equal("0/30", GameHarness.Label("_poopBoostLabel"));
+		Player.AdvanceClock(180);
+		GameHarness.Act("wait 2");
+		Assert.Equal("0/45", GameHarness.Label("_poopBoostLabel"));
 	}
 
 	[Fact]
