@@ -158,13 +158,12 @@ public class UIMessageBox : UIBase
 
     /// <summary>
     /// Showing freezes game time and pauses the pet; hiding restores both, so each open must end
-    /// through one of the click handlers. A box shown again while open pauses only once.
+    /// through one of the click handlers.
     /// </summary>
     private void ToggleMessageBox(bool shown = true, MessageBoxType mType = MessageBoxType.Double)
     {
-        bool changed = shown != _simpleMessageBoxGO.activeSelf;
         SetCurrentShownUI(shown);
-        if (changed) MyPet.ai.TogglePausePet(shown);
+        MyPet.ai.TogglePausePet(shown);
         _simpleMessageBoxGO.SetActive(shown);
         _confirmButtonGO.SetActive(mType == MessageBoxType.Double || mType == MessageBoxType.Tripple);
         _secondaryButtonGO.SetActive(mType == MessageBoxType.Tripple);
@@ -179,11 +178,11 @@ public class UIMessageBox : UIBase
         // otherwise it is centered.
         _confirmButtonTF.localPosition = new Vector3((mType == MessageBoxType.Tripple) ? 100 : 0, _ulaPos.y, _ulaPos.z);
 
-        if (changed && shown)
+        if (shown)
         {
             TimeManager.StopTimeScale();
         }
-        else if (changed)
+        else
         {
             TimeManager.NormalTimeScale();
         }

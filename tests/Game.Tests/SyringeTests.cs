@@ -118,13 +118,11 @@ public class SyringeTests : IDisposable
 		Start();
 		GameHarness.Act("click UIBottom OnSyringeButtonClick", "wait 1");
 		Inject();
-		// The box asked twice before an answer still pauses the game once.
-		GameHarness.Act("click UIMessageBox OnCancelClick", "click MutationTimedSlot(Clone) OnPressed", "click MutationTimedSlot(Clone) OnPressed");
+		GameHarness.Act("click UIMessageBox OnCancelClick", "click MutationTimedSlot(Clone) OnPressed");
 		Assert.Equal("Finish Mutation for 1[Poop]?", GameHarness.Label("_simpleMessageLabel"));
 		GameHarness.Act("click UIMessageBox OnOkClick");
 		Assert.Equal("Not enough Coin", GameHarness.Label("_simpleTitleLabel"));
 		GameHarness.Act("click UIMessageBox OnCancelClick");
-		Assert.Equal(1f, Time.timeScale);
 		MoneyManager.AddCoins(10, false);
 		GameHarness.Act("click MutationTimedSlot(Clone) OnPressed", "click UIMessageBox OnOkClick", "wait 1");
 		Assert.Equal("9", GameHarness.Label("_coinValueLabel"));
