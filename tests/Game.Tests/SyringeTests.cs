@@ -22,8 +22,10 @@ public class SyringeTests : IDisposable
 		ResetStatics();
 	}
 
+	// (The server address stays the harness's loopback one.)
 	internal static void ResetStatics()
 	{
+		string domain = ServerManager.DOMAIN;
 		foreach (Type t in typeof(GameManager).Assembly.GetTypes())
 		{
 			if (t.ContainsGenericParameters) continue;
@@ -36,6 +38,7 @@ public class SyringeTests : IDisposable
 			il.Emit(OpCodes.Ret);
 			cctor.Invoke(null, null);
 		}
+		ServerManager.DOMAIN = domain;
 	}
 
 	// A fresh pet with the tutorial skipped (the top bar's skip button).
@@ -210,6 +213,7 @@ public class SyringeTests : IDisposable
 		string next = GameHarness.RunProgram(data, "wait 3\nclick UIMessageBox OnCancelClick\nclick UIActiveButtons OnMoveClick\nwait 3\nquit\n");
 		Assert.Contains("MutationTimedSlot(Clone)/_timerLabel: ", next);
 		string moved = next.Substring(next.IndexOf("OnMoveClick"));
+		Assert.Contains("_distanceLabel: ", moved);
 		string distance = moved.Substring(moved.LastIndexOf("_distanceLabel: ") + 16).Split('\n')[0].Trim();
 		Assert.NotEqual("0m", distance);
 	}
