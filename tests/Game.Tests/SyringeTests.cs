@@ -6,12 +6,26 @@ using Xunit;
 
 // Syringes and mutations, driven as the player does: the inventory's buttons, the syringe dragged onto the pet,
 // time for the growth, the X key for a killer hit.
-public class SyringeTests
+public class SyringeTests : IDisposable
 {
-	// A launch in this process as a new process has it: the game's statics (open panels, pause counters, event
-	// subscribers) back to their first values, then Boot.
+	// A launch in this process as a new process has it: the game's statics back to their first values, then Boot.
 	internal static string Launch(string data = null)
 	{
+		ResetStatics();
+		return GameHarness.Boot(data);
+	}
+
+	// After each test too, so that the next (of any class) does not meet this one's open panels, pause counters,
+	// event subscribers and loaded tables.
+	public void Dispose()
+	{
+		ResetStatics();
+	}
+
+	// (The server address stays the harness's loopback one.)
+	internal static void ResetStatics()
+	{
+		string domain = ServerManager.DOMAIN;
 		foreach (Type t in typeof(GameManager).Assembly.GetTypes())
 		{
 			if (t.ContainsGenericParameters) continue;
@@ -24,7 +38,7 @@ public class SyringeTests
 			il.Emit(OpCodes.Ret);
 			cctor.Invoke(null, null);
 		}
-		return GameHarness.Boot(data);
+		ServerManager.DOMAIN = domain;
 	}
 
 	// A fresh pet with the tutorial skipped (the top bar's skip button).
@@ -120,6 +134,20 @@ public class SyringeTests
 	}
 
 	[Fact]
+	public void AGrownHeadRaisesThePoopMeterByItsRarity()
+	{
+		Start();
+		AddSyringe(4);
+		GameHarness.Act("click UIBottom OnSyringeButtonClick", "wait 1");
+		Inject("SyringeSlot_B_01");
+		GameHarness.Act("click UIMessageBox OnCancelClick");
+		Assert.Equal("0/30", GameHarness.Label("_poopBoostLabel"));
+		Player.AdvanceClock(180);
+		GameHarness.Act("wait 2");
+		Assert.Equal("0/45", GameHarness.Label("_poopBoostLabel"));
+	}
+
+	[Fact]
 	public void AKillerHitTakesTheSeedInsteadOfTheLifeThenKills()
 	{
 		Start();
@@ -185,6 +213,7 @@ public class SyringeTests
 		string next = GameHarness.RunProgram(data, "wait 3\nclick UIMessageBox OnCancelClick\nclick UIActiveButtons OnMoveClick\nwait 3\nquit\n");
 		Assert.Contains("MutationTimedSlot(Clone)/_timerLabel: ", next);
 		string moved = next.Substring(next.IndexOf("OnMoveClick"));
+		Assert.Contains("_distanceLabel: ", moved);
 		string distance = moved.Substring(moved.LastIndexOf("_distanceLabel: ") + 16).Split('\n')[0].Trim();
 		Assert.NotEqual("0m", distance);
 	}
