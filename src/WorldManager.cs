@@ -47,7 +47,6 @@ public class WorldManager : MonoBehaviour
 		PlayerPrefs.SetFloat(PET_POSITION_SAVE, 0);
 		PlayerPrefs.SetInt(OBSTACLE_INDEX_SAVE, 0);
 		PlayerPrefs.SetFloat(OBSTACLE_POS_SAVE, 0);
-		Landsgenerator._nextObstaclePos = 0;
 	}
 
 	void OnDisable()

@@ -133,6 +133,7 @@ public class DeathTests
 		Assert.Equal("x1", GameHarness.Label("_remainingPetCountLabel"));
 
 		// Time away: the next refill was due 200 s ago, so one life now and the next 700 s on.
+		GameHarness.Act("quit");
 		PlayerPrefs.SetString("NextAllowableBuyPetTime", System.DateTime.Now.AddSeconds(-200).ToBinary().ToString());
 		PlayerPrefs.Save();
 		GameHarness.Boot(data);

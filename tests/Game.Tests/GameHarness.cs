@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using System.Threading;
 using Prime31;
 using UnityEngine;
@@ -35,10 +37,8 @@ public static class GameHarness
 		dataFolder = dataFolder ?? NewDataFolder();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataFolder);
 		Player.Reset();
+		ResetStatics();
 		Player.LogSink = null;
-		// A launch reads the saves from its data folder, not from the last test's memory.
-		LocalGameSave.instance = null;
-		ServerGameSave.instance = null;
 		IAP.ResetForTests();
 		PlayGameServices.ResetForTests();
 		Chartboost.ResetForTests();
@@ -87,5 +87,24 @@ public static class GameHarness
 			errThread.Join();
 			return output + err;
 		}
+	}
+
+	// The game's statics back to their first values, as a new process has them (the server address stays the loopback one).
+	public static void ResetStatics()
+	{
+		string domain = ServerManager.DOMAIN;
+		foreach (Type t in typeof(GameManager).Assembly.GetTypes())
+		{
+			if (t.ContainsGenericParameters) continue;
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			if (t.TypeInitializer == null) continue;
+			DynamicMethod cctor = new DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
+			ILGenerator il = cctor.GetILGenerator();
+			il.Emit(OpCodes.Call, t.TypeInitializer);
+			il.Emit(OpCodes.Ret);
+			cctor.Invoke(null, null);
+		}
+		ServerManager.DOMAIN = domain;
 	}
 }

@@ -22,23 +22,9 @@ public class SyringeTests : IDisposable
 		ResetStatics();
 	}
 
-	// (The server address stays the harness's loopback one.)
 	internal static void ResetStatics()
 	{
-		string domain = ServerManager.DOMAIN;
-		foreach (Type t in typeof(GameManager).Assembly.GetTypes())
-		{
-			if (t.ContainsGenericParameters) continue;
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			if (t.TypeInitializer == null) continue;
-			DynamicMethod cctor = new DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
-			ILGenerator il = cctor.GetILGenerator();
-			il.Emit(OpCodes.Call, t.TypeInitializer);
-			il.Emit(OpCodes.Ret);
-			cctor.Invoke(null, null);
-		}
-		ServerManager.DOMAIN = domain;
+		GameHarness.ResetStatics();
 	}
 
 	// A fresh pet with the tutorial skipped (the top bar's skip button).
