@@ -43,7 +43,8 @@ public class SaveAdsTests
 		FreshBoot();
 		GameHarness.Act("wait 1");
 		Assert.Contains("[PlayGames] signed in", GameHarness.Log);
-		// The fresh install's NoSync write is kept, not uploaded.
+		// A NoSync write (as the fresh install's) is kept, not uploaded, even when signed in.
+		GameSaveManager.SetBool("freshInstall", false, true, SyncBehaviour.NoSync);
 		Assert.DoesNotContain("save snapshot", GameHarness.Log);
 		Assert.False(Click("UITop OnInfoClick"));
 
