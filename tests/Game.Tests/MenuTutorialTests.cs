@@ -4,23 +4,36 @@ using UnityEngine;
 using Xunit;
 
 // Issue 12: the game menu, options, message boxes, the back key, the tutorial and the accessories.
-public class MenuTutorialTests
+public class MenuTutorialTests : System.IDisposable
 {
-	// A launch whose save is read from its own folder, as a new process reads it (the harness's Boot keeps statics).
-	static string FreshBoot(string data = null)
+	// The save and score this test loaded are not handed on to the next test's launch (statics outlive a Boot).
+	public void Dispose()
+	{
+		SaveAsNew();
+	}
+
+	static void SaveAsNew()
 	{
 		ServerGameSave.instance = null;
 		LocalGameSave.instance = null;
-		BackKeyAsNew();
+		typeof(ScoreManager).GetProperty("currentScore").SetValue(null, 0);
+	}
+
+	// A launch whose save is read from its own folder, as a new process reads it (the harness's Boot keeps statics).
+	static string FreshBoot(string data = null)
+	{
+		SaveAsNew();
+		ScreensAsNew();
 		return GameHarness.Boot(data);
 	}
 
-	// The back key's statics as a new process has them: no screen shown, no quit press yet.
-	static void BackKeyAsNew()
+	// The screens' statics as a new process has them: no screen shown, no quit press yet, time not stopped.
+	static void ScreensAsNew()
 	{
 		const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
 		((List<UIBase>)typeof(UIBase).GetField("shownUIs", flags).GetValue(null)).Clear();
 		typeof(UIBase).GetField("lastQuitGamePressedTime", flags).SetValue(null, -2f);
+		typeof(TimeManager).GetField("_timeScaleIndex", flags).SetValue(null, 0);
 	}
 
 	static bool Shown(string path)
@@ -158,6 +171,8 @@ public class MenuTutorialTests
 		Assert.Contains("[Umeng] bonus 20 coins", GameHarness.Log);
 		Assert.Contains("[Umeng] event tutorial_7", GameHarness.Log);
 		Assert.True(Shown("InfoPopUp/_infoGO"));
+		GameHarness.Act("click InfoPopUp OnToggleClick");
+		Assert.False(Shown("InfoPopUp/_infoGO"));
 		Assert.Empty(GameHarness.Exceptions);
 	}
 }

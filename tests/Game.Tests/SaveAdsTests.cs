@@ -5,13 +5,25 @@ using Prime31;
 using Xunit;
 
 // Issue 14: local save, cloud save, leaderboard and achievements, ads, analytics.
-public class SaveAdsTests
+public class SaveAdsTests : System.IDisposable
 {
-	// A launch whose save statics are as a new process has them (the harness's Boot keeps statics).
-	static string FreshBoot(string data = null)
+	// The save and score this test loaded are not handed on to the next test's launch (statics outlive a Boot).
+	public void Dispose()
+	{
+		SaveAsNew();
+	}
+
+	static void SaveAsNew()
 	{
 		ServerGameSave.instance = null;
 		LocalGameSave.instance = null;
+		typeof(ScoreManager).GetProperty("currentScore").SetValue(null, 0);
+	}
+
+	// A launch whose save statics are as a new process has them (the harness's Boot keeps statics).
+	static string FreshBoot(string data = null)
+	{
+		SaveAsNew();
 		Static(typeof(GameCenterPlayGamesManager), "_isAutheticated", false);
 		Static(typeof(GameSaveManager), "lastSaveOnlineTime", -10f);
 		return GameHarness.Boot(data);
