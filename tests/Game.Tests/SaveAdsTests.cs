@@ -5,13 +5,25 @@ using Prime31;
 using Xunit;
 
 // Issue 14: local save, cloud save, leaderboard and achievements, ads, analytics.
-public class SaveAdsTests
+public class SaveAdsTests : System.IDisposable
 {
-	// A launch whose save statics are as a new process has them (the harness's Boot keeps statics).
-	static string FreshBoot(string data = null)
+	// The save and score this test loaded are not handed on to the next test's launch (statics outlive a Boot).
+	public void Dispose()
+	{
+		SaveAsNew();
+	}
+
+	static void SaveAsNew()
 	{
 		ServerGameSave.instance = null;
 		LocalGameSave.instance = null;
+		typeof(ScoreManager).GetProperty("currentScore").SetValue(null, 0);
+	}
+
+	// A launch whose save statics are as a new process has them (the harness's Boot keeps statics).
+	static string FreshBoot(string data = null)
+	{
+		SaveAsNew();
 		Static(typeof(GameCenterPlayGamesManager), "_isAutheticated", false);
 		Static(typeof(GameSaveManager), "lastSaveOnlineTime", -10f);
 		return GameHarness.Boot(data);
@@ -43,7 +55,8 @@ public class SaveAdsTests
 		FreshBoot();
 		GameHarness.Act("wait 1");
 		Assert.Contains("[PlayGames] signed in", GameHarness.Log);
-		// The fresh install's NoSync write is kept, not uploaded.
+		// A NoSync write (as the fresh install's) is kept, not uploaded, even when signed in.
+		GameSaveManager.SetBool("freshInstall", false, true, SyncBehaviour.NoSync);
 		Assert.DoesNotContain("save snapshot", GameHarness.Log);
 		Assert.False(Click("UITop OnInfoClick"));
 
