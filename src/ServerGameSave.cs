@@ -19,6 +19,7 @@ public class ServerGameSave : GameSave {
     public int numAllowableResets = 10;
     public bool isUnlimited = false;
     public bool hasSpecial = false;
+    public bool removedAd = false;
     public List<int> finishedTutorials = new List<int>();
     public long lifeTimeDistance = 0L;
 
