@@ -4,21 +4,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class EventUpgradeEnergyTests : System.IDisposable
+public class EventUpgradeEnergyTests
 {
-	// Statics survive an in-process Boot; these are cleared before and after each test as a new process has them.
-	public EventUpgradeEnergyTests() { NewLaunch(); }
-
-	public void Dispose() { NewLaunch(); }
-
-	static void NewLaunch()
-	{
-		ServerGameSave.instance = null;
-		LocalGameSave.instance = null;
-		typeof(TimeManager).GetField("_timeScaleIndex", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-		((IDictionary)typeof(GameCenterPlayGamesManager).GetField("_isMyScoreLoadedDict", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-	}
-
 	static bool Shown(string path) { return GameObject.Find(path) != null; }
 
 	static float Fill(string path) { return GameObject.Find(path).GetComponent<UISprite>().fillAmount; }

@@ -4,38 +4,8 @@ using UnityEngine;
 using Xunit;
 
 // Issue 12: the game menu, options, message boxes, the back key, the tutorial and the accessories.
-public class MenuTutorialTests : System.IDisposable
+public class MenuTutorialTests
 {
-	// The save and score this test loaded are not handed on to the next test's launch (statics outlive a Boot).
-	public void Dispose()
-	{
-		SaveAsNew();
-	}
-
-	static void SaveAsNew()
-	{
-		ServerGameSave.instance = null;
-		LocalGameSave.instance = null;
-		typeof(ScoreManager).GetProperty("currentScore").SetValue(null, 0);
-	}
-
-	// A launch whose save is read from its own folder, as a new process reads it (the harness's Boot keeps statics).
-	static string FreshBoot(string data = null)
-	{
-		SaveAsNew();
-		ScreensAsNew();
-		return GameHarness.Boot(data);
-	}
-
-	// The screens' statics as a new process has them: no screen shown, no quit press yet, time not stopped.
-	static void ScreensAsNew()
-	{
-		const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
-		((List<UIBase>)typeof(UIBase).GetField("shownUIs", flags).GetValue(null)).Clear();
-		typeof(UIBase).GetField("lastQuitGamePressedTime", flags).SetValue(null, -2f);
-		typeof(TimeManager).GetField("_timeScaleIndex", flags).SetValue(null, 0);
-	}
-
 	static bool Shown(string path)
 	{
 		return GameObject.Find(SceneBuilder.UIRootName).transform.Find(path).gameObject.activeSelf;
@@ -63,7 +33,7 @@ public class MenuTutorialTests : System.IDisposable
 	[Fact]
 	public void OptionsTogglesShowAndAreKept()
 	{
-		string data = FreshBoot();
+		string data = GameHarness.Boot();
 		GameHarness.Act("wait 1", "click UITop OnSkipTutorialClick", "wait 1", "click UIBottom OnGameMenuButtonClick", "click UIMenu OnOptionsButtonClick");
 		Assert.True(Shown("UIOptions/_optionsPanel"));
 		Assert.True(Shown("UIOptions/_optionsPanel/_optionContentsGO/_audioOnGO"));
@@ -79,7 +49,7 @@ public class MenuTutorialTests : System.IDisposable
 		Assert.False(Shown("UIOptions/_optionsPanel"));
 		GameHarness.Act("quit");
 
-		FreshBoot(data);
+		GameHarness.Boot(data);
 		GameHarness.Act("wait 1");
 		Assert.True(Shown("UIOptions/_optionsPanel/_optionContentsGO/_audioOffGO"));
 		Assert.True(Shown("UIOptions/_optionsPanel/_optionContentsGO/_evolutionOnGO"));
@@ -90,7 +60,7 @@ public class MenuTutorialTests : System.IDisposable
 	[Fact]
 	public void TheBackKeyClosesTheTopScreenThenAsksOnceAndQuits()
 	{
-		FreshBoot();
+		GameHarness.Boot();
 		GameHarness.Act("wait 1", "click UITop OnSkipTutorialClick", "wait 1", "click UIBottom OnGameMenuButtonClick", "click UIMenu OnOptionsButtonClick");
 		GameHarness.Act("key Escape");
 		Assert.False(Shown("UIOptions/_optionsPanel"));
@@ -110,7 +80,7 @@ public class MenuTutorialTests : System.IDisposable
 	[Fact]
 	public void MessageBoxButtonsCloseTheBoxThenRunTheirChoice()
 	{
-		FreshBoot();
+		GameHarness.Boot();
 		GameHarness.Act("wait 1", "click UITop OnSkipTutorialClick", "wait 1");
 		Player.FrameStep = 0.2f;
 		try { for (int i = 0; i < 30 && !GameHarness.Log.Contains("page begin Dead"); i++) GameHarness.Act("wait 10"); }
@@ -141,7 +111,7 @@ public class MenuTutorialTests : System.IDisposable
 	[Fact]
 	public void TheFirstNeedIsBoredomAndItsLessonIsSavedThenHygieneFollows()
 	{
-		string data = FreshBoot();
+		string data = GameHarness.Boot();
 		for (int i = 0; i < 90 && GameHarness.Label("_statsLabel") != "Bored"; i++) GameHarness.Act("wait 1");
 		Assert.Equal("Bored", GameHarness.Label("_statsLabel"));
 		Assert.Equal("-110", Mathf.RoundToInt(GameObject.Find(SceneBuilder.UIRootName).transform.Find("UIBottom/_menuButtonTF").localPosition.y).ToString());
@@ -157,7 +127,7 @@ public class MenuTutorialTests : System.IDisposable
 	[Fact]
 	public void TheLastLessonPaysTheBonusShowsTheInfoAndUnlocksTheMenu()
 	{
-		FreshBoot();
+		GameHarness.Boot();
 		GameHarness.Act("wait 1");
 		foreach (int id in new int[] { 1, 2, 3, 4 }) GameSaveManager.AddIntList("finishedTutorials", id);
 		// The sickness lesson ends as SyringeSystem ends it when the player cures the pet.

@@ -7,17 +7,8 @@ using Xunit;
 
 // The pet's needs answered by touch, as the start drives them: the tutorial asks them in the order
 // boredom, hygiene, sleep, hunger, sickness; a test that starts at a later need marks the earlier ones done.
-public class PetCareTests : IDisposable
+public class PetCareTests
 {
-	// In-process boots keep the game's statics: the services' dictionary, filled by each Awake of their object, would
-	// make the next boot's Awake throw, and a syringe panel left open would shut the next boot's touch input out; so
-	// each test leaves them as a new process has them.
-	public void Dispose()
-	{
-		if (UISyringe.isShown) UISyringe.Toggle(SyringeMode.Close);
-		((System.Collections.IDictionary)typeof(GameCenterPlayGamesManager).GetField("_isMyScoreLoadedDict", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-	}
-
 	[Fact]
 	public void PattingTheBoredPetMakesItEcstaticThenItGetsDirty()
 	{

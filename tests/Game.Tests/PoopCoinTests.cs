@@ -6,18 +6,10 @@ using Xunit;
 // and coins and the meter kept over a restart with time away adding to both.
 public class PoopCoinTests
 {
-	// The saves are statics that a Boot in the same process keeps: drop them so this boot reads its own folder.
-	static void FreshBoot()
-	{
-		LocalGameSave.instance = null;
-		ServerGameSave.instance = null;
-		GameHarness.Boot();
-	}
-
 	[Fact]
 	public void PoopBoostEmptiesTheMeterIntoABurst()
 	{
-		FreshBoot();
+		GameHarness.Boot();
 		GameHarness.Act("wait 1", "click UIActiveButtons OnPoopBoostClick");
 		Assert.DoesNotContain("I'm Pooping!", GameHarness.Log); // an empty meter gives nothing
 
@@ -45,7 +37,7 @@ public class PoopCoinTests
 	[Fact]
 	public void TouchingPoopsClearsThemAndAGoldenPoopPaysACoin()
 	{
-		FreshBoot();
+		GameHarness.Boot();
 		GameHarness.Act("wait 1");
 		// Two poops on the ground beside the pet, as a burst leaves them.
 		Vector3 pet = MyPet.tf.position;
@@ -67,8 +59,6 @@ public class PoopCoinTests
 	public void CoinsAndTheMeterAreKeptAndTimeAwayAddsToBoth()
 	{
 		string data = GameHarness.NewDataFolder();
-		LocalGameSave.instance = null;
-		ServerGameSave.instance = null;
 		GameHarness.Boot(data);
 		Player.AdvanceClock(-420); // this session was played 420 s before the next launch
 		GameHarness.Act("wait 1.5");

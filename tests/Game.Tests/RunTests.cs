@@ -2,13 +2,13 @@ using UnityEngine;
 using Xunit;
 
 // The run: a pet with a grown leg walks on the move button; distance, obstacles, the reward and bonus boxes.
-public class RunTests : System.IDisposable
+public class RunTests
 {
 	// A fresh pet that has grown a leg through the syringe; `before` runs ahead of the tutorial's skip (which
 	// reloads the scene), to stand for what an earlier run left saved.
 	static void WithALeg(System.Action before = null)
 	{
-		SyringeTests.Launch();
+		GameHarness.Boot();
 		GameHarness.Act("wait 1");
 		if (before != null) before();
 		GameHarness.Act("click UITop OnSkipTutorialClick", "wait 3", "click UIBottom OnSyringeButtonClick", "wait 1",
@@ -18,11 +18,6 @@ public class RunTests : System.IDisposable
 		Player.AdvanceClock(60);
 		GameHarness.Act("wait 2");
 		Assert.Equal(1, PlayerPrefs.GetInt("MutationCount"));
-	}
-
-	public void Dispose()
-	{
-		SyringeTests.ResetStatics();
 	}
 
 	static float Meters(string label)

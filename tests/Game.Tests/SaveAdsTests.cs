@@ -5,30 +5,8 @@ using Prime31;
 using Xunit;
 
 // Issue 14: local save, cloud save, leaderboard and achievements, ads, analytics.
-public class SaveAdsTests : System.IDisposable
+public class SaveAdsTests
 {
-	// The save and score this test loaded are not handed on to the next test's launch (statics outlive a Boot).
-	public void Dispose()
-	{
-		SaveAsNew();
-	}
-
-	static void SaveAsNew()
-	{
-		ServerGameSave.instance = null;
-		LocalGameSave.instance = null;
-		typeof(ScoreManager).GetProperty("currentScore").SetValue(null, 0);
-	}
-
-	// A launch whose save statics are as a new process has them (the harness's Boot keeps statics).
-	static string FreshBoot(string data = null)
-	{
-		SaveAsNew();
-		Static(typeof(GameCenterPlayGamesManager), "_isAutheticated", false);
-		Static(typeof(GameSaveManager), "lastSaveOnlineTime", -10f);
-		return GameHarness.Boot(data);
-	}
-
 	[Fact]
 	public void SavesRoundTripFromAnEmptyFileAndAMissingOne()
 	{
@@ -52,7 +30,7 @@ public class SaveAdsTests : System.IDisposable
 	[Fact]
 	public void CloudSaveUploadsAutoSyncAtMostEvery30sAndMergesTheSnapshotAtSignIn()
 	{
-		FreshBoot();
+		GameHarness.Boot();
 		GameHarness.Act("wait 1");
 		Assert.Contains("[PlayGames] signed in", GameHarness.Log);
 		// A NoSync write (as the fresh install's) is kept, not uploaded, even when signed in.
@@ -93,7 +71,7 @@ public class SaveAdsTests : System.IDisposable
 	[Fact]
 	public void BestDistanceRankAndAchievementsReachPlayGames()
 	{
-		FreshBoot();
+		GameHarness.Boot();
 		// The player's score kept on the leaderboard from an earlier install.
 		PlayGameServices.submitScore("leaderboard_distance", 25000);
 		GameHarness.Act("wait 2");
@@ -109,7 +87,7 @@ public class SaveAdsTests : System.IDisposable
 	[Fact]
 	public void AVideoPaysItsRewardAndNoneReadyShowsNotAvailable()
 	{
-		FreshBoot();
+		GameHarness.Boot();
 		GameHarness.Act("wait 2", "click UITop OnSkipTutorialClick", "wait 2", "click UIBottom OnGameMenuButtonClick");
 		Assert.DoesNotContain("OnGetAdsRatioFailed", GameHarness.Log);
 		Assert.Equal("Video Poop", GameHarness.Label("_videoPoopLabel"));
@@ -136,11 +114,6 @@ public class SaveAdsTests : System.IDisposable
 		GameHarness.Act("click UIMenu OnPoopButtonClick");
 		Assert.DoesNotContain("page begin VideoAd", GameHarness.Log);
 		Assert.Empty(GameHarness.Exceptions);
-	}
-
-	static void Static(System.Type type, string field, object value)
-	{
-		type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
 	}
 
 	// Whether the click found a shown button.

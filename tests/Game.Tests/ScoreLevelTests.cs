@@ -6,18 +6,10 @@ using Xunit;
 // Score, the evolution countdown, evolving by time or for coins, and all of it kept over a restart.
 public class ScoreLevelTests
 {
-	static string FreshBoot(string data = null)
-	{
-		// The saves are statics that a Boot in the same process keeps: drop them so this boot reads its own folder.
-		LocalGameSave.instance = null;
-		ServerGameSave.instance = null;
-		return GameHarness.Boot(data);
-	}
-
 	[Fact]
 	public void PatsScoreAndTheRequirementSchedulesAnEvolutionThatEvolvesByTime()
 	{
-		FreshBoot();
+		GameHarness.Boot();
 		GameHarness.Act("wait 0.5", "press Pet", "release", "wait 0.5");
 		Assert.Equal("1/50", GameHarness.Label("_scoreLabel"));
 		ScoreManager.AddScore(48); // the needs answered since
@@ -38,7 +30,7 @@ public class ScoreLevelTests
 	[Fact]
 	public void FinishingAnEvolutionEarlyCostsCoins()
 	{
-		FreshBoot();
+		GameHarness.Boot();
 		GameHarness.Act("wait 1");
 		ScoreManager.AddScore(50);
 		GameHarness.Act("click UIMessageBox OnCancelClick", "click EvolutionSlot OnPressed");
@@ -62,7 +54,7 @@ public class ScoreLevelTests
 	[Fact]
 	public void ScoreLevelCoinsAndTheCountdownAreKeptAcrossARestart()
 	{
-		string data = FreshBoot();
+		string data = GameHarness.Boot();
 		GameHarness.Act("wait 0.2");
 		ScoreManager.AddScore(50);
 		GameHarness.Act("wait 2", "click UIMessageBox OnCancelClick", "wait 14");
@@ -82,7 +74,7 @@ public class ScoreLevelTests
 	[Fact]
 	public void ANewPetKeepsTheHighScoreAndThePoopMeterOverARestart()
 	{
-		string data = FreshBoot();
+		string data = GameHarness.Boot();
 		GameHarness.Act("wait 1");
 		ScoreManager.AddScore(10);
 		ClutterManager.UpdatePoopMeter(3);

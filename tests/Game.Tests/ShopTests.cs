@@ -6,21 +6,8 @@ using Prime31;
 using UnityEngine;
 using Xunit;
 
-public class ShopTests : System.IDisposable
+public class ShopTests
 {
-	// Statics survive an in-process Boot; these are cleared before and after each test as a new process has them.
-	public ShopTests() { NewLaunch(); }
-
-	public void Dispose() { NewLaunch(); }
-
-	static void NewLaunch()
-	{
-		ServerGameSave.instance = null;
-		LocalGameSave.instance = null;
-		typeof(TimeManager).GetField("_timeScaleIndex", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-		((IDictionary)typeof(GameCenterPlayGamesManager).GetField("_isMyScoreLoadedDict", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-	}
-
 	const string Menu = "click UIBottom OnGameMenuButtonClick", Shop = "click UIMenu OnShopButtonClick";
 
 	static bool Shown(string path) { return GameObject.Find(path) != null; }
@@ -134,7 +121,6 @@ public class ShopTests : System.IDisposable
 		Assert.True(Shown("ComboShopSlot0/_lockGO"));
 
 		// A new install whose store reports the unlimited pack gets it back without a message.
-		NewLaunch();
 		GameHarness.Boot();
 		IAP.TestOwnedProductIds = new List<string> { "com.calririo.brisanix.unlimited" };
 		IAP.TestProducts = new List<IAPProduct> { new IAPProduct { productId = "com.calririo.brisanix.unlimited", price = "1", currencyCode = "USD" } };

@@ -6,31 +6,12 @@ using Xunit;
 
 // Syringes and mutations, driven as the player does: the inventory's buttons, the syringe dragged onto the pet,
 // time for the growth, the X key for a killer hit.
-public class SyringeTests : IDisposable
+public class SyringeTests
 {
-	// A launch in this process as a new process has it: the game's statics back to their first values, then Boot.
-	internal static string Launch(string data = null)
-	{
-		ResetStatics();
-		return GameHarness.Boot(data);
-	}
-
-	// After each test too, so that the next (of any class) does not meet this one's open panels, pause counters,
-	// event subscribers and loaded tables.
-	public void Dispose()
-	{
-		ResetStatics();
-	}
-
-	internal static void ResetStatics()
-	{
-		GameHarness.ResetStatics();
-	}
-
 	// A fresh pet with the tutorial skipped (the top bar's skip button).
 	static void Start()
 	{
-		Launch();
+		GameHarness.Boot();
 		GameHarness.Act("wait 1", "click UITop OnSkipTutorialClick", "wait 3");
 	}
 
@@ -188,7 +169,7 @@ public class SyringeTests : IDisposable
 	[Fact]
 	public void GrownPartsAndSeedsComeBackAtTheNextStart()
 	{
-		string data = Launch();
+		string data = GameHarness.Boot();
 		GameHarness.Act("wait 1", "click UITop OnSkipTutorialClick", "wait 3", "click UIBottom OnSyringeButtonClick", "wait 1");
 		Inject();
 		GameHarness.Act("click UIMessageBox OnCancelClick");
