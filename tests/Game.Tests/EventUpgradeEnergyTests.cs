@@ -6,8 +6,6 @@ using Xunit;
 
 public class EventUpgradeEnergyTests
 {
-	static bool Shown(string path) { return GameObject.Find(path) != null; }
-
 	static float Fill(string path) { return GameObject.Find(path).GetComponent<UISprite>().fillAmount; }
 
 	// Waits for the next event (the R key brings it now), picks its good card and waits for the offer.
@@ -17,17 +15,17 @@ public class EventUpgradeEnergyTests
 		EventCardItemSlot good = UIEvent.instance.eventGrid.GetComponentsInChildren<EventCardItemSlot>().First(c => c.itemData.eventAlignment);
 		GameHarness.Act("click " + good.name + " EventCardPressed", "wait 2");
 		Assert.Equal(good.itemData.eventTitle, GameHarness.Label("selectionPanel/titleText"));
-		Assert.True(Shown("AskForMoney/selectionPanel"));
+		Assert.True(GameHarness.Shown("AskForMoney/selectionPanel"));
 	}
 
 	static void AssertBackInGame()
 	{
 		Assert.EndsWith("page begin Game", Player.LogLines.Last(l => l.StartsWith("[Umeng] page")));
-		Assert.False(Shown("UIEvent/eventGO"));
-		Assert.False(Shown("AskForMoney/selectionPanel"));
-		Assert.False(Shown("AskForMoney/confirmPanel"));
+		Assert.False(GameHarness.Shown("UIEvent/eventGO"));
+		Assert.False(GameHarness.Shown("AskForMoney/selectionPanel"));
+		Assert.False(GameHarness.Shown("AskForMoney/confirmPanel"));
 		// A poop burst may carry the pet to its first reward, whose pop-up holds time until closed.
-		if (Shown("UIProgressReward/_panelGO"))
+		if (GameHarness.Shown("UIProgressReward/_panelGO"))
 			GameHarness.Act("click UIProgressReward OnHideClick");
 		Assert.Equal(1f, Time.timeScale);
 	}
@@ -106,7 +104,7 @@ public class EventUpgradeEnergyTests
 		MoneyManager.AddCoins(100);
 		GameHarness.Act("click UIEnergy1 BuyEnergyPressed", "wait 1");
 		Assert.Equal("0", GameHarness.Label("_coinValueLabel"));
-		Assert.False(Shown("UIEnergy/_buyEnergyPanelGO"));
+		Assert.False(GameHarness.Shown("UIEnergy/_buyEnergyPanelGO"));
 		Assert.Equal("Reminder", GameHarness.Label("_simpleTitleLabel"));
 		GameHarness.Act("click UIMessageBox OnCancelClick");
 		Assert.InRange(Fill("_barGO/_energyBar"), 0.99f, 1f);
@@ -114,8 +112,8 @@ public class EventUpgradeEnergyTests
 		Player.AdvanceClock(3600);
 		GameHarness.Act("wait 5");
 		Assert.Equal("No Energy!", GameHarness.Label("_diagnosisTitle"));
-		Assert.True(Shown("UIEnergy/_buyEnergyPanelGO"));
-		Assert.False(Shown("_buyEnergyPanelGO/backGO"));
+		Assert.True(GameHarness.Shown("UIEnergy/_buyEnergyPanelGO"));
+		Assert.False(GameHarness.Shown("_buyEnergyPanelGO/backGO"));
 	}
 
 	[Fact]

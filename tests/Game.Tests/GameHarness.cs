@@ -54,6 +54,9 @@ public static class GameHarness
 		foreach (string line in lines) Program.Act(line);
 	}
 
+	// Whether the object at that path is in the scene and active.
+	public static bool Shown(string path) { return GameObject.Find(path) != null; }
+
 	public static string Log { get { return string.Join("\n", Player.LogLines); } }
 
 	public static string[] Exceptions { get { return Player.LogLines.Where(l => l.StartsWith("[Exception]")).ToArray(); } }

@@ -10,8 +10,6 @@ public class ShopTests
 {
 	const string Menu = "click UIBottom OnGameMenuButtonClick", Shop = "click UIMenu OnShopButtonClick";
 
-	static bool Shown(string path) { return GameObject.Find(path) != null; }
-
 	// The 2 s guard between purchases reads a static that survives an in-process Boot, while the clock starts anew.
 	static void NewBillingSession() { typeof(BillingManager).GetField("lastTransactionTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -10f); }
 
@@ -22,7 +20,7 @@ public class ShopTests
 	{
 		GameHarness.Boot();
 		GameHarness.Act("wait 3", Menu, Shop, "wait 1");
-		Assert.True(Shown("_shopPanelGO"));
+		Assert.True(GameHarness.Shown("_shopPanelGO"));
 		Assert.Equal("SyringeShop", Centred());
 		GameHarness.Act("click UIShopManager RightArrowPressed", "click UIShopManager LeftArrowPressed", "click UIShopManager LeftArrowPressed");
 		Assert.Equal("ComboShop", Centred());
@@ -30,7 +28,7 @@ public class ShopTests
 		GameHarness.Act("click UITop OnCoinsClick", "wait 1");
 		Assert.Equal("CoinShop", Centred());
 		GameHarness.Act("click UIShopManager HideShopButtonPressed", "click UIMenu OnBackToGameButtonClick");
-		Assert.False(Shown("_shopPanelGO"));
+		Assert.False(GameHarness.Shown("_shopPanelGO"));
 		int from = Player.LogLines.Count;
 		GameHarness.Act("wait 90");
 		Assert.Contains(Player.LogLines.Skip(from), l => new[] { "Bored", "Dirty", "Tired", "HUNGRY" }.Any(n => l.EndsWith("_statsLabel: " + n)));
@@ -50,7 +48,7 @@ public class ShopTests
 		Assert.Equal(GameHarness.Label("SyringeShopSlot0/_amountLabel").Substring(1), GameHarness.Label("SyringeShopSlot0/_ownedCounterLabel"));
 		int raised = int.Parse(GameHarness.Label("SyringeShopSlot0/_costValue"));
 		Assert.True(raised > price);
-		Assert.True(Shown("SyringeShopSlot0/_lockGO"));
+		Assert.True(GameHarness.Shown("SyringeShopSlot0/_lockGO"));
 		GameHarness.Act("click SyringeShopSlot0 Pressed");
 		Assert.Equal((1000 - price).ToString(), GameHarness.Label("_coinValueLabel"));
 
@@ -67,7 +65,7 @@ public class ShopTests
 		Assert.Equal("Not enough Coin", GameHarness.Label("_simpleTitleLabel"));
 		Assert.Equal("0", GameHarness.Label("SyringeShopSlot1/_ownedCounterLabel"));
 		GameHarness.Act("click UIMessageBox OnOkClick", "wait 1");
-		Assert.False(Shown("_simpleMessageBoxGO"));
+		Assert.False(GameHarness.Shown("_simpleMessageBoxGO"));
 		Assert.Equal("CoinShop", Centred());
 	}
 
@@ -115,18 +113,18 @@ public class ShopTests
 		Assert.Equal("Purchase Successful", GameHarness.Label("_simpleTitleLabel"));
 		GameHarness.Act("key Escape", "wait 3", "click ComboShopSlot1 Pressed");
 		Assert.Equal("You've got Double Radiation Poop and Faster Skinner Box!", GameHarness.Label("_simpleMessageLabel"));
-		Assert.True(Shown("ComboShopSlot1/_lockGO"));
+		Assert.True(GameHarness.Shown("ComboShopSlot1/_lockGO"));
 		GameHarness.Act("key Escape", "wait 3", "click ComboShopSlot0 Pressed");
 		Assert.Equal("You've got unlimited syringe slots and unlimited lives!", GameHarness.Label("_simpleMessageLabel"));
-		Assert.True(Shown("ComboShopSlot0/_lockGO"));
+		Assert.True(GameHarness.Shown("ComboShopSlot0/_lockGO"));
 
 		// A new install whose store reports the unlimited pack gets it back without a message.
 		GameHarness.Boot();
 		IAP.TestOwnedProductIds = new List<string> { "com.calririo.brisanix.unlimited" };
 		IAP.TestProducts = new List<IAPProduct> { new IAPProduct { productId = "com.calririo.brisanix.unlimited", price = "1", currencyCode = "USD" } };
 		GameHarness.Act("wait 3", Menu, Shop);
-		Assert.True(Shown("ComboShopSlot0/_lockGO"));
-		Assert.False(Shown("ComboShopSlot1/_lockGO"));
+		Assert.True(GameHarness.Shown("ComboShopSlot0/_lockGO"));
+		Assert.False(GameHarness.Shown("ComboShopSlot1/_lockGO"));
 		Assert.Null(GameHarness.Label("_simpleTitleLabel"));
 	}
 
@@ -142,11 +140,11 @@ public class ShopTests
 		GameHarness.Act("wait 2");
 		Assert.Equal("OPEN", GameHarness.Label("_skinnerButtonGO/timerLabel"));
 		GameHarness.Act("click _skinnerButtonGO OnClick", "wait 1", "press SkinnerBox", "release", "wait 1");
-		Assert.True(Shown("UISkinnerSyringePopUp/_syringeItemGO"));
+		Assert.True(GameHarness.Shown("UISkinnerSyringePopUp/_syringeItemGO"));
 		string prize = GameHarness.Label("UISkinnerSyringePopUp/_syringeItemGO/_nameLabel");
 		Assert.Contains(Player.LogLines, l => l.Contains("UISyringe/") && l.EndsWith("_nameLabel: " + prize));
 		GameHarness.Act("wait 2");
-		Assert.False(Shown("UISkinnerSyringePopUp/_syringeItemGO"));
+		Assert.False(GameHarness.Shown("UISkinnerSyringePopUp/_syringeItemGO"));
 		Assert.InRange(int.Parse(GameHarness.Label("_skinnerButtonGO/timerLabel")), 40, 44);
 	}
 }
