@@ -87,14 +87,18 @@ public static class Program
 		for (int i = 0; i < FramesPerAction && !Player.IsQuitting; i++) Player.Frame();
 	}
 
-	// The shown NGUI button (under the UI root) whose onClick names that method on a component of the object with that name.
+	// The shown NGUI button (under the UI root) whose onClick names that method on a component of the object with that name;
+	// `name#n` is the n-th such button (from 1).
 	static bool Click(string objectName, string method)
 	{
 		GameObject root = GameObject.Find(SceneBuilder.UIRootName);
 		if (root == null) return false;
+		int n, hash = objectName.LastIndexOf('#');
+		if (hash < 0 || !int.TryParse(objectName.Substring(hash + 1), out n)) n = 1;
+		else objectName = objectName.Substring(0, hash);
 		foreach (UIButton b in root.GetComponentsInChildren<UIButton>())
 			foreach (EventDelegate d in b.onClick)
-				if (d != null && d.target != null && d.methodName == method && d.target.gameObject.name == objectName)
+				if (d != null && d.target != null && d.methodName == method && d.target.gameObject.name == objectName && --n == 0)
 				{
 					// As the engine does for a message, an exception out of the handler is logged and the loop goes on.
 					try { b.Click(); }
