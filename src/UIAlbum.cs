@@ -51,7 +51,7 @@ public class UIAlbum : UIBase {
     }
 
     /// <summary>
-    /// Steps from the centred slot's stored index and wraps at both ends: right from the last goes
+    /// Steps from the centred slot's place in the list and wraps at both ends: right from the last goes
     /// to the first, left from the first goes to the last.
     /// </summary>
     protected virtual void ScrollAlbum(ScrollDirection scrollDir) {
@@ -60,7 +60,7 @@ public class UIAlbum : UIBase {
         var albumSlot = _centerOnChild.centeredObject.GetComponent<AlbumItemSlot>();
         if (albumSlot == null) { return; }
 
-        int newIndex = albumSlot.index;
+        int newIndex = _albumSlots.IndexOf(albumSlot);
         if (scrollDir == ScrollDirection.Right) {
             newIndex++;
         }

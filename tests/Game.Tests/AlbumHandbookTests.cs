@@ -17,13 +17,14 @@ public class AlbumHandbookTests
 		string data = GameHarness.NewDataFolder();
 		string first = GameHarness.RunProgram(data, "wait 2\nclick UITop OnSkipTutorialClick\nwait 2\nclick UITop OnCameraClick\nwait 1\nclick UITop OnCameraClick\nwait 1\n"
 			+ "click UIBottom OnGameMenuButtonClick\nclick UIMenu OnAlbumButtonClick\nwait 1\nclick UIAlbum LeftArrowPressed\nwait 1\n"
-			+ "click UIAlbum ShareButtonPressed\nclick UIAlbum DeleteButtonPressed\nwait 1\nclick UIAlbum HideAlbumButtonPressed\nquit\n");
+			+ "click UIAlbum ShareButtonPressed\nclick UIAlbum DeleteButtonPressed\nwait 1\nclick UIAlbum LeftArrowPressed\nwait 1\nclick UIAlbum HideAlbumButtonPressed\nquit\n");
 		Assert.Contains("[Screenshot] " + Path.Combine(data, "1Ideath_2.png"), first);
 		Assert.Contains("UIAlbum/_panelGO/_pictureCountLabel: 3/3", first);
 		Assert.Contains("UIAlbum/_panelGO/_pictureCountLabel: 2/3", first);
 		Assert.Contains("http://www.calririo.com/brian/dl / " + Path.Combine(data, "1Ideath_1.png"), first);
 		Assert.Contains("[Umeng] event share_album", first);
 		Assert.Contains("UIAlbum/_panelGO/_pictureCountLabel: 2/2", first);
+		Assert.Contains("UIAlbum/_panelGO/_pictureCountLabel: 1/2", first);
 		Assert.Equal(new[] { "1I0.png", "1Ideath_2.png" }, Directory.GetFiles(data, "*.png").Select(Path.GetFileName).OrderBy(n => n).ToArray());
 
 		string second = GameHarness.RunProgram(data, "wait 2\nquit\n");
