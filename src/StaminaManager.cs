@@ -58,6 +58,7 @@ public class StaminaManager {
 		// Subscribes again on every call, so calling Init twice would drain two points each
 		// second.
 		TimeManager.everySecondUpdate += UpdateConsumption;
+		PetMovement.onMoveEvent += ToggleStaminaConsumption;
 		UpdateConsumptionBar();
 	}
 

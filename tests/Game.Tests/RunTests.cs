@@ -6,7 +6,7 @@ public class RunTests
 {
 	// A fresh pet that has grown a leg through the syringe; `before` runs ahead of the tutorial's skip (which
 	// reloads the scene), to stand for what an earlier run left saved.
-	static void WithALeg(System.Action before = null)
+	internal static void WithALeg(System.Action before = null)
 	{
 		GameHarness.Boot();
 		GameHarness.Act("wait 1");
