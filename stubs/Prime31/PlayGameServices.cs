@@ -1,6 +1,9 @@
-// Stand-in for Prime31's Play Game Services plug-in (PlayGameServices, GPGManager, GPG* types), plain: signs in at once and keeps scores, achievements and snapshots in memory.
+// Stand-in for Prime31's Play Game Services plug-in (PlayGameServices, GPGManager, GPG* types), plain: signs in at once and keeps
+// scores, achievements and snapshots in a cloud folder (GAME_CLOUD_DIR, else the data folder's path + "-cloud"), across starts and installs.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Prime31 {
@@ -67,18 +70,45 @@ namespace Prime31 {
 		// The one local player this stand-in signs in.
 		const string PLAYER_ID = "local-player";
 		static bool _signedIn;
-		static Dictionary<string, long> _bestScores = new Dictionary<string, long>();
-		static Dictionary<string, int> _achievementSteps = new Dictionary<string, int>();
-		static HashSet<string> _unlocked = new HashSet<string>();
-		static Dictionary<string, byte[]> _snapshots = new Dictionary<string, byte[]>();
 
-		// Set only by tests: signed out, nothing kept, no listeners.
+		// Scores and achievement steps, kept in <cloud>/PlayGames.json; each snapshot is a file <cloud>/<name>.snapshot.
+		class Kept {
+			public Dictionary<string, long> bestScores = new Dictionary<string, long>();
+			public Dictionary<string, int> achievementSteps = new Dictionary<string, int>();
+			public HashSet<string> unlocked = new HashSet<string>();
+		}
+		static Kept _kept;
+		static string _keptFile;
+
+		static string CloudDir {
+			get {
+				string p = Environment.GetEnvironmentVariable("GAME_CLOUD_DIR");
+				p = Path.GetFullPath(string.IsNullOrEmpty(p) ? Application.persistentDataPath.TrimEnd('/', '\\') + "-cloud" : p);
+				Directory.CreateDirectory(p);
+				return p;
+			}
+		}
+
+		// Read from the cloud folder when first needed (or when the folder is another).
+		static Kept K {
+			get {
+				string f = Path.Combine(CloudDir, "PlayGames.json");
+				if (_kept == null || f != _keptFile) {
+					_keptFile = f;
+					_kept = File.Exists(f) ? JsonConvert.DeserializeObject<Kept>(File.ReadAllText(f)) : new Kept();
+				}
+				return _kept;
+			}
+		}
+
+		static void Write() { File.WriteAllText(_keptFile, JsonConvert.SerializeObject(_kept, Formatting.Indented)); }
+
+		static string SnapshotFile(string snapshotName) { return Path.Combine(CloudDir, snapshotName + ".snapshot"); }
+
+		// Set only by tests: signed out, no listeners; the kept state is read again from the cloud folder.
 		public static void ResetForTests() {
 			_signedIn = false;
-			_bestScores.Clear();
-			_achievementSteps.Clear();
-			_unlocked.Clear();
-			_snapshots.Clear();
+			_kept = null;
 			GPGManager.Clear();
 		}
 
@@ -96,7 +126,7 @@ namespace Prime31 {
 		// Keeps the best score per leaderboard (every time scope sees it).
 		public static void submitScore(string leaderboardId, long score) {
 			long best;
-			if (!_bestScores.TryGetValue(leaderboardId, out best) || score > best) { _bestScores[leaderboardId] = score; }
+			if (!K.bestScores.TryGetValue(leaderboardId, out best) || score > best) { K.bestScores[leaderboardId] = score; Write(); }
 			Player.Log("[PlayGames] score " + score + " on " + leaderboardId);
 		}
 
@@ -116,7 +146,7 @@ namespace Prime31 {
 
 		static GPGScore KeptScore(string leaderboardId) {
 			long best;
-			if (leaderboardId == null || !_bestScores.TryGetValue(leaderboardId, out best)) return null;
+			if (leaderboardId == null || !K.bestScores.TryGetValue(leaderboardId, out best)) return null;
 			GPGScore score = new GPGScore();
 			score.leaderboardId = leaderboardId;
 			score.value = best;
@@ -124,21 +154,23 @@ namespace Prime31 {
 		}
 
 		public static void unlockAchievement(string achievementId) {
-			if (_unlocked.Add(achievementId)) Player.Log("[PlayGames] achievement unlocked " + achievementId);
-			if (!_achievementSteps.ContainsKey(achievementId)) _achievementSteps[achievementId] = 0;
+			if (K.unlocked.Add(achievementId)) Player.Log("[PlayGames] achievement unlocked " + achievementId);
+			if (!K.achievementSteps.ContainsKey(achievementId)) K.achievementSteps[achievementId] = 0;
+			Write();
 		}
 
 		public static void incrementAchievement(string achievementId, int numSteps) {
 			int steps;
-			_achievementSteps.TryGetValue(achievementId, out steps);
-			_achievementSteps[achievementId] = steps + numSteps;
+			K.achievementSteps.TryGetValue(achievementId, out steps);
+			K.achievementSteps[achievementId] = steps + numSteps;
+			Write();
 			Player.Log("[PlayGames] achievement " + achievementId + " steps " + (steps + numSteps));
 		}
 
 		// The achievements this player has touched (no others are configured).
 		public static List<GPGAchievementMetadata> getAllAchievementMetadata() {
 			List<GPGAchievementMetadata> list = new List<GPGAchievementMetadata>();
-			foreach (KeyValuePair<string, int> pair in _achievementSteps) {
+			foreach (KeyValuePair<string, int> pair in K.achievementSteps) {
 				GPGAchievementMetadata meta = new GPGAchievementMetadata();
 				meta.achievementId = pair.Key;
 				meta.completedSteps = pair.Value;
@@ -150,18 +182,18 @@ namespace Prime31 {
 		public static void saveSnapshot(string snapshotName, bool createIfMissing, byte[] data, string description, GPGSnapshotConflictPolicy conflictPolicy) {
 			string error = null;
 			if (!_signedIn) error = "not signed in";
-			else if (!createIfMissing && !_snapshots.ContainsKey(snapshotName)) error = "snapshot not found: " + snapshotName;
-			else _snapshots[snapshotName] = (byte[])data.Clone();
+			else if (!createIfMissing && !File.Exists(SnapshotFile(snapshotName))) error = "snapshot not found: " + snapshotName;
+			else File.WriteAllBytes(SnapshotFile(snapshotName), data);
 			Player.Log("[PlayGames] save snapshot " + snapshotName + (error == null ? " (" + data.Length + " bytes)" : ": " + error));
 			GPGManager.RaiseSnapshotSaved(error);
 		}
 
 		public static void loadSnapshot(string snapshotName) {
-			byte[] data;
 			GPGSnapshot snapshot = null;
-			if (_signedIn && _snapshots.TryGetValue(snapshotName, out data)) {
+			if (_signedIn && File.Exists(SnapshotFile(snapshotName))) {
 				snapshot = new GPGSnapshot();
-				snapshot.snapshotData = (byte[])data.Clone();
+				snapshot.snapshotData = File.ReadAllBytes(SnapshotFile(snapshotName));
+				Player.Log("[PlayGames] load snapshot " + snapshotName + " (" + snapshot.snapshotData.Length + " bytes)");
 			}
 			GPGManager.RaiseSnapshotLoaded(snapshot, _signedIn ? "snapshot not found: " + snapshotName : "not signed in");
 		}
