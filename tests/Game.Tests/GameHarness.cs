@@ -70,13 +70,15 @@ public static class GameHarness
 	}
 
 	// The start as its own process (a real restart: the game's statics are new), fed `input` lines; returns its output.
-	public static string RunProgram(string dataFolder, string input)
+	// The cloud folder is the data folder's own ("-cloud" beside it) unless one is given.
+	public static string RunProgram(string dataFolder, string input, string cloudFolder = null)
 	{
 		var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Example.dll") + "\"")
 		{
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
 		};
 		psi.Environment["GAME_DATA_DIR"] = dataFolder;
+		if (cloudFolder != null) psi.Environment["GAME_CLOUD_DIR"] = cloudFolder;
 		psi.Environment["GAME_SERVER_PORT"] = FreePort().ToString();
 		using (Process p = Process.Start(psi))
 		{

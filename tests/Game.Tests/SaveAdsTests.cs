@@ -69,6 +69,28 @@ public class SaveAdsTests
 	}
 
 	[Fact]
+	public void AFreshInstallMergesTheSnapshotAnotherLeftInTheCloud()
+	{
+		string cloud = GameHarness.NewDataFolder();
+		string first = GameHarness.RunProgram(GameHarness.NewDataFolder(), "wait 9\npress Pet\nrelease\nwait 0.5\npress Pet\nrelease\nwait 0.5\npress Pet\nrelease\nwait 0.5\n"
+			+ "click UIBottom OnSyringeButtonClick\nwait 1\nclick SyringeSlot_C_00 Pressed\nclick SyringeSlot_C_00 UseSyringePressed\nwait 3\n"
+			+ "press SyringeMechanic\nmove 360 900\nmove 360 600\nmove 360 400\nmove 360 330\nwait 2\nrelease\nquit\n", cloud);
+		Assert.Contains("[Umeng] event tutorial_1", first);
+		Assert.Contains("[PlayGames] save snapshot GameSave", first);
+
+		// Another phone: a fresh data folder, the same Play Games account.
+		string data = GameHarness.NewDataFolder();
+		string second = GameHarness.RunProgram(data, "wait 9\nquit\n", cloud);
+		Assert.Contains("[PlayGames] load snapshot GameSave", second);
+		Assert.Matches(@"GameSave:Merge - local=.*server=.*ownedSyringes=\{1:19\}.*finishedTutorials=\[1, 5\]", second);
+		// The boredom lesson is done: the pet's first need is the next lesson's.
+		Assert.Contains("_statsLabel: Dirty", second);
+		Assert.DoesNotContain("_statsLabel: Bored", second);
+		// The inventory takes the merged syringes at its next start.
+		Assert.Equal(19, ServerGameSave.FromBytes(File.ReadAllBytes(Path.Combine(data, "Physics.dat"))).ownedSyringes[1]);
+	}
+
+	[Fact]
 	public void BestDistanceRankAndAchievementsReachPlayGames()
 	{
 		GameHarness.Boot();
