@@ -59,8 +59,7 @@ public class PetCareTests
 		Assert.True(WaitFor("HUNGRY", 30));
 		string poop = GameHarness.Label("_poopBoostLabel");
 		TubeOverTheMouth();
-		Feed((last, type) => Status() == "HUNGRY" && type != last);
-		Assert.Equal("Full", Status());
+		Assert.True(WaitFor("Full", 10));
 		Assert.NotEqual(poop, GameHarness.Label("_poopBoostLabel"));
 		Assert.True(WaitFor("Sick", 30));
 		Assert.Equal(errors, GameHarness.Exceptions.Length);
@@ -97,7 +96,12 @@ public class PetCareTests
 		HungerSystem.instance.maxRequiredSatisfactionPoints = 1;
 		Assert.True(WaitFor("HUNGRY", 30));
 		TubeOverTheMouth();
-		Act("wait 4");
+		// The first food is set down aside; when the next has filled the pet, it is fed too.
+		Act("wait 0.5");
+		Food food = Foods()[0];
+		Act("press " + At(food.transform.position), "move " + At(new Vector3(-2, 2, 0)), "release");
+		Assert.True(WaitFor("Full", 5));
+		Act("wait 1", "press " + At(food.transform.position), "move " + At(GameObject.Find("Mouth").transform.position), "release");
 		Assert.Equal("Bloated", Cause());
 
 		Start(TutorialType.Hunger);
