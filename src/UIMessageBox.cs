@@ -158,12 +158,13 @@ public class UIMessageBox : UIBase
 
     /// <summary>
     /// Showing freezes game time and pauses the pet; hiding restores both, so each open must end
-    /// through one of the click handlers.
+    /// through one of the click handlers. A message shown over a shown box pauses no more.
     /// </summary>
     private void ToggleMessageBox(bool shown = true, MessageBoxType mType = MessageBoxType.Double)
     {
+        bool shownAgain = shown && _simpleMessageBoxGO.activeSelf;
         SetCurrentShownUI(shown);
-        MyPet.ai.TogglePausePet(shown);
+        if (!shownAgain) MyPet.ai.TogglePausePet(shown);
         _simpleMessageBoxGO.SetActive(shown);
         _confirmButtonGO.SetActive(mType == MessageBoxType.Double || mType == MessageBoxType.Tripple);
         _secondaryButtonGO.SetActive(mType == MessageBoxType.Tripple);
@@ -178,6 +179,7 @@ public class UIMessageBox : UIBase
         // otherwise it is centered.
         _confirmButtonTF.localPosition = new Vector3((mType == MessageBoxType.Tripple) ? 100 : 0, _ulaPos.y, _ulaPos.z);
 
+        if (shownAgain) return;
         if (shown)
         {
             TimeManager.StopTimeScale();

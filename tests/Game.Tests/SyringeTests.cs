@@ -152,18 +152,26 @@ public class SyringeTests
 	}
 
 	[Fact]
-	public void ASyringeThatDoesNotFitAsksForRoom()
+	public void SyringesThatDoNotFitAskForRoomInTurnAndTheGameRunsOn()
 	{
 		Start();
 		foreach (int id in new int[] { 0, 2, 3, 4, 5, 6, 7 }) AddSyringe(id);
 		AddSyringe(8);
+		AddSyringe(9);
 		Assert.Equal("Make room for Devil Head?", GameHarness.Label("_simpleMessageLabel"));
+		GameHarness.Act("click UIMessageBox OnCancelClick");
+		Assert.Equal("Make room for Robot Leg?", GameHarness.Label("_simpleMessageLabel"));
 		GameHarness.Act("click UIMessageBox OnOkClick", "click UISyringe OnBackButtonClick");
-		Assert.Equal("Throw Devil Head Syringe?", GameHarness.Label("_simpleMessageLabel"));
+		Assert.Equal("Throw Robot Leg Syringe?", GameHarness.Label("_simpleMessageLabel"));
 		GameHarness.Act("click UIMessageBox OnCancelClick", "click SyringeSlot_C_00 Pressed", "click SyringeSlot_C_00 SellAllSyringePressed", "click UIMessageBox OnOkClick");
-		Assert.Contains("_nameLabel: Devil Head", GameHarness.Log);
+		Assert.Contains("_nameLabel: Robot Leg", GameHarness.Log);
+		Assert.DoesNotContain("_nameLabel: Devil Head", GameHarness.Log);
 		GameHarness.Act("click UISyringe OnBackButtonClick", "wait 1");
 		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(0, PetAI.pauseIndex);
+		string need = GameHarness.Label("_statsLabel");
+		GameHarness.Act("wait 30");
+		Assert.NotEqual(need, GameHarness.Label("_statsLabel"));
 	}
 
 	[Fact]
