@@ -1,5 +1,6 @@
 // Stand-in for Unity's 3D physics (Rigidbody, colliders, Physics.Raycast, Collision, RaycastHit, ContactPoint), plain:
-// world axis-aligned boxes, gravity and forces integrated in the fixed step, no rotation, bounce or friction.
+// world axis-aligned boxes, gravity and forces integrated in the fixed step, all overlaps found before any is resolved,
+// no rotation, bounce or friction.
 using System;
 using System.Collections.Generic;
 
@@ -146,6 +147,7 @@ namespace UnityEngine
 			for (int i = 0; i < n; i++) { rb[i] = cols[i].attachedRigidbody; cols[i].Box(out min[i], out max[i]); }
 			Dictionary<(Collider, Collider), bool> now = new Dictionary<(Collider, Collider), bool>();
 			List<Collision[]> entered = new List<Collision[]>();
+			List<int[]> pushes = new List<int[]>();
 			for (int i = 0; i < n; i++)
 				for (int j = i + 1; j < n; j++)
 				{
@@ -160,8 +162,9 @@ namespace UnityEngine
 						Vector3 p = (Vector3.Max(min[i], min[j]) + Vector3.Min(max[i], max[j])) / 2;
 						entered.Add(new Collision[] { Hit(cols[i], cols[j], p), Hit(cols[j], cols[i], p) });
 					}
-					if (Dynamic(rb[i]) != Dynamic(rb[j])) Push(Dynamic(rb[i]) ? i : j, Dynamic(rb[i]) ? j : i, cols, rb, min, max);
+					if (Dynamic(rb[i]) != Dynamic(rb[j])) pushes.Add(Dynamic(rb[i]) ? new int[] { i, j } : new int[] { j, i });
 				}
+			foreach (int[] p in pushes) Push(p[0], p[1], cols, rb, min, max);
 			Dictionary<(Collider, Collider), bool> before = touching;
 			touching = now;
 			foreach (KeyValuePair<(Collider, Collider), bool> e in now)

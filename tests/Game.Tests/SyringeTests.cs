@@ -64,6 +64,17 @@ public class SyringeTests
 	}
 
 	[Fact]
+	public void ASyringeDroppedStraightOntoThePetInjects()
+	{
+		Start();
+		GameHarness.Act("click UIBottom OnSyringeButtonClick", "wait 1");
+		Inject(drag: false);
+		Vector3 at = Camera.main.WorldToScreenPoint(MyPet.tf.position);
+		GameHarness.Act("press SyringeMechanic", "move " + at.x + " " + at.y, "wait 2", "release");
+		Assert.Contains("TextUp(Clone)/Label: Leg Mutation!", GameHarness.Log);
+	}
+
+	[Fact]
 	public void FromTheGameMenuTheSeedGrowsIntoALegThatWalks()
 	{
 		Start();
