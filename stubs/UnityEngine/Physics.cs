@@ -1,6 +1,6 @@
 // Stand-in for Unity's 3D physics (Rigidbody, colliders, Physics.Raycast, Collision, RaycastHit, ContactPoint), plain:
-// world axis-aligned boxes, gravity and forces integrated in the fixed step, all overlaps found before any is resolved,
-// no rotation, bounce or friction.
+// world axis-aligned boxes, gravity and forces (over the body's mass) integrated in the fixed step, all overlaps found before
+// any is resolved, friction (0.6, the default material's) on a body resting on a collider; no rotation or bounce.
 using System;
 using System.Collections.Generic;
 
@@ -127,7 +127,7 @@ namespace UnityEngine
 		static bool Valid(Collider c) { return !c.IsDead && c.enabled && c.gameObject.activeInHierarchy; }
 		static bool Dynamic(Rigidbody r) { return r != null && !r.isKinematic; }
 
-		// One fixed step: integrate bodies, find overlaps, push dynamic bodies out of the rest, send the messages.
+		// One fixed step: integrate bodies, find overlaps, push dynamic bodies out of the rest, slow those resting on one, send the messages.
 		internal static void Step(float dt)
 		{
 			foreach (Component c in Scene.comps.ToArray())
@@ -164,7 +164,15 @@ namespace UnityEngine
 					}
 					if (Dynamic(rb[i]) != Dynamic(rb[j])) pushes.Add(Dynamic(rb[i]) ? new int[] { i, j } : new int[] { j, i });
 				}
-			foreach (int[] p in pushes) Push(p[0], p[1], cols, rb, min, max);
+			HashSet<Rigidbody> resting = new HashSet<Rigidbody>();
+			foreach (int[] p in pushes)
+				if (Push(p[0], p[1], cols, rb, min, max)) resting.Add(rb[p[0]]);
+			foreach (Rigidbody r in resting)
+			{
+				Vector3 v = r.velocity, h = new Vector3(v.x, 0, v.z);
+				float speed = h.magnitude, slow = 0.6f * gravity.magnitude * dt;
+				r.velocity = v - (speed <= slow ? h : h * (slow / speed));
+			}
 			Dictionary<(Collider, Collider), bool> before = touching;
 			touching = now;
 			foreach (KeyValuePair<(Collider, Collider), bool> e in now)
@@ -192,8 +200,8 @@ namespace UnityEngine
 			c.points = new ContactPoint[] { cp };
 			return c;
 		}
-		// Moves body a out of collider b along the axis of least penetration and stops it on that axis.
-		static void Push(int a, int b, List<Collider> cols, Rigidbody[] rb, Vector3[] min, Vector3[] max)
+		// Moves body a out of collider b along the axis of least penetration and stops it on that axis; true when pushed up (resting on b).
+		static bool Push(int a, int b, List<Collider> cols, Rigidbody[] rb, Vector3[] min, Vector3[] max)
 		{
 			int axis = 0;
 			float best = float.MaxValue, dir = 0;
@@ -203,7 +211,7 @@ namespace UnityEngine
 				if (up < best) { best = up; axis = k; dir = 1; }
 				if (down < best) { best = down; axis = k; dir = -1; }
 			}
-			if (best <= 0) return;
+			if (best <= 0) return false;
 			Vector3 move = Vector3.zero, v = rb[a].velocity;
 			move[axis] = best * dir;
 			v[axis] = 0;
@@ -211,6 +219,7 @@ namespace UnityEngine
 			rb[a].transform.position += move;
 			for (int i = 0; i < cols.Count; i++)
 				if (ReferenceEquals(rb[i], rb[a])) { min[i] += move; max[i] += move; }
+			return axis == 1 && dir > 0;
 		}
 		static void Both((Collider, Collider) pair, string message)
 		{

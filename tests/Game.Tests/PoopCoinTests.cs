@@ -32,6 +32,9 @@ public class PoopCoinTests
 		Assert.True(MyPet.ai.isPetPaused);
 		GameHarness.Act("click UIShopManager HideShopButtonPressed");
 		Assert.False(MyPet.ai.isPetPaused);
+		// The burst's pushes leave the pet at rest, so the next need is asked.
+		GameHarness.Act("wait 10");
+		Assert.Contains(GameHarness.Label("_statsLabel"), new[] { "Bored", "Dirty", "Tired", "HUNGRY" });
 	}
 
 	[Fact]

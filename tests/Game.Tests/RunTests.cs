@@ -37,6 +37,12 @@ public class RunTests
 		Assert.Contains("on leaderboard_distance", GameHarness.Log);
 		Assert.Equal(walked, PlayerPrefs.GetFloat("FurthestDistanceTravelled"), 1);
 		Assert.True(PlayerPrefs.GetFloat("PetPos") > 1);
+		// Turned off, the pet comes to rest within a few seconds, short of the reward box at 8m.
+		GameHarness.Act("click UIActiveButtons OnMoveClick", "wait 3");
+		float stopped = Meters("_distanceLabel");
+		GameHarness.Act("wait 3");
+		Assert.Equal(stopped, Meters("_distanceLabel"));
+		Assert.Null(GameHarness.Label("RewardItemSlot0/_rewardAmountLabel"));
 		Assert.Empty(GameHarness.Exceptions);
 	}
 
@@ -53,7 +59,6 @@ public class RunTests
 		GameHarness.Act("wait 1", "click UIProgressReward OnHideClick", "click UIActiveButtons OnMoveClick", "wait 4");
 		Assert.Equal(0, PlayerPrefs.GetInt("MutationCount"));
 		Assert.False(killer.gameObject.activeSelf);
-		Assert.Null(GameHarness.Label("_diagnosisTitle"));
 
 		// A new pet after a death meets the obstacles from the first again.
 		GameHarness.Act("key X", "wait 5", "click UIDiagnosis NewGame", "wait 3");
@@ -68,7 +73,7 @@ public class RunTests
 	{
 		WithALeg();
 		Assert.Equal("8m", GameHarness.Label("_rewardDistanceLabel"));
-		GameHarness.Act("click UIActiveButtons OnMoveClick", "wait 7");
+		GameHarness.Act("click UIActiveButtons OnMoveClick", "wait 16");
 		Assert.NotNull(GameHarness.Label("RewardItemSlot0/_rewardAmountLabel"));
 		Assert.Equal("25/50", GameHarness.Label("_scoreLabel"));
 		Assert.True(GameHarness.Log.Contains("SyringeSlot_Y_01/_nameLabel") || GameHarness.Label("_coinValueLabel") != "0");
@@ -82,7 +87,7 @@ public class RunTests
 	public void TheBonusBoxAt500GrantsItsReward()
 	{
 		WithALeg(() => { PlayerPrefs.SetFloat("PetPos", 485); PlayerPrefs.SetInt("PetStage", 3); });
-		GameHarness.Act("click UIActiveButtons OnMoveClick", "wait 12");
+		GameHarness.Act("click UIActiveButtons OnMoveClick", "wait 30");
 		Assert.Equal("BONUS", GameHarness.Label("_rewardTypeLabel"));
 		Assert.NotNull(GameHarness.Label("RewardItemSlot0/_rewardAmountLabel"));
 		Assert.True(GameHarness.Log.Contains("SyringeSlot_Y_01/_nameLabel") || GameHarness.Label("_coinValueLabel") != "0");

@@ -134,6 +134,9 @@ public class SyringeTests
 		GameHarness.Act("click UIMessageBox OnCancelClick", "key X", "wait 2");
 		Assert.Equal(0, PlayerPrefs.GetInt("MutationSeedCount"));
 		Assert.Null(GameHarness.Label("_diagnosisTitle"));
+		// The hit knocks the pet on metres, not hundreds (past the reward box at 8m, which pauses the game).
+		GameHarness.Act("click UIProgressReward OnHideClick", "wait 4");
+		Assert.InRange(float.Parse(GameHarness.Label("_distanceLabel").TrimEnd('m'), System.Globalization.CultureInfo.InvariantCulture), 5, 50);
 		GameHarness.Act("key X", "wait 1");
 		Assert.Equal("Concussion", GameHarness.Label("_diagnosisTitle"));
 	}
