@@ -1,5 +1,6 @@
 // Stand-in for Unity's 3D physics (Rigidbody, colliders, Physics.Raycast, Collision, RaycastHit, ContactPoint), plain:
-// world axis-aligned boxes, gravity and forces integrated in the fixed step, no rotation, bounce or friction.
+// world axis-aligned boxes, gravity and forces (over the body's mass) integrated in the fixed step, all overlaps found before
+// any is resolved, friction (0.6, the default material's) on a body resting on a collider; no rotation or bounce.
 using System;
 using System.Collections.Generic;
 
@@ -126,7 +127,7 @@ namespace UnityEngine
 		static bool Valid(Collider c) { return !c.IsDead && c.enabled && c.gameObject.activeInHierarchy; }
 		static bool Dynamic(Rigidbody r) { return r != null && !r.isKinematic; }
 
-		// One fixed step: integrate bodies, find overlaps, push dynamic bodies out of the rest, send the messages.
+		// One fixed step: integrate bodies, find overlaps, push dynamic bodies out of the rest, slow those resting on one, send the messages.
 		internal static void Step(float dt)
 		{
 			foreach (Component c in Scene.comps.ToArray())
@@ -146,6 +147,7 @@ namespace UnityEngine
 			for (int i = 0; i < n; i++) { rb[i] = cols[i].attachedRigidbody; cols[i].Box(out min[i], out max[i]); }
 			Dictionary<(Collider, Collider), bool> now = new Dictionary<(Collider, Collider), bool>();
 			List<Collision[]> entered = new List<Collision[]>();
+			List<int[]> pushes = new List<int[]>();
 			for (int i = 0; i < n; i++)
 				for (int j = i + 1; j < n; j++)
 				{
@@ -160,8 +162,17 @@ namespace UnityEngine
 						Vector3 p = (Vector3.Max(min[i], min[j]) + Vector3.Min(max[i], max[j])) / 2;
 						entered.Add(new Collision[] { Hit(cols[i], cols[j], p), Hit(cols[j], cols[i], p) });
 					}
-					if (Dynamic(rb[i]) != Dynamic(rb[j])) Push(Dynamic(rb[i]) ? i : j, Dynamic(rb[i]) ? j : i, cols, rb, min, max);
+					if (Dynamic(rb[i]) != Dynamic(rb[j])) pushes.Add(Dynamic(rb[i]) ? new int[] { i, j } : new int[] { j, i });
 				}
+			HashSet<Rigidbody> resting = new HashSet<Rigidbody>();
+			foreach (int[] p in pushes)
+				if (Push(p[0], p[1], cols, rb, min, max)) resting.Add(rb[p[0]]);
+			foreach (Rigidbody r in resting)
+			{
+				Vector3 v = r.velocity, h = new Vector3(v.x, 0, v.z);
+				float speed = h.magnitude, slow = 0.6f * gravity.magnitude * dt;
+				r.velocity = v - (speed <= slow ? h : h * (slow / speed));
+			}
 			Dictionary<(Collider, Collider), bool> before = touching;
 			touching = now;
 			foreach (KeyValuePair<(Collider, Collider), bool> e in now)
@@ -189,8 +200,8 @@ namespace UnityEngine
 			c.points = new ContactPoint[] { cp };
 			return c;
 		}
-		// Moves body a out of collider b along the axis of least penetration and stops it on that axis.
-		static void Push(int a, int b, List<Collider> cols, Rigidbody[] rb, Vector3[] min, Vector3[] max)
+		// Moves body a out of collider b along the axis of least penetration and stops it on that axis; true when pushed up (resting on b).
+		static bool Push(int a, int b, List<Collider> cols, Rigidbody[] rb, Vector3[] min, Vector3[] max)
 		{
 			int axis = 0;
 			float best = float.MaxValue, dir = 0;
@@ -200,7 +211,7 @@ namespace UnityEngine
 				if (up < best) { best = up; axis = k; dir = 1; }
 				if (down < best) { best = down; axis = k; dir = -1; }
 			}
-			if (best <= 0) return;
+			if (best <= 0) return false;
 			Vector3 move = Vector3.zero, v = rb[a].velocity;
 			move[axis] = best * dir;
 			v[axis] = 0;
@@ -208,6 +219,7 @@ namespace UnityEngine
 			rb[a].transform.position += move;
 			for (int i = 0; i < cols.Count; i++)
 				if (ReferenceEquals(rb[i], rb[a])) { min[i] += move; max[i] += move; }
+			return axis == 1 && dir > 0;
 		}
 		static void Both((Collider, Collider) pair, string message)
 		{

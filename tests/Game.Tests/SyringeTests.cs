@@ -64,6 +64,17 @@ public class SyringeTests
 	}
 
 	[Fact]
+	public void ASyringeDroppedStraightOntoThePetInjects()
+	{
+		Start();
+		GameHarness.Act("click UIBottom OnSyringeButtonClick", "wait 1");
+		Inject(drag: false);
+		Vector3 at = Camera.main.WorldToScreenPoint(MyPet.tf.position);
+		GameHarness.Act("press SyringeMechanic", "move " + at.x + " " + at.y, "wait 2", "release");
+		Assert.Contains("TextUp(Clone)/Label: Leg Mutation!", GameHarness.Log);
+	}
+
+	[Fact]
 	public void FromTheGameMenuTheSeedGrowsIntoALegThatWalks()
 	{
 		Start();
@@ -123,6 +134,9 @@ public class SyringeTests
 		GameHarness.Act("click UIMessageBox OnCancelClick", "key X", "wait 2");
 		Assert.Equal(0, PlayerPrefs.GetInt("MutationSeedCount"));
 		Assert.Null(GameHarness.Label("_diagnosisTitle"));
+		// The hit knocks the pet on metres, not hundreds (past the reward box at 8m, which pauses the game).
+		GameHarness.Act("click UIProgressReward OnHideClick", "wait 4");
+		Assert.InRange(float.Parse(GameHarness.Label("_distanceLabel").TrimEnd('m'), System.Globalization.CultureInfo.InvariantCulture), 5, 50);
 		GameHarness.Act("key X", "wait 1");
 		Assert.Equal("Concussion", GameHarness.Label("_diagnosisTitle"));
 	}
