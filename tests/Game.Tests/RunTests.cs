@@ -59,6 +59,7 @@ public class RunTests
 		GameHarness.Act("wait 1", "click UIProgressReward OnHideClick", "click UIActiveButtons OnMoveClick", "wait 4");
 		Assert.Equal(0, PlayerPrefs.GetInt("MutationCount"));
 		Assert.False(killer.gameObject.activeSelf);
+		Assert.Null(GameHarness.Label("_diagnosisTitle"));
 
 		// A new pet after a death meets the obstacles from the first again.
 		GameHarness.Act("key X", "wait 5", "click UIDiagnosis NewGame", "wait 3");
