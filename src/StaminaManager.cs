@@ -55,8 +55,8 @@ public class StaminaManager {
 
 	public static void Init()
 	{
-		// Subscribes again on every call, so calling Init twice would drain two points each
-		// second.
+		// Init runs at every scene load; the listeners are taken off first so that one point is drained each second.
+		TimeManager.everySecondUpdate -= UpdateConsumption;
 		TimeManager.everySecondUpdate += UpdateConsumption;
 		PetMovement.onMoveEvent += ToggleStaminaConsumption;
 		UpdateConsumptionBar();

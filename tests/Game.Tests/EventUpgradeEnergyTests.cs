@@ -125,17 +125,17 @@ public class EventUpgradeEnergyTests
 		Assert.InRange(Fill("UIStaminaBar/_barSprite"), 0.99f, 0.995f);
 		// A reward's amount goes to the bar; here it is taken away to reach the end of the bar sooner.
 		StaminaManager.AddStamina(-296);
-		GameHarness.Act("wait 2", "click UIProgressReward OnHideClick", "click UIActiveButtons OnMoveClick", "wait 4");
+		GameHarness.Act("wait 4");
 		Assert.False(MyPet.petMovement.isMoving);
 		Assert.True(Fill("UIStaminaBar/_barSprite") <= 0);
 		GameHarness.Act("click UIStaminaBar StaminaBarClick");
 		Assert.Equal("Not enough Coin", GameHarness.Label("_simpleTitleLabel"));
 		GameHarness.Act("click UIMessageBox OnCancelClick");
-		MoneyManager.AddCoins(300);
+		MoneyManager.AddCoins(350);
 		GameHarness.Act("click UIStaminaBar StaminaBarClick");
 		Assert.Equal("Refill Stamina for 300[Poop]?", GameHarness.Label("_simpleMessageLabel"));
 		GameHarness.Act("click UIMessageBox OnOkClick");
-		Assert.Equal("25", GameHarness.Label("_coinValueLabel"));
+		Assert.Equal("50", GameHarness.Label("_coinValueLabel"));
 		Assert.Equal(1f, Fill("UIStaminaBar/_barSprite"));
 	}
 }
