@@ -55,7 +55,7 @@ public class StaminaManager {
 
 	public static void Init()
 	{
-		// Init runs at every scene load; the listeners are taken off first so that one point is drained each second.
+		// Init runs at every scene load; the tick listener is taken off first so that one point is drained each second.
 		TimeManager.everySecondUpdate -= UpdateConsumption;
 		TimeManager.everySecondUpdate += UpdateConsumption;
 		PetMovement.onMoveEvent += ToggleStaminaConsumption;
