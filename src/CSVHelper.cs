@@ -31,7 +31,7 @@ public static class CSVHelper
         string[] fields = csvParser.Split(line);
         //Trim off any whitespace and quotes from each field
 
-        for (int index = 0; index < fields.Length - 1; index++)
+        for (int index = 0; index < fields.Length; index++)
         {
             fields[index] = fields[index].TrimStart(new char[] { ' ', '"' });
             fields[index] = fields[index].TrimEnd(new char[] { '"' });

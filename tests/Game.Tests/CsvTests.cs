@@ -10,4 +10,10 @@ public class CsvTests
 		Assert.Equal(new[] { "a,b", "1,\"x,y\",2", "" }, rows);
 		Assert.Equal(new[] { "1", "x,y", "2" }, CSVHelper.SplitCsvLine(rows[1]));
 	}
+
+	[Fact]
+	public void AQuotedLastFieldLosesItsQuotes()
+	{
+		Assert.Equal(new[] { "1", "x,y", "z" }, CSVHelper.SplitCsvLine("1,\"x,y\", \"z\""));
+	}
 }
