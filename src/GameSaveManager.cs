@@ -144,7 +144,7 @@ public class GameSaveManager : MonoBehaviour {
     }
     public static void AddIntList(string key, int value, bool isServerGameSave = true, SyncBehaviour syncBehaviour = SyncBehaviour.AutoSync) {
         try {
-            List<int> ints = GetIntList(key, 0, 0, true);
+            List<int> ints = GetIntList(key, 0, 0, isServerGameSave);
 
             if (!ints.Contains(value)) {
                 ints.Add(value);
@@ -156,7 +156,7 @@ public class GameSaveManager : MonoBehaviour {
     }
     public static void RemoveIntList(string key, int value, bool isServerGameSave = true, SyncBehaviour syncBehaviour = SyncBehaviour.AutoSync) {
         try {
-            List<int> ints = GetIntList(key, 0, 0, true);
+            List<int> ints = GetIntList(key, 0, 0, isServerGameSave);
             if (ints.Contains(value)) {
                 ints.Remove(value);
                 SetIntList(key, ints, isServerGameSave, syncBehaviour);
@@ -181,7 +181,7 @@ public class GameSaveManager : MonoBehaviour {
     }
     public static void AddIntDictionary(string key, int dictKey, int dictValue, bool isServerGameSave = true, SyncBehaviour syncBehaviour = SyncBehaviour.AutoSync) {
         try {
-            Dictionary<int, int> intDic = GetIntDictionary(key, 0, 0, true);
+            Dictionary<int, int> intDic = GetIntDictionary(key, 0, 0, isServerGameSave);
 
             if (intDic.ContainsKey(dictKey)) {
                 intDic[dictKey] = dictValue;
@@ -195,7 +195,7 @@ public class GameSaveManager : MonoBehaviour {
     }
     public static void RemoveIntDictionary(string key, int dictKey, bool isServerGameSave = true, SyncBehaviour syncBehaviour = SyncBehaviour.AutoSync) {
         try {
-            Dictionary<int, int> intDic = GetIntDictionary(key, 0, 0, true);
+            Dictionary<int, int> intDic = GetIntDictionary(key, 0, 0, isServerGameSave);
             if (intDic.ContainsKey(dictKey)) {
                 intDic.Remove(dictKey);
                 SetIntDictionary(key, intDic, isServerGameSave, syncBehaviour);
