@@ -101,10 +101,7 @@ public class LevelManager : MonoBehaviour
             // Only the first "|" field, the binary DateTime, is read.
             _evolveTime = DateTime.FromBinary(Convert.ToInt64(evolveDat[0]));
         }
-        else
-        {
-            MyPet.ai.DoLevelUp(petLevel, true); // init
-        }
+        MyPet.ai.DoLevelUp(petLevel, true); // init
     }
     private void Start()
     {

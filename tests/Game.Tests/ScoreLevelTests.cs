@@ -72,6 +72,22 @@ public class ScoreLevelTests
 	}
 
 	[Fact]
+	public void ARestartDuringAnEvolutionShowsThePetAtItsSavedLevel()
+	{
+		string data = GameHarness.Boot();
+		GameHarness.Act("wait 0.2");
+		ScoreManager.AddScore(50);
+		GameHarness.Act("wait 2", "click UIMessageBox OnCancelClick", "wait 14");
+		ScoreManager.AddScore(250);
+		GameHarness.Act("click UIMessageBox OnCancelClick", "wait 1", "quit");
+
+		GameHarness.Boot(data);
+		GameHarness.Act("wait 1");
+		Assert.True(LevelManager.scheduledForEvolution);
+		Assert.Equal(2, MyPet.ai.petAnimController._myAnim.GetInteger("PetLvl"));
+	}
+
+	[Fact]
 	public void ANewPetKeepsTheHighScoreAndThePoopMeterOverARestart()
 	{
 		string data = GameHarness.Boot();
