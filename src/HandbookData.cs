@@ -71,8 +71,8 @@ public class HandbookData : AlbumItem {
 			break;
 		}
 
-		// Path.Combine uses the platform separator. Resources.Load returns null when no texture
-		// exists at the path.
-		texture = ( Texture2D )Resources.Load( filePath, typeof( Texture2D ) );
+		// Path.Combine uses the platform separator, and Resources paths take '/'. Resources.Load
+		// returns null when no texture exists at the path.
+		texture = ( Texture2D )Resources.Load( filePath.Replace( Path.DirectorySeparatorChar, '/' ), typeof( Texture2D ) );
 	}
 }
