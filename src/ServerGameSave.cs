@@ -4,6 +4,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using Prime31;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 /**
@@ -106,6 +107,7 @@ public class ServerGameSave : GameSave {
         using (var memoryStream = new MemoryStream(bytes)) {
             try {
                 var binary = new BinaryFormatter();
+                binary.Binder = new SaveBinder();
                 var result = (ServerGameSave)binary.Deserialize(memoryStream);
                 return result;
             } catch (Exception ex) {
@@ -114,6 +116,19 @@ public class ServerGameSave : GameSave {
         }
 
         return null;
+    }
+
+    // Bytes from the server or cloud storage may only hold the save's own types.
+    sealed class SaveBinder : SerializationBinder {
+        static readonly Type[] allowedTypes = { typeof(ServerGameSave), typeof(List<int>), typeof(Dictionary<int, int>), typeof(KeyValuePair<int, int>), EqualityComparer<int>.Default.GetType() };
+
+        public override Type BindToType(string assemblyName, string typeName) {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (Array.IndexOf(allowedTypes, type) < 0) {
+                throw new SerializationException("Not a save type: " + typeName);
+            }
+            return type;
+        }
     }
 
     public byte[] ToBytes() {
