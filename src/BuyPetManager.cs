@@ -135,7 +135,7 @@ public class BuyPetManager : MonoBehaviour
 
         // The album and mutations are cleared before the state changes to NewGame.
         AlbumManager.DeleteEntireAlbum();
-        UpdateAllowableBuyPetCount(-1);
+        UpdateAllowableBuyPetCount(-amount);
         MutationManager.instance.RemoveAll();
         StateManager.Set(State.NewGame);
     }
@@ -159,8 +159,8 @@ public class BuyPetManager : MonoBehaviour
     private static void SetNextAllowableBuyPetTime(int seconds)
     {
         _nextAllowableBuyPetTime = UnbiasedTime.Instance.Now().AddSeconds(seconds);
-        // Repeated calls add the handler again each time. ClearNextAllowableNewPetRefill removes
-        // only one subscription per call.
+        // Taken off first, so repeated calls keep one subscription for ClearNextAllowableNewPetRefill to remove.
+        TimeManager.everySecondUpdate -= CheckNextAllowableBuyPetTime;
         TimeManager.everySecondUpdate += CheckNextAllowableBuyPetTime;
 
         // Stored as DateTime.ToBinary text, so Load can rebuild it with FromBinary.

@@ -148,6 +148,22 @@ public class DeathTests
 	}
 
 	[Fact]
+	public void LivesBackToFiveLeaveNoRefillTickBehind()
+	{
+		BootPastTutorialAndDie();
+		BuyPetManager.UpdateAllowableBuyPetCount(-6);
+		GameHarness.Act("click UIDiagnosis NewGame", "wait 3");
+		Assert.Equal(3, BuyPetManager.allowableBuyPetCount);
+		Player.AdvanceClock(900);
+		GameHarness.Act("wait 2");
+		Player.AdvanceClock(900);
+		GameHarness.Act("wait 2");
+		Assert.Equal(5, BuyPetManager.allowableBuyPetCount);
+		var tick = (System.Delegate)typeof(TimeManager).GetField("everySecondUpdate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+		Assert.DoesNotContain(tick.GetInvocationList(), d => d.Method.Name == "CheckNextAllowableBuyPetTime");
+	}
+
+	[Fact]
 	public void BackToTheGameWithADeadPetShowsTheEndingPanel()
 	{
 		GameHarness.Boot();
