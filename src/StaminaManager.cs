@@ -102,8 +102,8 @@ public class StaminaManager {
 			return;
 		}
 
-		// Can drop to -1 before the next clamp; the bar would then show a small negative percent.
-		_currentStamina--;
+		// Stops at zero, so the bar and the refill cost stay within 0 to 300.
+		_currentStamina = Mathf.Clamp(_currentStamina - 1, 0, 300);
 		UpdateConsumptionBar();
 
 		if (_currentStamina > 0)

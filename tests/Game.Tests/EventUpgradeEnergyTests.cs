@@ -138,4 +138,16 @@ public class EventUpgradeEnergyTests
 		Assert.Equal("50", GameHarness.Label("_coinValueLabel"));
 		Assert.Equal(1f, Fill("UIStaminaBar/_barSprite"));
 	}
+
+	[Fact]
+	public void WalkingOnAtZeroStaminaKeepsItAtZero()
+	{
+		RunTests.WithALeg();
+		StaminaManager.AddStamina(-300);
+		GameHarness.Act("click UIActiveButtons OnMoveClick", "wait 2", "click UIActiveButtons OnMoveClick", "wait 2");
+		Assert.Equal(0, PlayerPrefs.GetInt("StaminaExpiration"));
+		MoneyManager.AddCoins(350);
+		GameHarness.Act("click UIStaminaBar StaminaBarClick");
+		Assert.Equal("Refill Stamina for 300[Poop]?", GameHarness.Label("_simpleMessageLabel"));
+	}
 }
