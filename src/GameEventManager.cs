@@ -70,6 +70,7 @@ public class GameEventManager : MonoBehaviour {
         float mod = _selectedEvent.modifiers[lvl];
 
         if (mod == 0) {
+            Reset();
             return;
         }
 
