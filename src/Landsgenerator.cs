@@ -176,8 +176,8 @@ public class Landsgenerator : MonoBehaviour {
 				obstacleLand.transform.position = pos;
 
 				// The recycled flat piece goes just after the obstacle so the ground continues
-				// past it.
-				previousLand.position = Vector3.right * (pos.x + obstacleLand.width);
+				// past it, at its own height and depth.
+				previousLand.position = new Vector3(pos.x + obstacleLand.width, previousLand.position.y, previousLand.position.z);
 
                 // In the tutorial range the next obstacle is the next one in sorted order, at its
                 // own first-appear distance. Beyond that, a random obstacle comes 100 to 299 units
