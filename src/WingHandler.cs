@@ -32,9 +32,8 @@ public class WingHandler : MonoBehaviour
       if(count > 0)
       {
         flySpeed = 50f;
+        flySpeed += (count -1) * 10f;
       }
-      
-      flySpeed += (count -1) * 10f;
       
       return flySpeed;
     }
