@@ -32,14 +32,14 @@ public class SniperMove : MonoBehaviour
         // Save the original x position
         x = base.transform.localPosition.x;
 
-        // deltaTime is read once, so the step is fixed from the first frame's rate and does not
-        // follow later frame times.
+        // The step is 3 units a second, taken again from each frame's deltaTime in Update.
         movespeed = Time.deltaTime * 3f;
     }
 
     // Update is called once per frame
     void Update ()
     {
+        movespeed = Time.deltaTime * 3f;
         // Every 0.5 seconds a new direction is drawn; the first draw waits 0.8 seconds, and until
         // then i is 0, moving up.
         if (cooldown < 0f)
