@@ -68,9 +68,10 @@ public class RewardManager {
 				if ( distance >= 400f ) {
 					amount = ( int )Mathf.Clamp( distance / 400f, 1, 20 );
 					Syringe item = SyringeManager.GetRandomSyringeByRarity( Rarity.Rare, amount );
-					// A null or duplicate syringe retries the same tier without using up distance.
-					// This loops forever if that tier can never give a new syringe.
+					// A null or duplicate syringe retries the same tier without using up distance,
+					// while a rare syringe is still unlisted (this tier lists only rare ones).
 					if ( item == null || CheckRewardIDExist( item.mutationID ) ) {
+						next = _rewardItems.Count < MutationDatabase.GetAllMutationByRarity( Rarity.Rare ).Count;
 						continue;
 					}
 					distance -= amount * 400f;

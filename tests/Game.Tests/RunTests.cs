@@ -96,6 +96,17 @@ public class RunTests
 		Assert.Equal(3, PlayerPrefs.GetInt("PetStage"));
 	}
 
+	// A far trip's reward draws a rare syringe for each 8000 m; one drawn again is drawn anew, until all four are listed.
+	[Fact]
+	public void AFarRewardListsOneOfEachRareSyringe()
+	{
+		WithALeg(() => { PlayerPrefs.SetFloat("PetPos", 32492); PlayerPrefs.SetInt("PetStage", 13); });
+		Random.InitState(1);
+		GameHarness.Act("click UIActiveButtons OnMoveClick", "wait 30");
+		Assert.True(MyPet.distance > 32499);
+		Assert.True(GameHarness.Shown("_myGrid/RewardItemSlot2"));
+	}
+
 	[Fact]
 	public void TheRecordMarkerShowsTheOldFurthestDistanceOnce()
 	{
