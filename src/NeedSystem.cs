@@ -63,6 +63,7 @@ public class NeedSystem : MonoBehaviour
 		}
 		_isPaused = false;
 		StopNeedTimer();
+		_deltaTime = time;
 		StartCoroutine("StartNeedCoroutine", time);
 	}
 
@@ -72,9 +73,9 @@ public class NeedSystem : MonoBehaviour
 		while (i > 0f)
 		{
 			yield return new WaitForSeconds(1f);
-			// Holds the value from before the decrement, so a resume restarts from at most one
-			// second above the true remainder.
-			_deltaTime = i;
+			// Holds what is left after this tick, so a resume restarts from there and a finished
+			// countdown leaves nothing to restart.
+			_deltaTime = i - 1;
 			i--;
 		}
 		NeedTimerIsUp();

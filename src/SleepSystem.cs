@@ -143,10 +143,12 @@ public class SleepSystem : NeedSystem
 	private IEnumerator AwakeningCoroutine(float targetTime)
 	{
 		float i = targetTime;
+		// What is left after each tick is kept for a resume, from the start of the window on.
+		_deltaAwakeningTime = i;
 		while (i > 0f)
 		{
 			yield return new WaitForSeconds(1f);
-			_deltaAwakeningTime = i;
+			_deltaAwakeningTime = i - 1;
 			i--;
 		}
 		MyPet.ai.DoDie(DiagnosisType.Hypersomnia);
@@ -155,7 +157,14 @@ public class SleepSystem : NeedSystem
 
 	private IEnumerator AfraidCoroutine()
 	{
-		yield return new WaitForSeconds(AFRAID_TIMER);
+		// Time while the pet is paused does not count, whichever need is current.
+		float i = AFRAID_TIMER;
+		while (i > 0f)
+		{
+			yield return null;
+			if (!MyPet.ai.isPetPaused)
+				i -= Time.deltaTime;
+		}
 		MyPet.ai.DoDie(DiagnosisType.Nyctophobia);
 		yield break;
 	}

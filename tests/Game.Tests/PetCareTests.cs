@@ -112,6 +112,30 @@ public class PetCareTests
 		Assert.Equal("Imbalance Diet", Cause());
 	}
 
+	// A pause (the shop opened and closed) keeps what is left of the need's timer: at the very start of a need, of
+	// the awakening, and while the pet is afraid in the dark after the light is put out again.
+	[Fact]
+	public void APauseKeepsTheNeedsTimeForTheResume()
+	{
+		Start(TutorialType.Boredom);
+		Assert.True(WaitFor("Bored", 30));
+		Act("click UITop OnCoinsClick", "wait 2", "click UIShopManager HideShopButtonPressed", "wait 9");
+		Assert.Equal("Boredom", Cause());
+
+		Start(TutorialType.Sleep);
+		Assert.True(WaitFor("Tired", 30));
+		Act("wait 0.5", "press LightSource", "release");
+		Assert.True(WaitFor("Awakening", 6));
+		Act("click UITop OnCoinsClick", "wait 2", "click UIShopManager HideShopButtonPressed", "wait 1");
+		Assert.Null(Cause());
+		Act("press LightSource", "release", "press LightSource", "release");
+		Assert.Equal("Afraid", Status());
+		Act("click UITop OnCoinsClick", "wait 6");
+		Assert.Null(Cause());
+		Act("click UIShopManager HideShopButtonPressed", "wait 5");
+		Assert.Equal("Nyctophobia", Cause());
+	}
+
 	// Once the tutorial is over, every fourth need is the syringe need when the pet can take one; a turn missed
 	// for want of a syringe puts it off to the next pick, not for the rest of the session.
 	[Fact]
