@@ -32,6 +32,7 @@ public class PetHead : InteractableObject
 			return;
 		}
 		_touchStartPos = touchPos; //position just where the touch has happened.
+		dragDist = 0;
 
 		MyPet.ai.ToggleDraggable(true);
 	}
@@ -45,11 +46,11 @@ public class PetHead : InteractableObject
         //Accumulates the drag distance and moves the pet along with the drag.
 		_deltaPos = touchPos - _touchStartPos;
 
-		// dragDist is never set back to 0, so once the total passes 1 every further Drag call also
-		// runs EndOfDrag.
+		// dragDist starts at 0 with each drag, and EndOfDrag runs only on the call that takes the
+		// total past 1.
 		dragDist += _deltaPos.magnitude;
 
-		if (dragDist > 1)
+		if (dragDist > 1 && dragDist - _deltaPos.magnitude <= 1)
 		{ 
 			EndOfDrag();
 		}

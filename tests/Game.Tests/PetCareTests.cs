@@ -136,6 +136,18 @@ public class PetCareTests
 		Assert.Equal("Nyctophobia", Cause());
 	}
 
+	// A drag on a draggable head is one pat when it passes its first unit and one at the release, not a pat a frame.
+	[Fact]
+	public void DraggingTheHeadIsOnePatNotOneAFrame()
+	{
+		Start(TutorialType.Boredom);
+		Assert.True(WaitFor("Bored", 30));
+		typeof(PetHead).GetField("_draggable", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(PetHead.instance, true);
+		Vector3 pet = GameObject.Find("Pet").transform.position;
+		Act("press Pet", "move " + At(pet + Vector3.right * 2), "wait 0.5", "move " + At(pet + Vector3.right * 3), "wait 0.5", "release", "wait 0.5");
+		Assert.Null(Cause());
+	}
+
 	// Once the tutorial is over, every fourth need is the syringe need when the pet can take one; a turn missed
 	// for want of a syringe puts it off to the next pick, not for the rest of the session.
 	[Fact]
