@@ -38,13 +38,14 @@ public static class MechanicManager
 	{
 		Reset();
 
-		// The reset deadline is rewritten on every Init: after an hour or more the count clears
+		// The reset deadline is rewritten on every Init: once it has passed, the count clears
 		// and a fresh hour starts; otherwise the deadline is recalculated from whatever is left of
 		// the hour.
 		if (PlayerPrefs.HasKey(PREF_CYCLE_RESET_TIME))
 		{
 			DateTime resetDate = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(PREF_CYCLE_RESET_TIME)));
-			TimeSpan datePassed = TimeSpan.FromSeconds((UnbiasedTime.Instance.Now() - resetDate).TotalSeconds);
+			// The stored time is the deadline, so the hour began one hour before it.
+			TimeSpan datePassed = TimeSpan.FromSeconds((UnbiasedTime.Instance.Now() - resetDate.AddHours(-1)).TotalSeconds);
 
 			if (datePassed.TotalHours >= 1)
 			{
@@ -53,8 +54,8 @@ public static class MechanicManager
 			}
 			else
 			{
-				// Example: 1,200 s since the stored time leaves 3,600 - 1,200 = 2,400 s, so the
-				// next deadline is now plus 2,400 s.
+				// Example: 1,200 s since the hour began leaves 3,600 - 1,200 = 2,400 s, so the
+				// deadline stays at now plus 2,400 s.
 				double resetHourLeftInSeconds = (60 * 60) - datePassed.TotalSeconds;
 				PlayerPrefs.SetString(PREF_CYCLE_RESET_TIME, UnbiasedTime.Instance.Now().AddSeconds(resetHourLeftInSeconds).ToBinary().ToString());
 			}

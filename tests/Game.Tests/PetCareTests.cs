@@ -163,6 +163,26 @@ public class PetCareTests
 		Assert.Same(SyringeSystem.instance, MechanicManager.GetRandomSystemFromUnlocked());
 	}
 
+	// The need count of the hour (each adds 5 s before a need) starts over at the first launch after the hour's
+	// deadline, however often the game was launched within the hour.
+	[Fact]
+	public void TheCycleCountStartsOverAtTheFirstLaunchPastTheHour()
+	{
+		string data = GameHarness.NewDataFolder();
+		GameHarness.Boot(data);
+		Player.AdvanceClock(-1800); // this launch was half an hour before the next
+		Act("wait 1");
+		PlayerPrefs.SetInt("CycleCount", 2);
+		Act("quit");
+		GameHarness.Boot(data);
+		Act("wait 1", "quit");
+		Assert.Equal(2, MechanicManager.cycleCount);
+		GameHarness.Boot(data);
+		Player.AdvanceClock(1900); // this launch is 1,900 s after the second
+		Act("wait 1");
+		Assert.Equal(0, MechanicManager.cycleCount);
+	}
+
 	// The sick pet's syringe panel has no back button, and the back key doesn't close it either: closed, it would
 	// leave the pet sick with no timer and the syringe menu shut (a need is on), for good.
 	[Fact]
