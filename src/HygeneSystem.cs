@@ -40,6 +40,7 @@ public class HygeneSystem : NeedSystem
 
         _showerInvulnerable = true;
         _showerRoutineRunning = false;
+        StopCoroutine("ShowerInvulnerableCoroutine");
 
         stateType = CurrentState.Dirty;
     }
