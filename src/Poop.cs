@@ -7,6 +7,7 @@ public class Poop : InteractableObject
 
     private Rigidbody _myRB;
     private int _hp;
+    private bool _collected;
 
     #region Methods
 
@@ -36,7 +37,7 @@ public class Poop : InteractableObject
         GetComponent<Collider>().enabled = true;
 
         // One second after spawning, CollectPoop runs; for golden poop it adds a coin even if it
-        // was never tapped.
+        // was never tapped. A tap before then collects it at once.
         yield return new WaitForSeconds(1);
 
         CollectPoop();
@@ -48,15 +49,17 @@ public class Poop : InteractableObject
 			return;
 		}
 
+		CollectPoop();
 		ClutterManager.DespawnPoop(this);
     }
 
     private void CollectPoop ()
     {
-		if (poopType != PoopType.GoldenPoop){
+		if (poopType != PoopType.GoldenPoop || _collected){
 			return;
 		}
 
+		_collected = true;
 		MoneyManager.AddCoins(1, true);
 		// The pop-up is placed under the UI root and flies from the poop's world position.
 		GameObject child = NGUITools.AddChild(

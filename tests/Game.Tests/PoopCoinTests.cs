@@ -59,6 +59,17 @@ public class PoopCoinTests
 	}
 
 	[Fact]
+	public void AGoldenPoopTappedInItsFirstSecondPaysItsCoin()
+	{
+		GameHarness.Boot();
+		GameHarness.Act("wait 1");
+		GameObject golden = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Poop/GoldenPoop"), MyPet.tf.position + new Vector3(-3, 0, 0), Quaternion.identity);
+		GameHarness.Act("wait 0.3", "press GoldenPoop(Clone)", "release", "wait 2.5");
+		Assert.True(golden == null);
+		Assert.Equal("1", GameHarness.Label("_coinValueLabel"));
+	}
+
+	[Fact]
 	public void CoinsAndTheMeterAreKeptAndTimeAwayAddsToBoth()
 	{
 		string data = GameHarness.NewDataFolder();
