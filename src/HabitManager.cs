@@ -83,8 +83,10 @@ public class HabitManager : MonoBehaviour {
 	private void InitEfficiency() {
 		efficientMode = true;
 		efficiencyExpiration = UnbiasedTime.Instance.Now().AddSeconds(600);
-		// The saved reset time is removed so that it is made again once this period ends.
-		PlayerPrefs.DeleteKey(PREF_EFFICIENCY);
+		// The reset time is saved at once, 3600 s after this period ends, so a relaunch within the
+		// period or the hour after it grants no new period.
+		efficiencyResetTime = efficiencyExpiration.AddSeconds(3600);
+		PlayerPrefs.SetString(PREF_EFFICIENCY, efficiencyResetTime.ToBinary().ToString());
 	}
 
     private void Update() {
@@ -103,8 +105,8 @@ public class HabitManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Once the period expires, the reset time is set 3600 s ahead. After that, each check adds one
-    /// second to the saved time, so the reset moves no closer while the game runs.
+    /// Once the period expires, the saved reset time stands 3600 s ahead. After that, each check adds
+    /// one second to it, so the reset moves no closer while the game runs.
     /// </summary>
     private void CheckEfficiencyDuration() {
         if(TimeManager.CompareSeconds(efficiencyExpiration, UnbiasedTime.Instance.Now()) <= 0

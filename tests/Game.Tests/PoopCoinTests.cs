@@ -69,6 +69,21 @@ public class PoopCoinTests
 		Assert.Equal("1", GameHarness.Label("_coinValueLabel"));
 	}
 
+	// The efficient period (one coin more for each) comes at a launch an hour after the last one ended, not at every
+	// launch.
+	[Fact]
+	public void ARelaunchSoonAfterGivesNoNewEfficientPeriod()
+	{
+		string data = GameHarness.NewDataFolder();
+		GameHarness.Boot(data);
+		GameHarness.Act("wait 2");
+		Assert.True(HabitManager.efficientMode);
+		GameHarness.Act("quit");
+		GameHarness.Boot(data);
+		GameHarness.Act("wait 2");
+		Assert.False(HabitManager.efficientMode);
+	}
+
 	[Fact]
 	public void CoinsAndTheMeterAreKeptAndTimeAwayAddsToBoth()
 	{
