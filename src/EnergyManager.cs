@@ -124,13 +124,13 @@ public class EnergyManager : MonoBehaviour {
 
         UpdateEnergyBar();
 
-        // The noEnergy check makes NoEnergy run only once per depletion.
+        // The noEnergy check makes NoEnergy run only once per depletion; the death it starts is not
+        // started a second time by the check below in the same call.
         if (EnergyLessThan(0) && !noEnergy)
         {
             NoEnergy();
         }
-
-        if (!MyPet.ai.CheckState(CurrentState.Dead) && noEnergy)
+        else if (!MyPet.ai.CheckState(CurrentState.Dead) && noEnergy)
         {
             DoDeathFromNoEnergy();
         }
@@ -181,14 +181,14 @@ public class EnergyManager : MonoBehaviour {
     System.Collections.IEnumerator DeathNoEnergyCoroutine()
     {
 
-        // When the pet is already dead the routine stops itself; otherwise it waits, kills the
+        // When the pet is already dead the routine ends here; otherwise it waits, kills the
         // pet, and opens the shop 1.25 s later.
         if (MyPet.ai.CheckState(CurrentState.Dead))
         {
 
             if (deathNoEngergyCoroutine != null)
                 StopCoroutine(deathNoEngergyCoroutine);
-            yield return null;
+            yield break;
         }
 
         yield return new WaitForSeconds(.25f);

@@ -116,6 +116,18 @@ public class EventUpgradeEnergyTests
 		Assert.False(GameHarness.Shown("_buyEnergyPanelGO/backGO"));
 	}
 
+	// Energy running out opens the energy shop once, so it holds the pet once.
+	[Fact]
+	public void EnergyRunningOutOpensTheShopOnce()
+	{
+		GameHarness.Boot();
+		GameHarness.Act("wait 3");
+		Player.AdvanceClock(3600);
+		GameHarness.Act("wait 5");
+		Assert.Equal("No Energy!", GameHarness.Label("_diagnosisTitle"));
+		Assert.Equal(1, PetAI.pauseIndex);
+	}
+
 	[Fact]
 	public void WalkingSpendsStaminaStopsAtZeroAndTheBarRefillsForCoins()
 	{
