@@ -11,7 +11,7 @@ public class ResetPat : MonoBehaviour
 
 	void Start ()
 	{
-		// Stores the local position, but PatReset writes it back as a world position.
+		// Stores the local position, and PatReset writes it back as the local position.
 		x = transform.localPosition.x;
 		y = transform.localPosition.y;
 		z = transform.localPosition.z;
@@ -23,6 +23,6 @@ public class ResetPat : MonoBehaviour
 		p.x = x;
 		p.y = y;
 		p.z = z;	
-		transform.position = p;
+		transform.localPosition = p;
 	}
 }
