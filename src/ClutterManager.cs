@@ -246,7 +246,7 @@ public class ClutterManager : MonoBehaviour
 			}
 			_offlinePoopCount--;
 		}
-		yield return StartCoroutine (EndOfOfflinePoopCoroutine (false));
+		yield return StartCoroutine (EndOfOfflinePoopCoroutine (fromRevive));
 	}
 
 	IEnumerator EndOfOfflinePoopCoroutine(bool fromRevive = false)

@@ -220,7 +220,7 @@ public class PetAI : InteractableObject
       }
       if (debugMode)
       {
-        Debug.Log(string.Format("Deciding Need elapsedTime:{0} targetTime:{1}", _elapsedDeltaTime, targetTime + _extraDecideNeedTime));
+        Debug.Log(string.Format("Deciding Need elapsedTime:{0} targetTime:{1}", _elapsedDeltaTime, targetTime));
       }
     }
     SetRandomNeed();

@@ -194,9 +194,9 @@ public class PetMovement : MonoBehaviour
         if (MutationAnimController.flySpeed > 0 && Time.time > _nextStopTime)
         {
             yForce = 0f;
-            // wingAnimationCount is an int, so 1/count is integer division: 1 for one wing
-            // animation and 0 for two or more, making the pause that long.
-            if (Time.time > _nextStopTime + (1/MutationAnimController.wingAnimationCount))
+            // The pause is 1/count seconds: 1 for one wing animation, 0.5 for two; with none it
+            // never ends, so a wingless pet gives no flap.
+            if (Time.time > _nextStopTime + (1f/MutationAnimController.wingAnimationCount))
             {
                 _nextStopTime = Time.time + 1.2f;
             }
