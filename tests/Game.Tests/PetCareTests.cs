@@ -112,6 +112,42 @@ public class PetCareTests
 		Assert.Equal("Imbalance Diet", Cause());
 	}
 
+	// A pause (the shop opened and closed) keeps what is left of the need's timer: at the very start of a need, of
+	// the awakening, and while the pet is afraid in the dark after the light is put out again.
+	[Fact]
+	public void APauseKeepsTheNeedsTimeForTheResume()
+	{
+		Start(TutorialType.Boredom);
+		Assert.True(WaitFor("Bored", 30));
+		Act("click UITop OnCoinsClick", "wait 2", "click UIShopManager HideShopButtonPressed", "wait 9");
+		Assert.Equal("Boredom", Cause());
+
+		Start(TutorialType.Sleep);
+		Assert.True(WaitFor("Tired", 30));
+		Act("wait 0.5", "press LightSource", "release");
+		Assert.True(WaitFor("Awakening", 6));
+		Act("click UITop OnCoinsClick", "wait 2", "click UIShopManager HideShopButtonPressed", "wait 1");
+		Assert.Null(Cause());
+		Act("press LightSource", "release", "press LightSource", "release");
+		Assert.Equal("Afraid", Status());
+		Act("click UITop OnCoinsClick", "wait 6");
+		Assert.Null(Cause());
+		Act("click UIShopManager HideShopButtonPressed", "wait 5");
+		Assert.Equal("Nyctophobia", Cause());
+	}
+
+	// A drag on a draggable head is one pat when it passes its first unit and one at the release, not a pat a frame.
+	[Fact]
+	public void DraggingTheHeadIsOnePatNotOneAFrame()
+	{
+		Start(TutorialType.Boredom);
+		Assert.True(WaitFor("Bored", 30));
+		typeof(PetHead).GetField("_draggable", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(PetHead.instance, true);
+		Vector3 pet = GameObject.Find("Pet").transform.position;
+		Act("press Pet", "move " + At(pet + Vector3.right * 2), "wait 0.5", "move " + At(pet + Vector3.right * 3), "wait 0.5", "release", "wait 0.5");
+		Assert.Null(Cause());
+	}
+
 	// Once the tutorial is over, every fourth need is the syringe need when the pet can take one; a turn missed
 	// for want of a syringe puts it off to the next pick, not for the rest of the session.
 	[Fact]
@@ -125,6 +161,26 @@ public class PetCareTests
 		for (int i = 0; i < 4; i++) Assert.NotSame(SyringeSystem.instance, MechanicManager.GetRandomSystemFromUnlocked());
 		owned.AddRange(kept);
 		Assert.Same(SyringeSystem.instance, MechanicManager.GetRandomSystemFromUnlocked());
+	}
+
+	// The need count of the hour (each adds 5 s before a need) starts over at the first launch after the hour's
+	// deadline, however often the game was launched within the hour.
+	[Fact]
+	public void TheCycleCountStartsOverAtTheFirstLaunchPastTheHour()
+	{
+		string data = GameHarness.NewDataFolder();
+		GameHarness.Boot(data);
+		Player.AdvanceClock(-1800); // this launch was half an hour before the next
+		Act("wait 1");
+		PlayerPrefs.SetInt("CycleCount", 2);
+		Act("quit");
+		GameHarness.Boot(data);
+		Act("wait 1", "quit");
+		Assert.Equal(2, MechanicManager.cycleCount);
+		GameHarness.Boot(data);
+		Player.AdvanceClock(1900); // this launch is 1,900 s after the second
+		Act("wait 1");
+		Assert.Equal(0, MechanicManager.cycleCount);
 	}
 
 	// The sick pet's syringe panel has no back button, and the back key doesn't close it either: closed, it would
