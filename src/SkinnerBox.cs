@@ -88,7 +88,7 @@ public class SkinnerBox : MonoBehaviour
 		case SkinnerPrize.Limb:
 			_emptyGO.SetActive(false);
 			_notEmptyGO.SetActive(true);
-			_syringeGO.SetActive(false);
+			_syringeGO.SetActive(true);
 			_coin1GO.SetActive(false);
 			_coin2GO.SetActive(false);
 			_lifeGO.SetActive(false);

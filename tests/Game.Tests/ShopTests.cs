@@ -140,6 +140,8 @@ public class ShopTests
 		GameHarness.Act("wait 2");
 		Assert.Equal("OPEN", GameHarness.Label("_skinnerButtonGO/timerLabel"));
 		GameHarness.Act("click _skinnerButtonGO OnClick", "wait 1", "press SkinnerBox", "release", "wait 1");
+		// The open box shows the syringe it holds.
+		Assert.True(GameHarness.Shown("SkinnerBox/_syringeGO"));
 		Assert.True(GameHarness.Shown("UISkinnerSyringePopUp/_syringeItemGO"));
 		string prize = GameHarness.Label("UISkinnerSyringePopUp/_syringeItemGO/_nameLabel");
 		Assert.Contains(Player.LogLines, l => l.Contains("UISyringe/") && l.EndsWith("_nameLabel: " + prize));
