@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -113,9 +114,9 @@ public class Mutation
     // before splitting on commas.
     string[] temp = rString.Substring(1, rString.Length - 2).Split(',');
     
-    float x = float.Parse(temp[0]);
-    float y = float.Parse(temp[1]);
-    float z = float.Parse(temp[2]);
+    float x = float.Parse(temp[0], CultureInfo.InvariantCulture);
+    float y = float.Parse(temp[1], CultureInfo.InvariantCulture);
+    float z = float.Parse(temp[2], CultureInfo.InvariantCulture);
     
     Vector3 rValue = new Vector3(x,y,z);
     
@@ -138,6 +139,6 @@ public class Mutation
   
   public override string ToString()
   {
-    return string.Format("{0}|{1}|{2}|{3}|{4}", mutationName, parentPath, id, rotation, position);
+    return string.Format(CultureInfo.InvariantCulture, "{0}|{1}|{2}|({3:R}, {4:R}, {5:R})|({6:R}, {7:R}, {8:R})", mutationName, parentPath, id, rotation.x, rotation.y, rotation.z, position.x, position.y, position.z);
   }
 }

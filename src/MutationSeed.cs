@@ -75,7 +75,7 @@ public class MutationSeedData : Mutation
     {
         // The order of fields must match the string constructor; a '|' inside any field would
         // shift every later column.
-        return string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}", mutationName, parentPath, id, rotation, position, mutationTime.ToBinary().ToString(), prefabSeedLocation);
+        return string.Format (System.Globalization.CultureInfo.InvariantCulture, "{0}|{1}|{2}|({3:R}, {4:R}, {5:R})|({6:R}, {7:R}, {8:R})|{9}|{10}", mutationName, parentPath, id, rotation.x, rotation.y, rotation.z, position.x, position.y, position.z, mutationTime.ToBinary().ToString(), prefabSeedLocation);
     }
    
 }

@@ -189,6 +189,22 @@ public class SyringeTests
 	}
 
 	[Fact]
+	public void AGrownPartComesBackWhereItGrewAtTheNextStart()
+	{
+		string data = GameHarness.Boot();
+		GameHarness.Act("wait 1", "click UITop OnSkipTutorialClick", "wait 3", "click UIBottom OnSyringeButtonClick", "wait 1");
+		Inject();
+		GameHarness.Act("click UIMessageBox OnCancelClick");
+		Player.AdvanceClock(60);
+		GameHarness.Act("wait 2");
+		Vector3 grown = GameObject.Find("Twiggy Leg0").transform.localPosition;
+		GameHarness.Act("quit");
+		GameHarness.Boot(data);
+		GameHarness.Act("wait 3");
+		Assert.Equal(grown, GameObject.Find("Twiggy Leg0").transform.localPosition);
+	}
+
+	[Fact]
 	public void GrownPartsAndSeedsComeBackAtTheNextStart()
 	{
 		string data = GameHarness.Boot();
