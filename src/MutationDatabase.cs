@@ -179,8 +179,8 @@ public class MutationDatabase : MonoBehaviour
             item = listOfItems1[r];
 
         }
-        // This writes into the shared table entry, so the bonus stays on that item for every later
-        // lookup until the next Load.
+        // The bonus goes on a copy, so the shared table entry keeps its loaded points.
+        item = item.Copy();
         item.points = syringe.scoreBonus;
 							
         return item;
@@ -366,6 +366,11 @@ public class MutationItem
         successChance = 1f;
         points = DatabaseHelper.GetInt(rawRows[7], 0);
         spawnTime = DatabaseHelper.GetFloat(rawRows[8], 0);
+    }
+
+    public MutationItem Copy()
+    {
+        return (MutationItem)MemberwiseClone();
     }
 
     public override string ToString ()

@@ -126,6 +126,17 @@ public class SyringeTests
 	}
 
 	[Fact]
+	public void AnInjectedSyringesBonusLeavesTheTablesPoints()
+	{
+		Start();
+		AddSyringe(4);
+		GameHarness.Act("click UIBottom OnSyringeButtonClick", "wait 1");
+		Inject("SyringeSlot_B_01");
+		Assert.Equal(1, PlayerPrefs.GetInt("MutationSeedCount"));
+		Assert.Equal(20, MutationDatabase.GetItemById(4).points);
+	}
+
+	[Fact]
 	public void AKillerHitTakesTheSeedInsteadOfTheLifeThenKills()
 	{
 		Start();
