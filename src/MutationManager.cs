@@ -191,10 +191,12 @@ public class MutationManager : MonoBehaviour
 
         ClearAllMutationSeed();  
 
-        if (PlayerPrefs.HasKey(PREF_MUTATION))
+        if (PlayerPrefs.HasKey(PREF_MUTATION_COUNT))
         {
-            PlayerPrefs.DeleteKey(PREF_MUTATION);
+            PlayerPrefs.DeleteKey(PREF_MUTATION_COUNT);
         }
+        mutationCount = 0;
+        headMutationCount = 0;
     }
 
     public static void RemoveMutation(Mutation mutation)
