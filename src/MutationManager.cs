@@ -366,6 +366,11 @@ public class MutationManager : MonoBehaviour
 
     public static void BuyFinishMutationSeed (MutationSeedData mutationSeedData)
     {
+        // A seed that finished or was lost while the player confirmed costs nothing.
+        if (GetMutationSeed(mutationSeedData) == null)
+        {
+            return;
+        }
         // The coin charge comes from the seed's mutationCostValue; the message box is shown and
         // nothing is charged when the check fails.
         Cost c = new Cost(CurrencyType.Coin, mutationSeedData.mutationCostValue);
@@ -381,8 +386,7 @@ public class MutationManager : MonoBehaviour
 
     static void FinishMutationSeed(MutationSeed mutationSeed)
     {
-        // This check is skipped by BuyFinishMutationSeed, which charges coins first, so an unknown
-        // seed data costs coins and completes nothing.
+        // BuyFinishMutationSeed makes the same check before it charges coins.
         if(mutationSeed == null)
         {
             return;

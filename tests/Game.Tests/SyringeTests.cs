@@ -112,6 +112,21 @@ public class SyringeTests
 	}
 
 	[Fact]
+	public void AMutationThatFinishesWhileTheBuyIsConfirmedCostsNothing()
+	{
+		Start();
+		GameHarness.Act("click UIBottom OnSyringeButtonClick", "wait 1");
+		Inject();
+		MoneyManager.AddCoins(10, false);
+		GameHarness.Act("click UIMessageBox OnCancelClick", "click MutationTimedSlot(Clone) OnPressed");
+		Player.AdvanceClock(60);
+		GameHarness.Act("wait 3");
+		Assert.Equal(1, PlayerPrefs.GetInt("MutationCount"));
+		GameHarness.Act("click UIMessageBox OnOkClick", "wait 1");
+		Assert.Equal("10", GameHarness.Label("_coinValueLabel"));
+	}
+
+	[Fact]
 	public void AGrownHeadRaisesThePoopMeterByItsRarity()
 	{
 		Start();
