@@ -79,11 +79,11 @@ public class UISyringe : UIStorage
 		SyringeItemSlot itemSlot = GetUnlockedSlot();
 		if (itemSlot == null)
 		{
-			SyringeItemSlot newSlot = GetLockedSlot();
-			newSlot.InitSlot(syringe);
+			itemSlot = GetLockedSlot();
+			_lockedSlots.Remove(itemSlot);
 		}
 
-		// When no unlocked slot is available, itemSlot is still null at this point.
+		// When no unlocked slot is available, itemSlot is a former locked slot at this point.
 		itemSlot.InitSlot(syringe);
 		_unlockedSlots.Remove(itemSlot);
 		ResetGrid();
