@@ -13,7 +13,13 @@ public class InventoryManager
 
     // number of inventory the player currently unlocked
     private static int availableSlots = 2;
-    private void ReadLocalData()
+
+    static InventoryManager()
+    {
+        ReadLocalData();
+    }
+
+    private static void ReadLocalData()
     {
         // A stored count above MAX_SLOT means infinite slots were obtained, since
         // ObtainInfiniteSlot adds 10.
