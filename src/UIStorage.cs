@@ -62,9 +62,8 @@ public class UIStorage : UIBase
 	protected virtual GameObject AddItem ()
 	{
 		//Create equipment button and add it into grids		
-		if(availableSlots>0){
+		if(availableSlots>usedSlots){
 			usedSlots++;
-			availableSlots--;
 			
 		    if (_itemGrid != null  && _item != null){
 				GameObject child = NGUITools.AddChild(_itemGrid.gameObject,_item);
@@ -87,7 +86,7 @@ public class UIStorage : UIBase
 	{
 		usedSlots--;
 
-		// A remove with nothing used leaves the count at 0; availableSlots is not given back.
+		// A remove with nothing used leaves the count at 0; availableSlots is the unlocked total.
 		if (usedSlots < 0){
 			usedSlots = 0;
 		}
