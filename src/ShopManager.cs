@@ -188,6 +188,7 @@ public class ShopManager : MonoBehaviour {
 			// not written back.
 			if(syringe.mutationID == SyringeManager.basicMutationID) {
 				syringe = SyringeManager.GetRandomSyringeByRarity(Rarity.Common, 1);
+				syringe.id = id;
 			}
 			int buyCount = PlayerPrefs.GetInt(PREF_SYRINGE_BUY_COUNT + id, 0);
 			_syringesForSale.Add(new SyringeShopItem(syringe, new PurchaseData(syringe.mutationType), buyCount));
