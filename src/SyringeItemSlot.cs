@@ -39,7 +39,7 @@ public class SyringeItemSlot : MonoBehaviour, IStorageItem
 
 	public bool hasSyringe { get { return syringe != null; } }
 
-	public bool isLocked { get { Debug.Log(name + " isLocked " + _lockSprite.enabled); return _lockSprite.enabled; } }
+	public bool isLocked { get { Debug.Log(name + " isLocked " + _lockSprite.gameObject.activeSelf); return _lockSprite.gameObject.activeSelf; } }
 
 	public static SyringeItemSlot lastSelected { get; private set; }
 
@@ -282,9 +282,9 @@ public class SyringeItemSlot : MonoBehaviour, IStorageItem
 		// syringe is waiting.
 		if (syringe.charge >= 1 && syringe.charge < 999 || doToggle)
 		{
-			// With an overflow pending, the sell button takes the primary button's x coordinate as
-			// its y position; otherwise it sits at a fixed -70.4.
-			float yPos = doToggle ? _primaryButtonGO.transform.localPosition.x : -70.4f;
+			// With an overflow pending, the sell button takes the primary button's y position;
+			// otherwise it sits at a fixed -70.4.
+			float yPos = doToggle ? _primaryButtonGO.transform.localPosition.y : -70.4f;
 			_button2GO.transform.localPosition = new Vector3(0f, yPos, 0f);
 			_button2GO.SetActive(show);
 			_button2TextLabel.text = string.Format("SELL X {0}", syringe.charge);
