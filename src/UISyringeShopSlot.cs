@@ -143,6 +143,7 @@ public class UISyringeShopSlot : UIShopSlot
 			Transform child = parent.GetChild(0);
 			if (child != null)
 			{
+				child.parent = null;
 				Destroy(child.gameObject);
 			}
 		}
