@@ -179,12 +179,12 @@ public class MutationAnimController : MonoBehaviour
       _myAnim = GetComponent<Animation>();
     }
 
-    if(_myAnim.GetClip(moveAnimName) == null)
+    if(_myAnim.GetClip(idleAnimName) == null)
     {
       return;
     }
 
-    _myAnim[moveAnimName].normalizedTime = UnityEngine.Random.value;
+    _myAnim[idleAnimName].normalizedTime = UnityEngine.Random.value;
     _myAnim.Play(idleAnimName);
   }
 }
