@@ -32,7 +32,8 @@ public class MutationRoot : MonoBehaviour
         {
             Debug.Log("Should be playing the mutation partcile");
             _mutationParticleGO.SetActive(true);
-            // The particle object is shown for one second and then hidden again.
+            // The particle object is shown for one second after the last play and then hidden again.
+            StopAllCoroutines();
             StartCoroutine(MutationParticleDisableCoroutine());
         }
     }
