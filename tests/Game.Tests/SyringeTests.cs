@@ -112,6 +112,21 @@ public class SyringeTests
 	}
 
 	[Fact]
+	public void AMutationThatFinishesWhileTheBuyIsConfirmedCostsNothing()
+	{
+		Start();
+		GameHarness.Act("click UIBottom OnSyringeButtonClick", "wait 1");
+		Inject();
+		MoneyManager.AddCoins(10, false);
+		GameHarness.Act("click UIMessageBox OnCancelClick", "click MutationTimedSlot(Clone) OnPressed");
+		Player.AdvanceClock(60);
+		GameHarness.Act("wait 3");
+		Assert.Equal(1, PlayerPrefs.GetInt("MutationCount"));
+		GameHarness.Act("click UIMessageBox OnOkClick", "wait 1");
+		Assert.Equal("10", GameHarness.Label("_coinValueLabel"));
+	}
+
+	[Fact]
 	public void AGrownHeadRaisesThePoopMeterByItsRarity()
 	{
 		Start();
@@ -123,6 +138,17 @@ public class SyringeTests
 		Player.AdvanceClock(180);
 		GameHarness.Act("wait 2");
 		Assert.Equal("0/45", GameHarness.Label("_poopBoostLabel"));
+	}
+
+	[Fact]
+	public void AnInjectedSyringesBonusLeavesTheTablesPoints()
+	{
+		Start();
+		AddSyringe(4);
+		GameHarness.Act("click UIBottom OnSyringeButtonClick", "wait 1");
+		Inject("SyringeSlot_B_01");
+		Assert.Equal(1, PlayerPrefs.GetInt("MutationSeedCount"));
+		Assert.Equal(20, MutationDatabase.GetItemById(4).points);
 	}
 
 	[Fact]
@@ -186,6 +212,22 @@ public class SyringeTests
 		string need = GameHarness.Label("_statsLabel");
 		GameHarness.Act("wait 30");
 		Assert.NotEqual(need, GameHarness.Label("_statsLabel"));
+	}
+
+	[Fact]
+	public void AGrownPartComesBackWhereItGrewAtTheNextStart()
+	{
+		string data = GameHarness.Boot();
+		GameHarness.Act("wait 1", "click UITop OnSkipTutorialClick", "wait 3", "click UIBottom OnSyringeButtonClick", "wait 1");
+		Inject();
+		GameHarness.Act("click UIMessageBox OnCancelClick");
+		Player.AdvanceClock(60);
+		GameHarness.Act("wait 2");
+		Vector3 grown = GameObject.Find("Twiggy Leg0").transform.localPosition;
+		GameHarness.Act("quit");
+		GameHarness.Boot(data);
+		GameHarness.Act("wait 3");
+		Assert.Equal(grown, GameObject.Find("Twiggy Leg0").transform.localPosition);
 	}
 
 	[Fact]
