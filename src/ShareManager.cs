@@ -58,13 +58,13 @@ public class ShareManager : MonoBehaviour {
         if (delay <= 0) {
             instance.StartCoroutine(instance.TakeScreenshotCoroutine(false, false, quickShare));
         } else {
-            instance.StartCoroutine(instance.DelayScreenshot(delay));
+            instance.StartCoroutine(instance.DelayScreenshot(delay, quickShare));
         }
     }
 
-    IEnumerator DelayScreenshot(float delay = 0.25f) {
+    IEnumerator DelayScreenshot(float delay = 0.25f, bool quickShare = false) {
         yield return new WaitForSeconds(delay);
-        instance.StartCoroutine(instance.TakeScreenshotCoroutine(false, false));
+        instance.StartCoroutine(instance.TakeScreenshotCoroutine(false, false, quickShare));
     }
 
     public static string selectedImageFilePath;
@@ -183,7 +183,7 @@ public class ShareManager : MonoBehaviour {
     }
 
     void TakeFullScreenshot() {
-        Application.CaptureScreenshot(deathScreenshotFullPath);
+        Application.CaptureScreenshot(selectedImageFilePath);
     }
 
     public static void Show() {

@@ -31,6 +31,27 @@ public class AlbumHandbookTests
 		Assert.Contains("UIAlbum/_panelGO/_pictureCountLabel: 2/2", second);
 	}
 
+	// A full-screen selfie is written where its coroutine waits, so it reaches the album; a delayed quick share is shared.
+	[Fact]
+	public void AFullScreenSelfieReachesTheAlbumAndADelayedQuickShareIsShared()
+	{
+		string data = GameHarness.Boot();
+		GameHarness.Act("wait 2", "click UITop OnSkipTutorialClick", "wait 2");
+		int count = AlbumManager.albumItemCount;
+		ShareManager.TakeScreenshot(true, false);
+		GameHarness.Act("wait 1");
+		Assert.Contains("[Screenshot] " + Path.Combine(data, "1I" + count + ".png"), GameHarness.Log);
+		Assert.Equal(count + 1, AlbumManager.albumItemCount);
+
+		string shared = null;
+		ShareManager.onQuickShareEvent += p => shared = p;
+		ShareManager.QuickScreenshot(true, 0.5f);
+		GameHarness.Act("wait 2");
+		Assert.Equal(Path.Combine(data, "1I" + (count + 1) + ".png"), shared);
+		Assert.Equal(count + 1, AlbumManager.albumItemCount);
+		Assert.Empty(GameHarness.Exceptions);
+	}
+
 	[Fact]
 	public void ADeathTakesFivePhotosSharesOneUnlocksItsHandbookPageAndReadPagesAreKept()
 	{
