@@ -442,7 +442,11 @@ public class AdsManager : MonoBehaviour
 
 	private static void DoVideoCancelled()
 	{
-		StateManager.Set(_prevState);
+		// Only a shown video left the state for VideoAd; a cancel before that stays where it is.
+		if (StateManager.Compare(State.VideoAd))
+		{
+			StateManager.Set(_prevState);
+		}
 		if (onCancelRewardedVideoAction != null)
 		{
 			onCancelRewardedVideoAction();

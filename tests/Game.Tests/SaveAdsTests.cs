@@ -138,6 +138,23 @@ public class SaveAdsTests
 		Assert.Empty(GameHarness.Exceptions);
 	}
 
+	[Fact]
+	public void AnEventVideoWithNoneReadyKeepsTheEventAndItsCancelGoesBackToTheGame()
+	{
+		GameHarness.Boot();
+		GameHarness.Act("wait 3");
+		Chartboost.ResetForTests();
+		UnityEngine.Advertisements.Advertisement.ResetForTests();
+		GameHarness.Act("key R", "wait 1");
+		EventCardItemSlot card = UIEvent.instance.eventGrid.GetComponentsInChildren<EventCardItemSlot>()[0];
+		GameHarness.Act("click " + card.name + " EventCardPressed", "wait 2", "click AskForMoney WatchVideo");
+		Assert.Equal(State.GameEvent, StateManager.currentState);
+		GameHarness.Act("click AskForMoney Cancel", "wait 1");
+		Assert.Equal(State.Game, StateManager.currentState);
+		Assert.Equal(1f, UnityEngine.Time.timeScale);
+		Assert.Empty(GameHarness.Exceptions);
+	}
+
 	// Whether the click found a shown button.
 	static bool Click(string target)
 	{
