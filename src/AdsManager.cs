@@ -222,7 +222,11 @@ public class AdsManager : MonoBehaviour
 			case VideoAdPlatform.UnityAd:
 				if (Advertisement.isSupported)
 				{
+#if UNITY_IOS
+					Advertisement.Initialize(_instance.unityAdsIdIOS, _instance._unityAdTestMode);
+#else
 					Advertisement.Initialize(_instance.unityAdsIdAndroid, _instance._unityAdTestMode);
+#endif
 				}
 				else
 				{
