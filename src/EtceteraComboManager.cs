@@ -59,8 +59,7 @@ public class EtceteraComboManager : MonoBehaviour
 
     public static void AskForReview()
     {
-        // Passes the title and message unlocalized, unlike ScheduleAskForReview.
-        EtceteraAndroid.askForReviewNow(ASK_REVIEW_TITLE, ASK_REVIEW_MSG, false);
+        EtceteraAndroid.askForReviewNow(LocalizeHelper.Localize(ASK_REVIEW_TITLE), LocalizeHelper.Localize(ASK_REVIEW_MSG), false);
     }
 
     public static void ShowReviewpage()
