@@ -400,7 +400,7 @@ public class UIDiagnosis: UIBase {
 	/// </summary>
 	public void WatchVideoToRevive() {
 
-		if (PetData.rewardVideoUsageCount <= 0) {
+		if (PetData.rewardVideoUsageCount <= 0 || AdsManager.isRewardedVideoAvailable == false) {
 			return;
 		}
 
