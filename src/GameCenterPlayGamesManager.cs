@@ -217,7 +217,7 @@ public class GameCenterPlayGamesManager : MonoBehaviour {
             if (score > 0) {
                 Debug.Log(string.Format("GameCenterPlayGamesManager:CheckOfflineHighscores - Report a offline {0} score: {1}", ln, score));
                 ReportLeaderboard(ln, score);
-                SetCachedHighScore(ln, 0);
+                PlayerPrefs.SetInt(PREF_CACHED_HIGH_SCORE + ln.ToString(), 0);
             }
         }
     }
