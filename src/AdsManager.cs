@@ -222,7 +222,11 @@ public class AdsManager : MonoBehaviour
 			case VideoAdPlatform.UnityAd:
 				if (Advertisement.isSupported)
 				{
+#if UNITY_IOS
+					Advertisement.Initialize(_instance.unityAdsIdIOS, _instance._unityAdTestMode);
+#else
 					Advertisement.Initialize(_instance.unityAdsIdAndroid, _instance._unityAdTestMode);
+#endif
 				}
 				else
 				{
@@ -442,7 +446,11 @@ public class AdsManager : MonoBehaviour
 
 	private static void DoVideoCancelled()
 	{
-		StateManager.Set(_prevState);
+		// Only a shown video left the state for VideoAd; a cancel before that stays where it is.
+		if (StateManager.Compare(State.VideoAd))
+		{
+			StateManager.Set(_prevState);
+		}
 		if (onCancelRewardedVideoAction != null)
 		{
 			onCancelRewardedVideoAction();
