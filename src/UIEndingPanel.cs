@@ -133,6 +133,8 @@ public class UIEndingPanel: UIBase {
 			}
 
 
+		} else {
+			maskGO.SetActive(false);
 		}
 
 		// Runs on hide as well as show, so the tube display stays current either way.
