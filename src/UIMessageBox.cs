@@ -69,6 +69,7 @@ public class UIMessageBox : UIBase
     {
         instance._simpleTitleLabel.text = title;
         instance._simpleMessageLabel.text = content;
+        _cancelledEvent = null;
         instance.ToggleMessageBox(true, MessageBoxType.Single);
     }
 

@@ -109,6 +109,21 @@ public class MenuTutorialTests
 	}
 
 	[Fact]
+	public void ClosingAPlainMessageAfterAMakeRoomAnswerDropsNoSyringe()
+	{
+		GameHarness.Boot();
+		GameHarness.Act("wait 1", "click UITop OnSkipTutorialClick", "wait 3", "click UIBottom OnGameMenuButtonClick");
+		foreach (int id in new int[] { 0, 2, 3, 4, 5, 6, 7, 8 }) SyringeManager.AddSyringe(new Syringe(MutationDatabase.GetItemById(id), 1f, 5));
+		Assert.Equal("Make room for Devil Head?", GameHarness.Label("_simpleMessageLabel"));
+		// Yes opens the inventory; the shop refuses a new syringe while it is full.
+		GameHarness.Act("click UIMessageBox OnOkClick", "click UIMenu OnShopButtonClick", "wait 1", "click SyringeShopSlot0 Pressed");
+		Assert.Equal("Inventory Full", GameHarness.Label("_simpleTitleLabel"));
+		GameHarness.Act("click UIMessageBox OnCancelClick", "click UIShopManager HideShopButtonPressed", "click UISyringe OnBackButtonClick");
+		Assert.Equal("Throw Devil Head Syringe?", GameHarness.Label("_simpleMessageLabel"));
+		Assert.Empty(GameHarness.Exceptions);
+	}
+
+	[Fact]
 	public void TheFirstNeedIsBoredomAndItsLessonIsSavedThenHygieneFollows()
 	{
 		string data = GameHarness.Boot();
