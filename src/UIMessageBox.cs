@@ -98,6 +98,7 @@ public class UIMessageBox : UIBase
         {
             confirmCallBack = ShopManager.CenterOnCoinShop;
         }
+        instance._confirmLabel.text = LocalizeHelper.Localize("OK");
         _confirmedEvent = confirmCallBack;
         _cancelledEvent = cancelCallBack;
         instance.ToggleMessageBox(true, MessageBoxType.Double);
@@ -109,6 +110,7 @@ public class UIMessageBox : UIBase
 
         string ueStr = LocalizeHelper.Localize("{0} for {1}?", content, cost.ToUIString());
         instance._simpleMessageLabel.text = ueStr;
+        instance._confirmLabel.text = LocalizeHelper.Localize("OK");
         _confirmedEvent = confirmCallBack;
         _cancelledEvent = cancelCallBack;
         instance.ToggleMessageBox(true, MessageBoxType.Double);
