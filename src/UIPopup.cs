@@ -64,8 +64,9 @@ public class UIPopup : MonoBehaviour
     {
         GameObject newHeartGO = NGUITools.AddChild(CoinPoolRoot.root.gameObject, Resources.Load("Text/HeartPopUp") as GameObject);
 
-        // Maps the pet's world position into UI space using the pop-up camera.
-        Vector3 heartWorldPosition = AnimationHelper.WorldToUIPosition(MyPet.tf.position, instance._targetCamera);
+        // Maps the pet's world position into UI space using the pop-up camera, or the UI camera when
+        // there is no UIPopup.
+        Vector3 heartWorldPosition = AnimationHelper.WorldToUIPosition(MyPet.tf.position, instance != null ? instance._targetCamera : null);
         newHeartGO.transform.position = heartWorldPosition;
         // Random tilt between -30 and 29 degrees, as the integer Random.Range excludes its
         // maximum.
@@ -82,7 +83,7 @@ public class UIPopup : MonoBehaviour
 
         GameObject textPopupGO = NGUITools.AddChild(CoinPoolRoot.root.gameObject, Resources.Load("Text/TextUp") as GameObject);
 
-        Vector3 textWorldPosition = AnimationHelper.WorldToUIPosition(MyPet.tf.position, instance._targetCamera);
+        Vector3 textWorldPosition = AnimationHelper.WorldToUIPosition(MyPet.tf.position, instance != null ? instance._targetCamera : null);
         textPopupGO.transform.position = textWorldPosition;
         textPopupGO.transform.localScale = Vector3.one;
 

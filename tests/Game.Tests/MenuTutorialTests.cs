@@ -124,6 +124,21 @@ public class MenuTutorialTests
 	}
 
 	[Fact]
+	public void HeartAndTextPopUpsShowWithNoPopUpComponentInTheScene()
+	{
+		GameHarness.Boot();
+		GameHarness.Act("wait 1", "click UITop OnSkipTutorialClick", "wait 3");
+		Object.Destroy(GameObject.Find("UIPopup"));
+		GameHarness.Act("press Pet", "release");
+		Assert.NotNull(GameObject.Find("HeartPopUp(Clone)"));
+		Assert.Equal("1/50", GameHarness.Label("_scoreLabel"));
+		GameHarness.Act("wait 1", "click UIBottom OnSyringeButtonClick", "wait 1", "click SyringeSlot_C_00 Pressed", "click SyringeSlot_C_00 UseSyringePressed", "wait 3",
+			"press SyringeMechanic", "move 360 900", "move 360 600", "move 360 400", "move 360 330", "wait 2", "release");
+		Assert.Contains("TextUp(Clone)/Label: Leg Mutation!", GameHarness.Log);
+		Assert.Empty(GameHarness.Exceptions);
+	}
+
+	[Fact]
 	public void TheFirstNeedIsBoredomAndItsLessonIsSavedThenHygieneFollows()
 	{
 		string data = GameHarness.Boot();
