@@ -130,7 +130,8 @@ public class UIMenu : UIBase
 
     public void HideUpgradeMenu()
     {
-        _gameMenuPanelGO.SetActive(true);
+        // The menu panel comes back only while the menu itself is shown.
+        _gameMenuPanelGO.SetActive(_gameMenuBGGO.activeSelf);
         Transform t = _upgradeMenuPanelGO.transform;
         t.localPosition =new Vector3(1000, 0, 0);
     }

@@ -78,6 +78,24 @@ public class MenuTutorialTests
 	}
 
 	[Fact]
+	public void AnUpgradeBoughtFromTheListLeftUpAfterBackKeepsTheMenuShut()
+	{
+		GameHarness.Boot();
+		GameHarness.Act("wait 3");
+		MoneyManager.AddCoins(600);
+		GameHarness.Act("click UIBottom OnGameMenuButtonClick", "click UIMenu ShowUpgradeMenu", "key Escape");
+		Assert.Equal(State.Game, StateManager.currentState);
+		GameHarness.Act("click Item DoUpgrade", "wait 1");
+		Assert.Equal("500", GameHarness.Label("_coinValueLabel"));
+		Assert.False(Shown("UIMenu/_gameMenuPanelGO"));
+		Assert.False(Shown("UIMenu/_gameMenuBGGO"));
+
+		GameHarness.Act("click UIBottom OnGameMenuButtonClick", "click UIMenu ShowUpgradeMenu", "click UIMenu HideUpgradeMenu");
+		Assert.True(Shown("UIMenu/_gameMenuPanelGO"));
+		Assert.Empty(GameHarness.Exceptions);
+	}
+
+	[Fact]
 	public void MessageBoxButtonsCloseTheBoxThenRunTheirChoice()
 	{
 		GameHarness.Boot();
