@@ -121,9 +121,17 @@ public class TutorialSwipe : TutorialAssistant {
     }
 
     /// <summary>
-    /// A swipe starts at the press position and counts only after the pointer has moved while held.
+    /// A swipe starts at the press position and counts only after the pointer has moved while held;
+    /// a release starts the next press afresh.
     /// </summary>
     protected override void OnLogicUpdate() {
+
+        if ( !Input.GetMouseButton( 0 ) ) {
+
+            _hasTouched = false;
+            _hasStartSwipe = false;
+
+        }
 
         if ( Input.GetMouseButton( 0 ) && !_hasTouched ) {
 
@@ -155,6 +163,7 @@ public class TutorialSwipe : TutorialAssistant {
             if ( dist >= swipeDistance && angle < 35f ) {
 
                 _hasTutorialFinished = true;
+                hasLogicUpdateDone = true;
 
             }
 
