@@ -26,7 +26,7 @@ public class TutorialPanel : MonoBehaviour {
 
     /// <summary>
     /// Mask objects are optional and stay null when missing; the hand and text children are
-    /// required for their components.
+    /// required for their components. The parent the panel starts under is its default parent.
     /// </summary>
     private void Init() {
 
@@ -44,6 +44,10 @@ public class TutorialPanel : MonoBehaviour {
 
         if ( tmpTrans != null ) {
             maskTextureGO = tmpTrans.gameObject;
+        }
+
+        if ( myTransform.parent != null ) {
+            defaultParentGO = myTransform.parent.gameObject;
         }
 
         handSprite = handTF.GetComponent<UISprite>();
