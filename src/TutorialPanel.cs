@@ -77,6 +77,8 @@ public class TutorialPanel : MonoBehaviour {
 
         }
 
+        myTransform.parent = GameObject.Find( path ).transform;
+
         myTransform.localPosition = Vector3.one;
         myTransform.localScale = Vector3.one;
         myTransform.localRotation = Quaternion.identity;
