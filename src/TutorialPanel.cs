@@ -183,6 +183,7 @@ public class TutorialPanel : MonoBehaviour {
     public void SetTextLabel( string text, Color color ) {
 
         if ( textLabel != null ) {
+            textLabel.text = text;
             textLabel.color = color;
         } else {
 
