@@ -81,6 +81,9 @@ public class StateManager : MonoBehaviour {
 					MutationManager.Load();
 					OptionsManager.Init();
 					TutorialManager.Init();
+
+					if(OnPreGameState != null)
+						OnPreGameState();
 					break;
 				case State.Game:
 					MyPet.ai.TogglePausePet(false);
