@@ -34,8 +34,8 @@ public class UITimedItemSlot : MonoBehaviour
 			_initialSecondsLeft = secondsLeft;
 		}
 
-		// For example, 30 s left of 120 s gives a fill of 0.25. A zero baseline divides by zero.
-		_progressSprite.fillAmount = (float)(secondsLeft / _initialSecondsLeft);
+		// For example, 30 s left of 120 s gives a fill of 0.25. A zero baseline gives 0.
+		_progressSprite.fillAmount = _initialSecondsLeft > 0 ? (float)(secondsLeft / _initialSecondsLeft) : 0;
 	}
 
 	public virtual void OnPressed()
