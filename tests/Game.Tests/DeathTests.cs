@@ -148,6 +148,21 @@ public class DeathTests
 	}
 
 	[Fact]
+	public void ARevivedPetTakesTheEndingPanelAndItsMaskAway()
+	{
+		GameHarness.Boot();
+		GameHarness.Act("wait 2", "click UITop OnSkipTutorialClick", "wait 2", "click UIBottom OnGameMenuButtonClick", "key X", "wait 4");
+		GameHarness.Act("click UIMenu OnBackToGameButtonClick", "click UIEndingPanel ShowEndingPanel");
+		Assert.True(GameHarness.Shown("UIEndingPanel/maskGO"));
+		MoneyManager.AddCoins(MoneyManager.reviveCost);
+		GameHarness.Act("click UIDiagnosis ShowRevivePanel", "click UIDiagnosis ReviveWithPoop", "click UIMessageBox OnOkClick", "wait 1");
+		Assert.Equal(State.Game, StateManager.currentState);
+		Assert.False(GameHarness.Shown("UIEndingPanel/_scorePanelGO"));
+		Assert.False(GameHarness.Shown("UIEndingPanel/maskGO"));
+		Assert.Empty(GameHarness.Exceptions);
+	}
+
+	[Fact]
 	public void BackToTheGameWithADeadPetShowsTheEndingPanel()
 	{
 		GameHarness.Boot();
@@ -160,21 +175,6 @@ public class DeathTests
 		Assert.Equal("1", GameHarness.Label("_petNumberLabel"));
 		Assert.Equal(ScoreManager.currentScore.ToString(), GameHarness.Label("_scoreLabel"));
 		Assert.Equal("x" + BuyPetManager.allowableBuyPetCount, GameHarness.Label("_testTubeCountLabel"));
-		Assert.Empty(GameHarness.Exceptions);
-	}
-
-	[Fact]
-	public void ARevivedPetTakesTheEndingPanelAndItsMaskAway()
-	{
-		GameHarness.Boot();
-		GameHarness.Act("wait 2", "click UITop OnSkipTutorialClick", "wait 2", "click UIBottom OnGameMenuButtonClick", "key X", "wait 4");
-		GameHarness.Act("click UIMenu OnBackToGameButtonClick", "click UIEndingPanel ShowEndingPanel");
-		Assert.True(GameHarness.Shown("UIEndingPanel/maskGO"));
-		MoneyManager.AddCoins(MoneyManager.reviveCost);
-		GameHarness.Act("click UIDiagnosis ShowRevivePanel", "click UIDiagnosis ReviveWithPoop", "click UIMessageBox OnOkClick", "wait 1");
-		Assert.Equal(State.Game, StateManager.currentState);
-		Assert.False(GameHarness.Shown("UIEndingPanel/_scorePanelGO"));
-		Assert.False(GameHarness.Shown("UIEndingPanel/maskGO"));
 		Assert.Empty(GameHarness.Exceptions);
 	}
 }
