@@ -26,7 +26,7 @@ public class TutorialPanel : MonoBehaviour {
 
     /// <summary>
     /// Mask objects are optional and stay null when missing; the hand and text children are
-    /// required for their components.
+    /// required for their components. The parent the panel starts under is its default parent.
     /// </summary>
     private void Init() {
 
@@ -44,6 +44,10 @@ public class TutorialPanel : MonoBehaviour {
 
         if ( tmpTrans != null ) {
             maskTextureGO = tmpTrans.gameObject;
+        }
+
+        if ( myTransform.parent != null ) {
+            defaultParentGO = myTransform.parent.gameObject;
         }
 
         handSprite = handTF.GetComponent<UISprite>();
@@ -72,6 +76,8 @@ public class TutorialPanel : MonoBehaviour {
             Debug.LogError( "TutorialPanel::SetParent() >> myTransform is null." );
 
         }
+
+        myTransform.parent = GameObject.Find( path ).transform;
 
         myTransform.localPosition = Vector3.one;
         myTransform.localScale = Vector3.one;
@@ -177,6 +183,7 @@ public class TutorialPanel : MonoBehaviour {
     public void SetTextLabel( string text, Color color ) {
 
         if ( textLabel != null ) {
+            textLabel.text = text;
             textLabel.color = color;
         } else {
 

@@ -78,6 +78,24 @@ public class MenuTutorialTests
 	}
 
 	[Fact]
+	public void AnUpgradeBoughtFromTheListLeftUpAfterBackKeepsTheMenuShut()
+	{
+		GameHarness.Boot();
+		GameHarness.Act("wait 3");
+		MoneyManager.AddCoins(600);
+		GameHarness.Act("click UIBottom OnGameMenuButtonClick", "click UIMenu ShowUpgradeMenu", "key Escape");
+		Assert.Equal(State.Game, StateManager.currentState);
+		GameHarness.Act("click Item DoUpgrade", "wait 1");
+		Assert.Equal("500", GameHarness.Label("_coinValueLabel"));
+		Assert.False(Shown("UIMenu/_gameMenuPanelGO"));
+		Assert.False(Shown("UIMenu/_gameMenuBGGO"));
+
+		GameHarness.Act("click UIBottom OnGameMenuButtonClick", "click UIMenu ShowUpgradeMenu", "click UIMenu HideUpgradeMenu");
+		Assert.True(Shown("UIMenu/_gameMenuPanelGO"));
+		Assert.Empty(GameHarness.Exceptions);
+	}
+
+	[Fact]
 	public void MessageBoxButtonsCloseTheBoxThenRunTheirChoice()
 	{
 		GameHarness.Boot();
@@ -105,6 +123,36 @@ public class MenuTutorialTests
 		GameHarness.Act("click UIDiagnosis ReviveWithPoop", "click UIMessageBox OnOkClick", "wait 1");
 		Assert.Contains("[Umeng] page begin Revive", GameHarness.Log);
 		Assert.Equal("0", GameHarness.Label("_coinValueLabel"));
+		Assert.Empty(GameHarness.Exceptions);
+	}
+
+	[Fact]
+	public void ClosingAPlainMessageAfterAMakeRoomAnswerDropsNoSyringe()
+	{
+		GameHarness.Boot();
+		GameHarness.Act("wait 1", "click UITop OnSkipTutorialClick", "wait 3", "click UIBottom OnGameMenuButtonClick");
+		foreach (int id in new int[] { 0, 2, 3, 4, 5, 6, 7, 8 }) SyringeManager.AddSyringe(new Syringe(MutationDatabase.GetItemById(id), 1f, 5));
+		Assert.Equal("Make room for Devil Head?", GameHarness.Label("_simpleMessageLabel"));
+		// Yes opens the inventory; the shop refuses a new syringe while it is full.
+		GameHarness.Act("click UIMessageBox OnOkClick", "click UIMenu OnShopButtonClick", "wait 1", "click SyringeShopSlot0 Pressed");
+		Assert.Equal("Inventory Full", GameHarness.Label("_simpleTitleLabel"));
+		GameHarness.Act("click UIMessageBox OnCancelClick", "click UIShopManager HideShopButtonPressed", "click UISyringe OnBackButtonClick");
+		Assert.Equal("Throw Devil Head Syringe?", GameHarness.Label("_simpleMessageLabel"));
+		Assert.Empty(GameHarness.Exceptions);
+	}
+
+	[Fact]
+	public void HeartAndTextPopUpsShowWithNoPopUpComponentInTheScene()
+	{
+		GameHarness.Boot();
+		GameHarness.Act("wait 1", "click UITop OnSkipTutorialClick", "wait 3");
+		Object.Destroy(GameObject.Find("UIPopup"));
+		GameHarness.Act("press Pet", "release");
+		Assert.NotNull(GameObject.Find("HeartPopUp(Clone)"));
+		Assert.Equal("1/50", GameHarness.Label("_scoreLabel"));
+		GameHarness.Act("wait 1", "click UIBottom OnSyringeButtonClick", "wait 1", "click SyringeSlot_C_00 Pressed", "click SyringeSlot_C_00 UseSyringePressed", "wait 3",
+			"press SyringeMechanic", "move 360 900", "move 360 600", "move 360 400", "move 360 330", "wait 2", "release");
+		Assert.Contains("TextUp(Clone)/Label: Leg Mutation!", GameHarness.Log);
 		Assert.Empty(GameHarness.Exceptions);
 	}
 
