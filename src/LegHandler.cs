@@ -25,7 +25,7 @@ public class LegHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// 15 per leg: no legs gives 0 - 15 = -15, one gives 15, and three give 45.
+    /// 15 per leg: no legs gives 0, one gives 15, and three give 45.
     /// </summary>
     public static float moveSpeed
     {
@@ -38,9 +38,8 @@ public class LegHandler : MonoBehaviour
             {
                 speed = 15;
                 Debug.Log("LegHandler :: Atleast 1 leg set initialspeed to " + speed);
+                speed += ((legAmounts - 1) * 15);
             }
-
-            speed += ((legAmounts - 1) * 15);
 
             return speed;
         }
