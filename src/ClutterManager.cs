@@ -230,7 +230,7 @@ public class ClutterManager : MonoBehaviour
 		generatingOfflinePoop = true;
 
 		GameplayUIManager.UpdateStatus ("I'm Pooping!");
-		StartCoroutine (SpawnOfflinePoopCoroutine (fromRevive));
+		StartCoroutine (poopNumerator = SpawnOfflinePoopCoroutine (fromRevive));
 	}
 
 	#region Coroutines
