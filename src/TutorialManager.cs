@@ -231,18 +231,18 @@ public class TutorialManager : MonoBehaviour {
 		GameplayUIManager.UpdateStatus("Tutorial Complete");
 
 		yield return new WaitForSeconds(2);
-        GameplayUIManager.UpdateStatus(string.Format("Free {0}[Poop]", 20));
+        GameplayUIManager.UpdateStatus(string.Format("Free {0}[Poop]", Constants.TUTORIAL_REWARD_COMPLETION_AMOUNT));
         
 		yield return new WaitForSeconds(1);
         EndTutorialByType(TutorialType.Reward); //Reward
 		yield return new WaitForSeconds(.25f);
 		
-        for ( int i = 0 ; i < 20 ; i++ ) {
+        for ( int i = 0 ; i < Constants.TUTORIAL_REWARD_COMPLETION_AMOUNT ; i++ ) {
             yield return new WaitForSeconds(.05f);
             MoneyManager.DoCoinPopUp( MyPet.ai.getPosition );
         }
 
-        GameAnalytics.BonusCoinsTutorial( 20 );
+        GameAnalytics.BonusCoinsTutorial( Constants.TUTORIAL_REWARD_COMPLETION_AMOUNT );
         
 		yield return new WaitForSeconds(1);
 		
