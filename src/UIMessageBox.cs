@@ -108,8 +108,7 @@ public class UIMessageBox : UIBase
     {
         instance._simpleTitleLabel.text = LocalizeHelper.Localize("Confirmation");
 
-        string ueStr = LocalizeHelper.Localize("{0} for {1}?", content, cost.ToUIString());
-        instance._simpleMessageLabel.text = ueStr;
+        instance._simpleMessageLabel.text = LocalizeHelper.Localize("{0} for {1}?", content, cost.ToUIString());
         instance._confirmLabel.text = LocalizeHelper.Localize("OK");
         _confirmedEvent = confirmCallBack;
         _cancelledEvent = cancelCallBack;
@@ -177,10 +176,10 @@ public class UIMessageBox : UIBase
             _confirmButtonTF = _confirmButtonGO.transform;
         }
 
-        Vector3 _ulaPos = _confirmButtonTF.localPosition;
+        Vector3 confirmPos = _confirmButtonTF.localPosition;
         // With three buttons the confirm button moves to x 100 to sit beside the secondary one;
         // otherwise it is centered.
-        _confirmButtonTF.localPosition = new Vector3((mType == MessageBoxType.Tripple) ? 100 : 0, _ulaPos.y, _ulaPos.z);
+        _confirmButtonTF.localPosition = new Vector3((mType == MessageBoxType.Tripple) ? 100 : 0, confirmPos.y, confirmPos.z);
 
         if (shownAgain) return;
         if (shown)
