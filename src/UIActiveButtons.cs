@@ -26,7 +26,7 @@ public class UIActiveButtons : MonoBehaviour {
         if (_barSprite == null) { return; }
 
         // With current 30 and max 40 the fill is 0.75. The clamp holds an over-full count at 1.
-        float fillAmount = (float)current / (float)maxAmount;
+        float fillAmount = (float)current / maxAmount;
         fillAmount = Mathf.Clamp(fillAmount, 0f, 1f);
 
         _barSprite.fillAmount = fillAmount;
