@@ -121,10 +121,9 @@ public class UIMenu : UIBase
         else
         {
             _gameMenuPanelGO.SetActive(false);
-            Transform t = _upgradeMenuPanelGO.transform;
             // The upgrade panel is shown by moving it to the origin and hidden by moving it to x
             // 1000.
-            t.localPosition =new Vector3(0, 0, 0);
+            _upgradeMenuPanelGO.transform.localPosition = new Vector3(0, 0, 0);
         }
     }
 
@@ -132,8 +131,7 @@ public class UIMenu : UIBase
     {
         // The menu panel comes back only while the menu itself is shown.
         _gameMenuPanelGO.SetActive(_gameMenuBGGO.activeSelf);
-        Transform t = _upgradeMenuPanelGO.transform;
-        t.localPosition =new Vector3(1000, 0, 0);
+        _upgradeMenuPanelGO.transform.localPosition = new Vector3(1000, 0, 0);
     }
 
     public void OnShowSubPanelsClick()
