@@ -18,9 +18,9 @@ public class GameManager : MonoBehaviour
         {
             // True whenever the state is neither Game nor GameEnd, so every menu, loading or death
             // state counts as critical.
-            var isGameEnd = !StateManager.Compare(State.Game) && !StateManager.Compare(State.GameEnd);
+            var isOutOfGame = !StateManager.Compare(State.Game) && !StateManager.Compare(State.GameEnd);
             
-            return isGameEnd || ClutterManager.generatingOfflinePoop || EnergyManager.noEnergy || 
+            return isOutOfGame || ClutterManager.generatingOfflinePoop || EnergyManager.noEnergy || 
                 MyPet.ai.currentNeed != null || SyringeMechanic.isInUse || UISyringe.isShown;
         }
     }
