@@ -18,7 +18,7 @@ public class EvolutionData
         get
         {
             double minuteLeft = (evolutionTime - UnbiasedTime.Instance.Now()).TotalMinutes;
-            int cost = (int)(1f * minuteLeft);
+            int cost = (int)(Constants.EVOLUTION_COST_PER_MINUTE * minuteLeft);
 
             return Mathf.Clamp(cost, 1, cost);
         }
@@ -249,7 +249,7 @@ public class LevelManager : MonoBehaviour
         TimeSpan timeSpan = TimeSpan.FromSeconds((_evolveTime - UnbiasedTime.Instance.Now()).TotalSeconds);
         DateTime newDateTime = DateTime.Now.AddSeconds(timeSpan.TotalSeconds);
 
-        NotificationLocalManager.ScheduleFixedTimeNotifications("Evolution Complete", "Evolution Complete!", newDateTime, false, 1);
+        NotificationLocalManager.ScheduleFixedTimeNotifications(Constants.NOTIFY_EVOLUTION_COMPLETE, "Evolution Complete!", newDateTime, false, 1);
     }
 
     void OnDisable()
