@@ -32,9 +32,9 @@ public class MoneyManager
         get
         {
             var deadParts = MutationManager.getLimbMutationCount;
-            var cost = deadParts * 25;
+            var cost = deadParts * Constants.REVIVE_LIMB_COST;
             var leftOverParts = (MutationManager.getMutationCount - (deadParts - 1));
-            cost += leftOverParts * 10;
+            cost += leftOverParts * Constants.REVIVE_BODYPART_COST;
             return cost;
         }
     }
@@ -83,15 +83,15 @@ public class MoneyManager
             switch (PetData.walletLevel)
             {
                 case 1:
-                    return 5000;
+                    return Constants.LV1_WALLET;
                 case 2:
-                    return 20000;
+                    return Constants.LV2_WALLET;
                 case 3:
-                    return 100000;
+                    return Constants.LV3_WALLET;
                 case 4:
-                    return 1000000;
+                    return Constants.LV4_WALLET;
                 default:
-                    return 1000;
+                    return Constants.DEFAULT_WALLET;
             }
         }
     }
