@@ -83,12 +83,12 @@ public class ScoreManager {
 		//Get Reward Box/Bonus Ball Target distances
 		_targetDistance = GetTargetDistance();
 		// Bonus boxes sit at multiples of 500 counted from zero, independent of the reward stage.
-		_bonusRewardDropDistance = 500f;
+		_bonusRewardDropDistance = Constants.BONUS_PRIZE_REQUIRED_DISTANCE;
 		float worldLastXPos = WorldManager.lastXPos;
 		// Moves the first bonus drop past the world's last x position in 500 steps; with lastXPos
 		// 1200 it lands on 1500.
 		while(_bonusRewardDropDistance <= worldLastXPos) {
-			_bonusRewardDropDistance += 500f;
+			_bonusRewardDropDistance += Constants.BONUS_PRIZE_REQUIRED_DISTANCE;
 		}
 		//Event Listeners
 		TimeManager.halfASecondUpdate += UpdateDistanceTravelled;
@@ -166,7 +166,7 @@ public class ScoreManager {
 			onToggleDistanceIndicatorEvent(false);
 		}
 
-		if(petDistance >= 2000f) {
+		if(petDistance >= Constants.DISTANCE_ASK_REVIEW) {
 			OptionsManager.DoAskPopUpReview();
 		}
 	}
@@ -214,11 +214,11 @@ public class ScoreManager {
 	public static void CheckDistance() {
 		// Boxes drop 20 before their target; the offset passed keeps them placed at the target
 		// itself.
-		if(MyPet.distance >= _targetDistance - 20 && !RewardManager.rewardBox.hasDropped) {
+		if(MyPet.distance >= _targetDistance - Constants.REWARD_BOX_X_DROP_OFFSET && !RewardManager.rewardBox.hasDropped) {
 			ReachedTargetDistance(_targetDistance - MyPet.distance);
 		}
 
-		if(MyPet.distance >= _bonusRewardDropDistance - 20 && !RewardManager.bonusBox.hasDropped) {
+		if(MyPet.distance >= _bonusRewardDropDistance - Constants.REWARD_BOX_X_DROP_OFFSET && !RewardManager.bonusBox.hasDropped) {
 			ReachedBonusTargetDistance(_bonusRewardDropDistance - MyPet.distance);
 		}
 	}
@@ -266,7 +266,7 @@ public class ScoreManager {
 	}
 
 	public static void SetNextBonusDistance() {
-		_bonusRewardDropDistance += 500f;
+		_bonusRewardDropDistance += Constants.BONUS_PRIZE_REQUIRED_DISTANCE;
 	}
 
 	static void CheckTrap(int score) {
