@@ -42,7 +42,7 @@ public class PetData
 	{
 		// Each call sets the counter back to exactly 3 uses, however many were left, and
 		// ConsumeRewardVideo counts it down again.
-		rewardVideoUsageCount = 3;
+		rewardVideoUsageCount = Constants.MAX_VIDEO_REVIVE;
 		Write();
 	}
 
