@@ -23,7 +23,7 @@ public class TimeManager : MonoBehaviour {
   private static float _deltaUpdateTime;
   private static float _deltaHalfASecond;
   private static float _delta10Seconds;
-  private static int _timeScaleIndex;
+  private static int _timeScaleStopCount;
 
   //this will return when the player last logged into the game
   public static DateTime lastLoginTime
@@ -135,20 +135,20 @@ public class TimeManager : MonoBehaviour {
   /// </summary>
   public static void StopTimeScale()
   {
-    _timeScaleIndex++;
+    _timeScaleStopCount++;
     Time.timeScale = 0f;
   }
 
   public static void NormalTimeScale()
   {
-    _timeScaleIndex--;
+    _timeScaleStopCount--;
 
-    if(_timeScaleIndex > 0)
+    if(_timeScaleStopCount > 0)
       return;
 
     Time.timeScale = 1f;
     // Extra NormalTimeScale calls clamp the counter here, so a later Stop still pauses.
-    _timeScaleIndex = 0;    
+    _timeScaleStopCount = 0;    
   }
 
   public static string GetTotalTime()
