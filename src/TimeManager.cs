@@ -107,8 +107,7 @@ public class TimeManager : MonoBehaviour {
 
   public static double CompareSeconds(DateTime target, DateTime start)
   {
-    TimeSpan duration = target - start;
-    return duration.TotalSeconds;
+    return (target - start).TotalSeconds;
   }
 
   public static void StartRecording()
@@ -154,9 +153,7 @@ public class TimeManager : MonoBehaviour {
   public static string GetTotalTime()
   {
     // Shows minutes:seconds with minutes uncapped. For example, 125 seconds gives "2:05".
-    string text = string.Format("{0}:{1:00}", (int)_totalSurviveTime / 60, (int)_totalSurviveTime % 60);
-
-    return text;
+    return string.Format("{0}:{1:00}", (int)_totalSurviveTime / 60, (int)_totalSurviveTime % 60);
   }
 
   /// <summary>
