@@ -66,8 +66,7 @@ public class ServerGameSave : GameSave {
     }
 
     static List<int> DistinctList(List<int> list) {
-        list = list.Distinct().ToList<int>();
-        return list;
+        return list.Distinct().ToList<int>();
     }
 
     static Dictionary<int, int> MergeDictionary(Dictionary<int, int> mainDict, Dictionary<int, int> dict) {
@@ -108,8 +107,7 @@ public class ServerGameSave : GameSave {
             try {
                 var binary = new BinaryFormatter();
                 binary.Binder = new SaveBinder();
-                var result = (ServerGameSave)binary.Deserialize(memoryStream);
-                return result;
+                return (ServerGameSave)binary.Deserialize(memoryStream);
             } catch (Exception ex) {
                 Debug.LogError("SavedGameData:FromBytes - Error when reading stream: " + ex.Message);
             }
