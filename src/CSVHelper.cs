@@ -9,8 +9,7 @@ public static class CSVHelper
         // Everything from the first "#COMMENT#" onward is dropped.
         string source = csv.text.Split(new string[] { "#COMMENT#" }, StringSplitOptions.None)[0];
         // Splits on '\n' only, so CRLF files keep a trailing '\r' on each row.
-        string[] rows = source.Split(new char[] { '\n' });
-        return rows;
+        return source.Split(new char[] { '\n' });
     }
 
     public static string[] SplitCsvLineSimple(string line)
