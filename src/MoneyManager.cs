@@ -31,9 +31,9 @@ public class MoneyManager
     {
         get
         {
-            var deadParts = MutationManager.getLimbMutationCount;
-            var cost = deadParts * Constants.REVIVE_LIMB_COST;
-            var leftOverParts = (MutationManager.getMutationCount - (deadParts - 1));
+            var limbParts = MutationManager.getLimbMutationCount;
+            var cost = limbParts * Constants.REVIVE_LIMB_COST;
+            var leftOverParts = (MutationManager.getMutationCount - (limbParts - 1));
             cost += leftOverParts * Constants.REVIVE_BODYPART_COST;
             return cost;
         }
