@@ -23,7 +23,7 @@ public class TimeManager : MonoBehaviour {
   private static float _deltaUpdateTime;
   private static float _deltaHalfASecond;
   private static float _delta10Seconds;
-  private static int _timeScaleIndex;
+  private static int _timeScaleStopCount;
 
   //this will return when the player last logged into the game
   public static DateTime lastLoginTime
@@ -107,8 +107,7 @@ public class TimeManager : MonoBehaviour {
 
   public static double CompareSeconds(DateTime target, DateTime start)
   {
-    TimeSpan duration = target - start;
-    return duration.TotalSeconds;
+    return (target - start).TotalSeconds;
   }
 
   public static void StartRecording()
@@ -135,28 +134,26 @@ public class TimeManager : MonoBehaviour {
   /// </summary>
   public static void StopTimeScale()
   {
-    _timeScaleIndex++;
+    _timeScaleStopCount++;
     Time.timeScale = 0f;
   }
 
   public static void NormalTimeScale()
   {
-    _timeScaleIndex--;
+    _timeScaleStopCount--;
 
-    if(_timeScaleIndex > 0)
+    if(_timeScaleStopCount > 0)
       return;
 
     Time.timeScale = 1f;
     // Extra NormalTimeScale calls clamp the counter here, so a later Stop still pauses.
-    _timeScaleIndex = 0;    
+    _timeScaleStopCount = 0;    
   }
 
   public static string GetTotalTime()
   {
     // Shows minutes:seconds with minutes uncapped. For example, 125 seconds gives "2:05".
-    string text = string.Format("{0}:{1:00}", (int)_totalSurviveTime / 60, (int)_totalSurviveTime % 60);
-
-    return text;
+    return string.Format("{0}:{1:00}", (int)_totalSurviveTime / 60, (int)_totalSurviveTime % 60);
   }
 
   /// <summary>
