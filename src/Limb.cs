@@ -82,7 +82,7 @@ public class Limb : MonoBehaviour
     }
     
     // Runs whether or not a mutation was added.
-    MyPet.animController.SetActionState(2);
+    MyPet.animController.SetActionState(ActionState.Mutate);
   }
   
   private void Attach(MutationSeedData mutationSeedData)
