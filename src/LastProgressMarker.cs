@@ -33,10 +33,10 @@ public class LastProgressMarker : InteractableBox {
             _myTF.position = positionUp;
 
             _distanceLabel.text = string.Format("{0}m", ScoreManager.furthestDistanceTravelled.ToString("0.##"));
-            MeshRenderer _handMR = _distanceLabel.GetComponent<MeshRenderer>();
-            if(_handMR != null) {
+            MeshRenderer labelMR = _distanceLabel.GetComponent<MeshRenderer>();
+            if(labelMR != null) {
                 // Sorting order 11 draws the label above lower-ordered sprites.
-                _handMR.sortingOrder = 11;
+                labelMR.sortingOrder = 11;
             }
         }
     }
