@@ -81,13 +81,13 @@ public class LegHandler : MonoBehaviour
             return;
         }
 
-        int rndTF = Random.Range(0, tfCount);
-        Transform availableTFs = _availableLegHolderTFs[rndTF];
+        int randomIndex = Random.Range(0, tfCount);
+        Transform holderTF = _availableLegHolderTFs[randomIndex];
 
-        newLeg.parent = availableTFs;
+        newLeg.parent = holderTF;
         newLeg.localPosition = Vector3.zero;
 
-        _availableLegHolderTFs.Remove(availableTFs);
+        _availableLegHolderTFs.Remove(holderTF);
     }
 
     public void PlayWalkAnim()
