@@ -255,8 +255,8 @@ public class RewardManager {
 	public static void GainRandomClothes() {
 	}
   
-	public static void GainLife( int i = 1 ) {
-        BuyPetManager.UpdateAllowableBuyPetCount(i);
+	public static void GainLife( int amount = 1 ) {
+        BuyPetManager.UpdateAllowableBuyPetCount(amount);
 	}
 
     public static void GainRandomCommonLeg(int charge = 1, bool isFree = true, bool fromSkinner = true)
