@@ -6,7 +6,7 @@ public class ShadowFollow : MonoBehaviour
     public Transform targetTF;
 	private Transform _myTF;
 	/// <summary>Layer mask to avoid.</summary>
-    private int _floorMask;
+    private int _ignoredMask;
     public float highOffset = 0.5f;
     #endregion
 
@@ -20,7 +20,7 @@ public class ShadowFollow : MonoBehaviour
 	{
 		// The Pet and Limb layers are built into a mask that the raycast then inverts, so the
 		// shadow ignores the pet's own colliders.
-		_floorMask = 1 << LayerMask.NameToLayer("Pet") 
+		_ignoredMask = 1 << LayerMask.NameToLayer("Pet") 
 						| 1 << LayerMask.NameToLayer("Limb");
 	}
 
@@ -29,7 +29,7 @@ public class ShadowFollow : MonoBehaviour
 		RaycastHit _hit = new RaycastHit();
         // Starting 1 unit above the target still finds the floor when the target touches or
         // slightly sinks into it.
-        if (Physics.Raycast(targetTF.position + Vector3.up * 1f, Vector3.down, out _hit, 300f, ~(_floorMask)))
+        if (Physics.Raycast(targetTF.position + Vector3.up * 1f, Vector3.down, out _hit, 300f, ~(_ignoredMask)))
         {
             _myTF.position =_hit.point + Vector3.up * highOffset;    
         }
