@@ -9,7 +9,7 @@ public class SniperMove : MonoBehaviour
     #endregion
 
     #region Members
-    int i;
+    int direction;
     float x; //original x position variable
     Vector3 pos = Vector3.zero; //position applied to the sniper every frame
     float cooldown = 0.8f; //Cooldown timer for the sniper.
@@ -41,11 +41,11 @@ public class SniperMove : MonoBehaviour
     {
         movespeed = Time.deltaTime * 3f;
         // Every 0.5 seconds a new direction is drawn; the first draw waits 0.8 seconds, and until
-        // then i is 0, moving up.
+        // then direction is 0, moving up.
         if (cooldown < 0f)
         {
-            i = Random.Range(0, 2); //Randomly picks 0 or 1 which indicates which direction the sniper
-                                    //should go towards. 
+            direction = Random.Range(0, 2); //Randomly picks 0 or 1 which indicates which direction the sniper
+                                            //should go towards. 
             cooldown = 0.5f;
         }
 
@@ -65,7 +65,7 @@ public class SniperMove : MonoBehaviour
             pos.y += movespeed;
         }
 
-        if (i == 0) //When the number randomly selected is 0
+        if (direction == 0) //When the number randomly selected is 0
         {
             if (base.transform.localPosition.y > MinHeight)
             {
@@ -76,7 +76,7 @@ public class SniperMove : MonoBehaviour
             }
         }
 
-        if (i == 1) //When the number randomly selected is 1
+        if (direction == 1) //When the number randomly selected is 1
         {
             if (base.transform.localPosition.y < MaxHeight)
             {
