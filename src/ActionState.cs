@@ -1,6 +1,6 @@
 /// <summary>
 /// ActionInt values of the pet Animator (PetAnimationController.SetActionState). Mutate is the
-/// same action Limb.AddBodyPart plays with the literal 2.
+/// action Limb.AddBodyPart and SyringeMechanic play.
 /// </summary>
 public static class ActionState {
 
