@@ -39,10 +39,10 @@ public class Mutation
 
       int index = DatabaseHelper.GetInt(mutationSplit[2], 0);
       
-      Vector3 pos = getVector3(mutationSplit[3]);
-      Vector3 rot = getVector3(mutationSplit[4]);
+      Vector3 rot = getVector3(mutationSplit[3]);
+      Vector3 pos = getVector3(mutationSplit[4]);
       
-      Init(mutationSplit[0], parentTF, index, pos, rot);
+      Init(mutationSplit[0], parentTF, index, rot, pos);
     }
     catch
     {
@@ -118,9 +118,7 @@ public class Mutation
     float y = float.Parse(temp[1], CultureInfo.InvariantCulture);
     float z = float.Parse(temp[2], CultureInfo.InvariantCulture);
     
-    Vector3 rValue = new Vector3(x,y,z);
-    
-    return rValue;
+    return new Vector3(x,y,z);
   }
 
   /// <summary>
