@@ -157,26 +157,26 @@ public class MutationDatabase : MonoBehaviour
                 }
             }
 
-            List<MutationItem> listOfItems1 = new List<MutationItem>();
+            List<MutationItem> speciesItems = new List<MutationItem>();
             if(syringe.mutationSpecies != MutationSpecies.Any)
             {
                 for (int i = 0; i < listOfItems.Count; i++)
                 {
                     if(listOfItems[i].mutationSpecies == syringe.mutationSpecies)
                     {
-                        listOfItems1.Add(listOfItems[i]);
+                        speciesItems.Add(listOfItems[i]);
                     }
                 }
             }
             else
             {
-                listOfItems1 = listOfItems;
+                speciesItems = listOfItems;
             }
                     
             // Random.Range with int bounds excludes the upper bound, so r is a valid index; an
             // empty list makes the next line throw.
-            int r = Random.Range (0, listOfItems1.Count);
-            item = listOfItems1[r];
+            int r = Random.Range (0, speciesItems.Count);
+            item = speciesItems[r];
 
         }
         // The bonus goes on a copy, so the shared table entry keeps its loaded points.
