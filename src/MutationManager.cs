@@ -92,8 +92,8 @@ public class MutationManager : MonoBehaviour
         int count = 0;
         for (int i = 0; i < _mutations.Count; i++)
         {
-            Mutation temp = _mutations[i];
-            if (temp.mutationType == mutationType && MutationDatabase.GetMutationByName(temp.mutationName).mutationRarity == rarity)
+            Mutation mutation = _mutations[i];
+            if (mutation.mutationType == mutationType && MutationDatabase.GetMutationByName(mutation.mutationName).mutationRarity == rarity)
             {
                 count++;
             }
@@ -105,15 +105,15 @@ public class MutationManager : MonoBehaviour
         get
         {
             // Starts at 1 rather than 0, so with no Limb mutations this returns 1.
-            int legCount = 1;
+            int limbCount = 1;
             foreach (Mutation mutation in _mutations)
             {
                 if (mutation.mutationType == MutationType.Limb)
                 {
-                    legCount++;
+                    limbCount++;
                 }
             }
-            return legCount;
+            return limbCount;
         }
     }    
 
@@ -344,8 +344,7 @@ public class MutationManager : MonoBehaviour
     {
         MutationSeedData mutationSeedData = mutationSeed.mutationSeedData;
         TimeSpan timeSpan = TimeSpan.FromSeconds ((mutationSeedData.mutationTime - UnbiasedTime.Instance.Now()).TotalSeconds);
-        double totalSeconds = timeSpan.TotalSeconds;
-        if(totalSeconds <= 10)
+        if(timeSpan.TotalSeconds <= 10)
         {
             imminentMutation = true;
         }
