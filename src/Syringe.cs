@@ -37,13 +37,13 @@ public class Syringe : FuseItem
     /// <summary>
     /// chance is not used here. scoreBonus keeps its field default of 50, and id is left unset.
     /// </summary>
-    public Syringe(MutationItem mutation, float chance, int chrge)
+    public Syringe(MutationItem mutation, float chance, int charge)
     {
         this.rarity = mutation.mutationRarity;
         this.mutationID = mutation.id;
         this.mutationType = mutation.mutationType;
         this.mutationSpecies = mutation.mutationSpecies;
-        this.charge = chrge;
+        this.charge = charge;
         this.name = mutation.mutationName;
     }
 
@@ -69,10 +69,9 @@ public class Syringe : FuseItem
 
     static T GetRandomEnum<T>()
     {
-        System.Array A = Enum.GetValues(typeof(T));
-        // The int Range excludes A.Length - 1, so the last two enum values are never returned.
-        T V = (T)A.GetValue(UnityEngine.Random.Range(0, A.Length - 1));
-        return V;
+        System.Array values = Enum.GetValues(typeof(T));
+        // The int Range excludes values.Length - 1, so the last enum value is never returned.
+        return (T)values.GetValue(UnityEngine.Random.Range(0, values.Length - 1));
     }
 
     /// <summary>
