@@ -181,10 +181,10 @@ public class SyringeItemSlot : MonoBehaviour, IStorageItem
     {
         if (parent.childCount > 0)
         {
-            Transform ps = parent.GetChild(0);
-            if (ps != null)
+            Transform child = parent.GetChild(0);
+            if (child != null)
             {
-                Destroy(ps.gameObject);
+                Destroy(child.gameObject);
             }
         }
     }
@@ -274,17 +274,17 @@ public class SyringeItemSlot : MonoBehaviour, IStorageItem
 
 		// While an overflow syringe is waiting for room, the use button is hidden and the sell
 		// button is always offered so the player can free a slot.
-		bool doToggle = SyringeManager.overflowSyringe != null ? true : false;
-		_primaryButtonGO.SetActive(show && !doToggle ? show : false);
+		bool hasOverflow = SyringeManager.overflowSyringe != null;
+		_primaryButtonGO.SetActive(show && !hasOverflow);
 
 		_button1GO.SetActive(false);
 		// Sell is offered only for a finite charge of at least one, or whenever an overflow
 		// syringe is waiting.
-		if (syringe.charge >= 1 && syringe.charge < 999 || doToggle)
+		if (syringe.charge >= 1 && syringe.charge < 999 || hasOverflow)
 		{
 			// With an overflow pending, the sell button takes the primary button's y position;
 			// otherwise it sits at a fixed -70.4.
-			float yPos = doToggle ? _primaryButtonGO.transform.localPosition.y : -70.4f;
+			float yPos = hasOverflow ? _primaryButtonGO.transform.localPosition.y : -70.4f;
 			_button2GO.transform.localPosition = new Vector3(0f, yPos, 0f);
 			_button2GO.SetActive(show);
 			_button2TextLabel.text = string.Format("SELL X {0}", syringe.charge);
