@@ -372,15 +372,13 @@ public class SyringeManager : MonoBehaviour
 			break;
 		}
 		MutationItem mtn = mis[UnityEngine.Random.Range(0, mis.Count)];
-		Syringe syringe = new Syringe(mtn, 1f, charge);
-		return syringe;
+		return new Syringe(mtn, 1f, charge);
 	}
 
     public static Syringe GetRandomSyringeByType(MutationType mutationType, int charge = 1)
     {
         MutationItem mtn = GetRandomMutationByType(mutationType);
-        Syringe syringe = new Syringe(mtn, 1f, charge);
-        return syringe;
+        return new Syringe(mtn, 1f, charge);
     }
 
     private static MutationItem GetRandomMutationByType(MutationType mutationType)
