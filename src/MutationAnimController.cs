@@ -112,10 +112,10 @@ public class MutationAnimController : MonoBehaviour
     // Null checks skip entries whose objects were destroyed.
     for(int i = 0; i < legsAnim.Count; i++)
     {
-      MutationAnimController g = legsAnim[i];
-      if(g != null)
+      MutationAnimController controller = legsAnim[i];
+      if(controller != null)
       {
-        g.PlayMove();
+        controller.PlayMove();
       }
     }
   }
@@ -124,10 +124,10 @@ public class MutationAnimController : MonoBehaviour
   {
     for(int i = 0; i < wingsAnim.Count; i++)
     {
-      MutationAnimController g = wingsAnim[i];
-      if(g != null)
+      MutationAnimController controller = wingsAnim[i];
+      if(controller != null)
       {
-        g.PlayMove();
+        controller.PlayMove();
       }
     } 
   }
@@ -136,9 +136,9 @@ public class MutationAnimController : MonoBehaviour
   {
     for(int i = 0; i < legsAnim.Count; i++)
     {
-      MutationAnimController g = legsAnim[i];
+      MutationAnimController controller = legsAnim[i];
       
-      if(g != null)
+      if(controller != null)
       {
         legsAnim[i].PlayIdle();
       }
@@ -146,9 +146,9 @@ public class MutationAnimController : MonoBehaviour
 
     for(int i = 0; i < wingsAnim.Count; i++)
     {
-      MutationAnimController g = wingsAnim[i];
+      MutationAnimController controller = wingsAnim[i];
       
-      if(g != null)
+      if(controller != null)
       {
         wingsAnim[i].PlayIdle();
       }
