@@ -123,10 +123,10 @@ public class SyringeMechanic : InteractableObject {
     /// Only the first contact point is used. The local hit point is scaled by 0.6, e.g. a hit at
     /// (1, 2, 0) gives (0.6, 1.2, 0).
     /// </summary>
-    private void OnCollisionEnter(Collision col) {
-        GameObject contactGO = col.contacts[0].otherCollider.gameObject;
+    private void OnCollisionEnter(Collision collision) {
+        GameObject contactGO = collision.contacts[0].otherCollider.gameObject;
         if(contactGO.layer == LayerMask.NameToLayer("Limb")) {
-            injectionPos = (contactGO.transform.InverseTransformPoint(col.contacts[0].point)) * 0.6f;
+            injectionPos = (contactGO.transform.InverseTransformPoint(collision.contacts[0].point)) * 0.6f;
             StartCoroutine(DoMutation(contactGO.transform));
         }
     }
