@@ -57,9 +57,6 @@ public class UIMutionTimedSlot : UITimedItemSlot
                 break;
         }
 
-        MutationSpecies mutationSpecies = mutationItem.mutationSpecies;
-
-        
         this.mutationSeedData = mutationSeeData;
         UpdateInfo(timeSpan);
     }
