@@ -38,16 +38,16 @@ public class MutationSeedData : Mutation
             parent = MutationRoot.root;
         }
         int mutationId = DatabaseHelper.GetInt(rows[2], 0);
-        Vector3 rota = getVector3(rows[3]);
-        Vector3 posi = getVector3(rows[4]);
+        Vector3 rot = getVector3(rows[3]);
+        Vector3 pos = getVector3(rows[4]);
         // The time was saved as DateTime.ToBinary, so FromBinary restores its value and kind.
         mutationTime = System.DateTime.FromBinary(System.Convert.ToInt64(rows[5]));
         Debug.Log("MutationTime " + mutationTime);
         prefabSeedLocation = rows[6];
 
         Init(rows[0], parent, mutationId,
-            rota,
-            posi
+            rot,
+            pos
             );
     }
 
