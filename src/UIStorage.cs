@@ -67,12 +67,12 @@ public class UIStorage : UIBase
 			
 		    if (_itemGrid != null  && _item != null){
 				GameObject child = NGUITools.AddChild(_itemGrid.gameObject,_item);
-				IStorageItem e = child.GetComponent<IStorageItem>();
-				if (e != null){
+				IStorageItem item = child.GetComponent<IStorageItem>();
+				if (item != null){
 					if (_items == null){
 						_items = new List<IStorageItem>();
 					}
-					_items.Add(e);
+					_items.Add(item);
 				}
 			}
 		} else {
