@@ -279,9 +279,9 @@ public class UISyringe : UIStorage
 		DoHide();
 	}
 
-	public void UpdateDescription(string t)
+	public void UpdateDescription(string description)
 	{
-		_desc.text = t;
+		_desc.text = description;
 	}
 
 	public override void Hide()
