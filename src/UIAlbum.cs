@@ -169,9 +169,9 @@ public class UIAlbum : UIBase {
         _itemGrid.repositionNow = true;
         yield return new WaitForEndOfFrame();
         if (_albumSlots.Count <= 0) { yield break; }
-        int lastIndex = 0;
-        _centerOnChild.CenterOn(_albumSlots[lastIndex].transform);
-        UpdatePictureLabelCount(lastIndex + 1);
+        int firstIndex = 0;
+        _centerOnChild.CenterOn(_albumSlots[firstIndex].transform);
+        UpdatePictureLabelCount(firstIndex + 1);
     }
 
     private void DestroySlot(AlbumItem albumItem) {
