@@ -44,15 +44,15 @@ public class UIHandbook : UIAlbum
     protected override void SetSelectedPicture(GameObject _centeredGO)
     {
         // Non-handbook children can be centered; they just hide the new label.
-        UIHandbookSlot _uiHandbook = _centeredGO.GetComponent<UIHandbookSlot>();
+        UIHandbookSlot handbookSlot = _centeredGO.GetComponent<UIHandbookSlot>();
 
-        if (_uiHandbook == null)
+        if (handbookSlot == null)
         {
             _newLabel.SetActive(false);
             return;
         }
 
-        bool _hasViewed = HandBookManager.HasViewedContent(_uiHandbook.handbookData.contentType);
+        bool _hasViewed = HandBookManager.HasViewedContent(handbookSlot.handbookData.contentType);
 
 
         // Content is marked as viewed only while the handbook is open, so centering while hidden
@@ -64,7 +64,7 @@ public class UIHandbook : UIAlbum
 
             if (!_hasViewed)
             {
-                HandBookManager.UpdateViewedHandbookContent(_uiHandbook.handbookData.contentType);
+                HandBookManager.UpdateViewedHandbookContent(handbookSlot.handbookData.contentType);
             }
             else
             {
@@ -85,7 +85,7 @@ public class UIHandbook : UIAlbum
         }
 
         // IndexOf returns -1 for a missing slot, so the label would read 0 in that case.
-        UpdatePictureLabelCount(_albumSlots.IndexOf(_uiHandbook) + 1);
+        UpdatePictureLabelCount(_albumSlots.IndexOf(handbookSlot) + 1);
 
         // update description
         if (_descriptionLabel == null)
@@ -93,7 +93,7 @@ public class UIHandbook : UIAlbum
             return;
         }
 
-        _descriptionLabel.text = _uiHandbook.handbookData.description;
+        _descriptionLabel.text = handbookSlot.handbookData.description;
     }
 
     public void OnHideHandbookClick()
