@@ -219,7 +219,6 @@ public class UIHandbook : UIAlbum
         
         _centerOnChild.CenterOn(centerOnTf);
 
-        var hData = oldestUnreadItem as HandbookData;
         UpdatePictureLabelCount(tgtIndex+1);
     }
 
