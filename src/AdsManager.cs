@@ -306,7 +306,7 @@ public class AdsManager : MonoBehaviour
 				{
 					var options = new ShowOptions
 					{
-						resultCallback = (_instance as AdsManager).OnUnityAdsRewardedVideoFinished
+						resultCallback = _instance.OnUnityAdsRewardedVideoFinished
 					};
 
 					Advertisement.Show(_instance.unityAdZoneId, options);
