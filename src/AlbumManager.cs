@@ -145,7 +145,6 @@ public class AlbumManager : MonoBehaviour {
     /// from 40 to 84; 39 itself never takes one.
     /// </summary>
     public static void MutationSreenShotCheck() {
-        int itemCount = _albumItems.Count;
         int mutationCount = MutationManager.appliedMutationCount;
 
         if(mutationCount >= 85) {
