@@ -17,10 +17,6 @@ public class EtceteraComboManager : MonoBehaviour
 
     static EtceteraComboManager _instance;
 
-    public EtceteraComboManager()
-    {
-    }
-
     static EtceteraComboManager instance
     {
         get
