@@ -99,20 +99,20 @@ public static class MechanicManager
 	/// </summary>
 	public static NeedSystem GetRandomUnlockSystem()
 	{
-		int num = 0;
+		int totalFrequency = 0;
 
-		foreach (NeedSystem system2 in unlockedSystems)
+		foreach (NeedSystem system in unlockedSystems)
 		{
-			num += system2.frequency;
+			totalFrequency += system.frequency;
 		}
-		int r = UnityEngine.Random.Range(0, num);
-		int num2 = 0;
+		int r = UnityEngine.Random.Range(0, totalFrequency);
+		int cumulativeFrequency = 0;
 
 		foreach (NeedSystem system in unlockedSystems)
 		{
 			int freq = system.frequency;
-			num2 += freq;
-			if (freq > 0 && r < num2)
+			cumulativeFrequency += freq;
+			if (freq > 0 && r < cumulativeFrequency)
 			{
 				return system;
 			}
@@ -219,7 +219,7 @@ public static class MechanicManager
 		// arguments excludes the upper bound, so an ordinary pick never lands on it.
 		int highBound = unlockedSystems.Count - 1;
 		// Every fourth call (counter 0..3) increments the persisted cycle count.
-		if (_needCounter >= 3f)
+		if (_needCounter >= 3)
 		{
 			cycleCount++;
 			_needCounter = 0;
@@ -231,25 +231,25 @@ public static class MechanicManager
 		NeedSystem system;
 		// After three ordinary needs, the syringe need is forced only if the pet can still mutate
 		// and at least one syringe is owned; otherwise it comes at the first pick after that.
-		if (_nextNeedSyringeCount >= 3f && MutationManager.mutatable && !MutationManager.hasReachedMaxMutationSeed && SyringeManager.ownedSyringeCount > 0)
+		if (_nextNeedSyringeCount >= 3 && MutationManager.mutatable && !MutationManager.hasReachedMaxMutationSeed && SyringeManager.ownedSyringeCount > 0)
 		{
 			system = unlockedSystems[highBound];
 			_nextNeedSyringeCount = 0;
 		}
 		else
 		{
-			int num2 = UnityEngine.Random.Range(0, highBound);
-			system = unlockedSystems[num2];
+			int index = UnityEngine.Random.Range(0, highBound);
+			system = unlockedSystems[index];
 			// Repeating the previous need is avoided by stepping to the next index, which wraps to
 			// 0 before it reaches the syringe slot.
 			if (system == _previousNeed)
 			{
-				num2++;
-				if (num2 >= highBound)
+				index++;
+				if (index >= highBound)
 				{
-					num2 = 0;
+					index = 0;
 				}
-				system = unlockedSystems[num2];
+				system = unlockedSystems[index];
 			}
 			_nextNeedSyringeCount++;
 		}
@@ -265,8 +265,7 @@ public static class MechanicManager
 			return null;
 		}
 		int index = UnityEngine.Random.Range(0, lockedSystems.Count);
-		NeedSystem system = lockedSystems[index];
-		return system;
+		return lockedSystems[index];
 	}
 
 	/// <summary>
