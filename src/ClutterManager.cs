@@ -41,8 +41,7 @@ public class ClutterManager : MonoBehaviour
 			rew += MutationManager.GetBodyPartRarityCount (MutationType.Head, Rarity.Uncommon) * 10;
 			rew += MutationManager.GetBodyPartRarityCount (MutationType.Head, Rarity.Rare) * 50;
 
-			int total = (int)((20 + rew) * (1f + 0.5f * LevelManager.petLevel));
-			return total;
+			return (int)((20 + rew) * (1f + 0.5f * LevelManager.petLevel));
 		}
 	}
 
@@ -316,8 +315,8 @@ public class ClutterManager : MonoBehaviour
 		}
 
 		double difference = (_nextDiarrheaRewardTime - UnbiasedTime.Instance.Now ()).TotalSeconds;
-		TimeSpan ts2 = TimeSpan.FromSeconds (difference);
-		DateTime notificationTime = DateTime.Now.AddSeconds (ts2.TotalSeconds);
+		TimeSpan timeLeft = TimeSpan.FromSeconds (difference);
+		DateTime notificationTime = DateTime.Now.AddSeconds (timeLeft.TotalSeconds);
 
 		NotificationLocalManager.ScheduleFixedTimeNotifications (Constants.NOTIFY_FREE_POOP, "You've got free Poop!", notificationTime, false, 1);
 	}
@@ -339,8 +338,8 @@ public class ClutterManager : MonoBehaviour
 
 		if (updateVideoPoopEvent != null) {
 			double difference = (_nextDiarrheaRewardTime - UnbiasedTime.Instance.Now ()).TotalSeconds;
-			TimeSpan ts2 = TimeSpan.FromSeconds (difference);
-			updateVideoPoopEvent (TimeManager.TimeSpanToString (ts2));
+			TimeSpan timeLeft = TimeSpan.FromSeconds (difference);
+			updateVideoPoopEvent (TimeManager.TimeSpanToString (timeLeft));
 		}
 	}
 
