@@ -26,7 +26,7 @@ public class Hungry : MonoBehaviour
         if(Time.time>= foodTimer && MyPet.ai.CheckState(CurrentState.Normal))
         {
             MyPet.ai.SetCurrentState(CurrentState.Hungry, false);
-            MyPet.ai.petAnimController.SetAnimState(11);
+            MyPet.ai.petAnimController.SetAnimState(PetAnimationNames.STANDBY_HUNGRY);
         }
     }
 

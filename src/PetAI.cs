@@ -363,7 +363,7 @@ public class PetAI : InteractableObject
     BackgroundMusicController.PlayBackgroundMusic(true);
 
     // Animation id 11 plays only when the soaked animation is enabled.
-    if(dieInt == 11)
+    if(dieInt == PetAnimationNames.DIE_SOAKED)
     {
       if (_enableSoakedAnim)
       {

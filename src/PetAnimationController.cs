@@ -34,7 +34,7 @@ public class PetAnimationController : MonoBehaviour
 
 		// State 2 is the same state that DoNormal and DoNormalCoroutine return to, so Reset and
 		// revive both end in it.
-		SetAnimState (2);
+		SetAnimState (PetAnimationNames.IDLE);
 	}
 
 	/// <summary>
@@ -53,7 +53,7 @@ public class PetAnimationController : MonoBehaviour
 	public IEnumerator DoNormalCoroutine ()
 	{
 		yield return new WaitForSeconds (2f);
-		SetAnimState (2);
+		SetAnimState (PetAnimationNames.IDLE);
 	}
 
 	public void Die (int dieInt)
@@ -65,12 +65,12 @@ public class PetAnimationController : MonoBehaviour
 	public void DoPoke ()
 	{
 		_myAnim.SetTrigger("pat");
-		_myAnim.SetInteger("StateInt", 2);
+		_myAnim.SetInteger("StateInt", PetAnimationNames.IDLE);
 	}
 
 	public void DoNormal ()
 	{
-		SetAnimState(2);
+		SetAnimState(PetAnimationNames.IDLE);
 	}
 
 	public void SetAnimState (int stateInt)
