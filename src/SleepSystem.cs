@@ -128,7 +128,7 @@ public class SleepSystem : NeedSystem
 			ScoreManager.AddScore(POINTS_PARTIAL);
 			// A strict > means the pet sleeps one second longer than the target, so a target of 2
 			// takes 3 ticks.
-			if (_sleepTime > (float)_requiredSatisfactionPoints)
+			if (_sleepTime > _requiredSatisfactionPoints)
 			{
 				break;
 			}
@@ -137,7 +137,6 @@ public class SleepSystem : NeedSystem
 		// Uses AFRAID_TIMER, not AWAKENING_TIMER, though both are 4 s. The lights must go on
 		// within this window or the pet dies.
 		StartCoroutine("AwakeningCoroutine", AFRAID_TIMER);
-		yield break;
 	}
 
 	private IEnumerator AwakeningCoroutine(float targetTime)
@@ -152,7 +151,6 @@ public class SleepSystem : NeedSystem
 			i--;
 		}
 		MyPet.ai.DoDie(DiagnosisType.Hypersomnia);
-		yield break;
 	}
 
 	private IEnumerator AfraidCoroutine()
@@ -166,7 +164,6 @@ public class SleepSystem : NeedSystem
 				i -= Time.deltaTime;
 		}
 		MyPet.ai.DoDie(DiagnosisType.Nyctophobia);
-		yield break;
 	}
 
 	/// <summary>
@@ -235,7 +232,7 @@ public class SleepSystem : NeedSystem
 		{
 			if (_instance == null)
 			{
-				_instance = UnityEngine.Object.FindObjectOfType<SleepSystem>();
+				_instance = FindObjectOfType<SleepSystem>();
 			}
 			return _instance;
 		}
