@@ -82,7 +82,7 @@ public class LightSource : InteractableObject
         ToggleLight(lightOn);
     }
 
-    void ToggleLight(bool isSHown = true)
+    void ToggleLight(bool isOn = true)
     {
         // Returning early leaves the renderer, the UI and the sleep state unchanged.
         if (lightRenderer == null)
@@ -91,14 +91,14 @@ public class LightSource : InteractableObject
             return;
         }
 
-        lightRenderer.enabled = isSHown;
-        lightOn = isSHown;
+        lightRenderer.enabled = isOn;
+        lightOn = isOn;
 
-        GameplayUIManager.ToggleLight(isSHown);
+        GameplayUIManager.ToggleLight(isOn);
 
         // The sleep system may be absent, in which case only the light and UI change.
         if (SleepSystem.instance != null)
-            SleepSystem.instance.SleepCheck(isSHown);
+            SleepSystem.instance.SleepCheck(isOn);
     }
     
 
