@@ -29,8 +29,7 @@ public class Shower : InteractableObject
 
     bool _isGeneratingWater;
 
-    private static Shower
-		_instance;
+    private static Shower _instance;
 
     protected override void Essentials()
     {
