@@ -17,9 +17,9 @@ public class Food : InteractableObject {
         _myCollider = GetComponent<Collider>();
         _allFoods.Add(this);
 
-        Vector2 a = (Vector2)Camera.main.ViewportToWorldPoint(new Vector3(1, 1, 0));
-        Vector2 b = (Vector2)Camera.main.ViewportToWorldPoint(Vector3.zero);
-        _rectBorder = new Rect(b.x, b.y, a.x, a.y);
+        Vector2 topRight = Camera.main.ViewportToWorldPoint(new Vector3(1, 1, 0));
+        Vector2 bottomLeft = Camera.main.ViewportToWorldPoint(Vector3.zero);
+        _rectBorder = new Rect(bottomLeft.x, bottomLeft.y, topRight.x, topRight.y);
     }
 
     public override void GotSelected(Vector3 touchPOs) {
