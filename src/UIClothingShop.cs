@@ -10,7 +10,7 @@ public class UIClothingShop : UIShop {
     /// </summary>
     public void SetShopItems(List<ClothingShopItem> clothingDatas) {
         for (int i = 0; i < _shopSlots.Count; i++) {
-            if (i >= clothingDatas.Count || i >= clothingDatas.Count) {
+            if (i >= clothingDatas.Count) {
                 Debug.Log("UIClothingShop.SetShopItems purchaseDatas length is less than _shopSlots length!");
                 break;
             }

@@ -20,7 +20,7 @@ public class UISyringeShop : UIShop
 		for (int i = 0; i < _shopSlots.Count; i++)
 		{
 			// Slots beyond the supplied data count are left unchanged.
-			if (i >= syringeDatas.Count || i >= syringeDatas.Count)
+			if (i >= syringeDatas.Count)
 			{
 				Debug.Log("UISyringeShop.SetShopItems purchaseDatas length is less than _shopSlots length!");
 				break;
