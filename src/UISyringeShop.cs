@@ -26,7 +26,6 @@ public class UISyringeShop : UIShop
 				break;
 			}
 
-			SyringeShopItem syringeData = syringeDatas[i];
 			// Every slot in this shop is assumed to be a UISyringeShopSlot, otherwise the cast
 			// throws.
 			UISyringeShopSlot itemSlot = (UISyringeShopSlot)_shopSlots[i];
