@@ -67,7 +67,7 @@ public class UISyringeShopSlot : UIShopSlot
 		_amountLabel.text = "x" + syringe.charge;
 		_ownedCounterLabel.text = syringeCount.ToString();
 		// The owned count is shown only when the inventory holds at least one.
-		_ownedCounterLabel.gameObject.SetActive(syringeCount > 0 ? true : false);
+		_ownedCounterLabel.gameObject.SetActive(syringeCount > 0);
 	}
 
 	private void ToggleMutationIconType(MutationType mutationType)
