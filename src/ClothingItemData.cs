@@ -15,12 +15,12 @@ public class ClothingItemData
 
         name = splitData[0];
 
-        clothingType = (ClothingType)(int)System.Enum.Parse(typeof(ClothingType), splitData[1]);
+        clothingType = (ClothingType)System.Enum.Parse(typeof(ClothingType), splitData[1]);
 
         // The path is taken relative to Application.dataPath.
         filePath = System.IO.Path.Combine(Application.dataPath, splitData[2]);
 
-        rarity = (Rarity)(int)System.Enum.Parse(typeof(Rarity), splitData[4]);
+        rarity = (Rarity)System.Enum.Parse(typeof(Rarity), splitData[4]);
 
         durability = DatabaseHelper.GetInt(splitData[5], 0);
     }
