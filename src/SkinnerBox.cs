@@ -49,7 +49,6 @@ public class SkinnerBox : MonoBehaviour
 	{
 		yield return new WaitForSeconds(1f);
 		OpenSkinnerBox();
-		yield break;
 	}
 
 	private void OpenSkinnerBox()
@@ -129,7 +128,6 @@ public class SkinnerBox : MonoBehaviour
 			}
 			gameObject.SetActive(false);
 		}
-		yield break;
 	}
 
 	private void Update()
