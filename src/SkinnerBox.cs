@@ -138,10 +138,10 @@ public class SkinnerBox : MonoBehaviour
 		}
 		Vector3 itemPosition = _myTF.position;
 		float petPosition = MyPet.distance;
-		float checkMin = petPosition - itemPosition.x;
+		float distancePastBox = petPosition - itemPosition.x;
 		// Skipped once the pet is 10 or more units past the box along x, or the box falls to y <=
 		// -30.
-		if ((petPosition > itemPosition.x && checkMin >= 10f) || itemPosition.y <= -30f)
+		if ((petPosition > itemPosition.x && distancePastBox >= 10f) || itemPosition.y <= -30f)
 		{
 			SkipSkinner();
 		}
