@@ -34,7 +34,7 @@ public class AskForMoney : MonoBehaviour {
 	private readonly Vector3 BG_SPRITE_DEFAULT_POS = new Vector3(0, 344, 0);
 	private readonly Vector3 BG_SPRITE_FULL_WINDOW_POS = new Vector3(0, 300, 0);
 
-	private readonly Vector2 BG_SPRITE_DEFAULT_SIZE = new Vector3(392.0f, 291);
+	private readonly Vector2 BG_SPRITE_DEFAULT_SIZE = new Vector2(392.0f, 291);
 	private readonly Vector2 BG_SPRITE_FULL_SIZE = new Vector2(392, 620);
 
 	public static AskForMoney instance;
