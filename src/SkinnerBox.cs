@@ -49,7 +49,6 @@ public class SkinnerBox : MonoBehaviour
 	{
 		yield return new WaitForSeconds(1f);
 		OpenSkinnerBox();
-		yield break;
 	}
 
 	private void OpenSkinnerBox()
@@ -129,7 +128,6 @@ public class SkinnerBox : MonoBehaviour
 			}
 			gameObject.SetActive(false);
 		}
-		yield break;
 	}
 
 	private void Update()
@@ -140,10 +138,10 @@ public class SkinnerBox : MonoBehaviour
 		}
 		Vector3 itemPosition = _myTF.position;
 		float petPosition = MyPet.distance;
-		float checkMin = petPosition - itemPosition.x;
+		float distancePastBox = petPosition - itemPosition.x;
 		// Skipped once the pet is 10 or more units past the box along x, or the box falls to y <=
 		// -30.
-		if ((petPosition > itemPosition.x && checkMin >= 10f) || itemPosition.y <= -30f)
+		if ((petPosition > itemPosition.x && distancePastBox >= 10f) || itemPosition.y <= -30f)
 		{
 			SkipSkinner();
 		}
