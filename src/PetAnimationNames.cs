@@ -1,7 +1,7 @@
 /// <summary>
 /// Integer states of the pet Animator. SetAnimState takes the StateInt values, SetActionState the
-/// ActionInt values and Die the DeathInt values. The numbers line up with the literals the scripts
-/// use: StateInt 2 is the normal idle (PetAnimationController.DoNormal/Reset), StateInt 11 the
+/// ActionInt values and Die the DeathInt values. The numbers line up with the values the scripts
+/// pass: StateInt 2 is the normal idle (PetAnimationController.DoNormal/Reset), StateInt 11 the
 /// hungry stand-by (Hungry), ActionInt 2 the mutate action (Limb, ActionState.Mutate), ActionInt 5
 /// the level-up action, DeathInt 11 the soaked death (PetAI.Die), and DeathInt 1 and 6 are the
 /// deaths DeathAI plays.
